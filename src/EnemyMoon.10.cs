@@ -301,7 +301,7 @@ public partial class EnemyMoon : EnemyBase {
         float eyeShadowHeight = leftEyeShadow.textureRect.height;
 
         if (haveLidhutes){
-            if (costumeType == GamePlay.costumeTypes.classic || costumeType == GamePlay.costumeTypes.bat ||
+            if (costumeType == GamePlay.costumeTypes.noCostume || costumeType == GamePlay.costumeTypes.bat ||
                 costumeType == GamePlay.costumeTypes.onion){
                 // The ratio of spread to height picks one of three lid frames per eye. The offsets
                 // of 3 and 6 select the bat and onion sets, so lidFrames must hold 9 entries.

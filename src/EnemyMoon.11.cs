@@ -43,6 +43,7 @@ public partial class EnemyMoon : EnemyBase
 		oohMouth,
 		toungeOutMouth,
 		satisfiedMouth,
+		chompMouth,
 	}
 	#endregion
 	#region mouthFrameLabels MoonEnum

@@ -2,12 +2,6 @@ using UnityEngine;
 
 public partial class EnemyMoon : EnemyBase
 {
-	/// <summary>
-	/// Order matters only if these values are cast to numbers elsewhere; the switches in this file
-	/// compare them by name.
-	/// </summary>
-	enum gloatMouths						{chompMouth, lipBiteMouth, trollGrinMouth, satisfiedMouth, hahaMouth, oohMouth, toungeOutMouth};
-
     public void ResetEyesWithAnim(bool anim)
 	{
 		eyesActive = false;

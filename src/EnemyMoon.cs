@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class EnemyMoon : EnemyBase
+public partial class EnemyMoon : EnemyBase
 {
 	/// <summary>
 	/// Ten evenly spaced values, from 0 through 9.
@@ -10,15 +10,15 @@ public class EnemyMoon : EnemyBase
 
 	private List<EnemyRed> EnemyGraveyard = null;
 
-	private spawnTypes spawnType = spawnTypes.none;
+	private spawnTypes spawnType;
 
-	private tweenAnims tweenID = tweenAnims.none;
+	private tweenAnims tweenID;
 
-	private beatTypes beatType = beatTypes.none;
+	private beatTypes beatType;
 
-	private gloatMouths gloatMouth = gloatMouths.none;
+	private gloatMouths gloatMouth = gloatMouths.noGloat;
 
-	private gloatMouths lastGloatMouth = gloatMouths.none;
+	private gloatMouths lastGloatMouth = gloatMouths.noGloat;
 
 	private FAtlasElement[] lidFrames = null;
 
@@ -68,9 +68,9 @@ public class EnemyMoon : EnemyBase
 
 	private Color colWhite = Futile.white;
 
-	private Color batEyeColor = new Color(1f, 0.941f, 0.667f);
+	private static Color batEyeColor = new Color(1f, 0.941f, 0.667f);
 
-	private Color catEyeColor = new Color(0.922f, 1f, 0.745f);
+	private static Color catEyeColor = new Color(0.922f, 1f, 0.745f);
 
 	private Color eyeballColor;
 
@@ -124,13 +124,13 @@ public class EnemyMoon : EnemyBase
 	/// <summary>
 	/// 28 frame numbers, played in order. Repeated numbers hold that frame for two steps.
 	/// </summary>
-	private int[] spawnAnimFrames = new int[] { 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 5, 6, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 14, 15, 16, 1 };
+	private static int[] spawnAnimFrames = new int[] { 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 5, 6, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 14, 15, 16, 1 };
 
 	/// <summary>
 	/// The same length as spawnAnimFrames (28). The first eleven and the last four steps show frame
 	/// 1.
 	/// </summary>
-	private int[] furSpawnAnimFrames = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 6, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 1, 1, 1, 1 };
+	private static int[] furSpawnAnimFrames = new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 6, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 1, 1, 1, 1 };
 
 	private float blushLevel = 0f;
 
