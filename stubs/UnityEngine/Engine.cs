@@ -70,9 +70,9 @@ namespace UnityEngine
 		public static void QueueKey(KeyCode key) { queuedKeys.Add(key); }
 
 		// Sends a message by method name to every behaviour that has it, as a native plug-in does.
-		public static void SendMessage(string methodName)
+		public static void SendMessage(string methodName, params object[] args)
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray()) b.CallByName(methodName);
+			foreach (MonoBehaviour b in behaviours.ToArray()) b.CallByName(methodName, args);
 		}
 
 		// One frame: advance Time, make the queued input current, run due Invokes, then Start (once) and Update.

@@ -107,15 +107,18 @@ namespace UnityEngine
 		}
 	}
 
-	// Stand-ins for Unity's Java bridge. There is no Android device here: calls do nothing and return the type's default.
+	// Stand-ins for Unity's Java bridge. There is no Android device here: calls do nothing and return the type's default,
+	// or another such empty Java object where a Java object is asked for.
 	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 
+		static T Nothing<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
+
 		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		public T Call<T>(string methodName, params object[] args) { return Nothing<T>(); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Nothing<T>(); }
+		public T GetStatic<T>(string fieldName) { return Nothing<T>(); }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
