@@ -103,6 +103,8 @@ public class GoalLine : FContainer
 		lineGlow.scaleY = 1f;
 		goalTrail.scaleY = 0f;
 		revertTrail = false;
+		// Faint until the next run's meter sets it (a hi-score line activated mid-run starts far).
+		lineOpacity = 0f;
 		ApplyOpacity();
 	}
 	

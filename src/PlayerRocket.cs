@@ -101,8 +101,8 @@ public class PlayerRocket : FContainer
 	}
 	
 	/// <summary>
-	/// Also called from EnemyRed.EnemyHit while UpdateRocket is walking the list, which is why the
-	/// walk uses a copy and stops after the hit.
+	/// Also called from EnemyRed.EnemyHit during a hit; the rocket picks its target first and calls
+	/// EnemyHit only after the walk over the list is done.
 	/// </summary>
 	public void RemoveEnemyFromEnemiesArray(EnemyBase oldEnemy)
 	{

@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class FLabel : FNode
 {
-	public readonly string fontName;
 	private FAtlasManager.FontInfo _font;
 	private string _text;
 	private Color _color = Color.white;
@@ -17,7 +16,6 @@ public class FLabel : FNode
 
 	public FLabel(string fontName, string text) : base()
 	{
-		this.fontName = fontName;
 		// A font that was never loaded still gets the placeholder glyphs (there are no real ones anyway).
 		_font = Futile.atlasManager.GetFontWithName(fontName);
 		_text = text ?? "";

@@ -37,8 +37,10 @@ public class FNode
 	internal Action _updateAction = null;
 	internal bool _isSingleTouchEnabled = false;
 
-	public int tag = 0;
-	public object data = null;
+	// A marker the game gives nodes (0 until set).
+	public int tag { get; set; }
+	// Any value the game attaches to a node.
+	public object data { get; set; }
 
 	public FNode()
 	{

@@ -10,7 +10,7 @@ public class FShader
 	public static readonly FShader AdditiveOld = new FShader("AdditiveOld");
 	public static readonly FShader ETC1PlusAlpha = new FShader("ETC1PlusAlpha");
 
-	public readonly string name;
+	internal readonly string name;
 
 	private FShader(string name)
 	{

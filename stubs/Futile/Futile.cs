@@ -7,7 +7,7 @@
 // (0 while Time.timeScale is 0). Delayed callbacks count scaled game time (Time.time), so they wait while
 // Time.timeScale is 0. gamePaused is a flag the game raises beside timeScale (and alone while the game-over
 // snapshot is shown); it stops neither: the share flow (GameOverScreen.ShareText) schedules FinishScoreShare
-// while gamePaused is set, and that call is what clears it. Tweens may read it (GoKit stand-in).
+// while gamePaused is set, and that call is what clears it. It can be read back (e.g. by the GoKit stand-in).
 //
 // Touches: UnityEngine.Input.touches (pixels, origin bottom-left) are converted to points in global space
 // (origin at FutileParams.origin of the screen, here its centre, y up). A new touch is offered to the nodes
@@ -189,7 +189,7 @@ public class Futile : MonoBehaviour
 	}
 
 	// How much larger than one pixel per point the chosen art is (the level's second scale).
-	public static float resourceScale
+	internal static float resourceScale
 	{
 		get { return _resourceScale; }
 	}
@@ -199,7 +199,7 @@ public class Futile : MonoBehaviour
 		get { return _resourceSuffix; }
 	}
 
-	public Color backgroundColor
+	internal Color backgroundColor
 	{
 		get { return _backgroundColor; }
 	}

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class FResolutionLevel
+internal class FResolutionLevel
 {
 	public float maxScreenHeight;
 	public float displayScale;
@@ -15,12 +15,12 @@ public class FResolutionLevel
 
 public class FutileParams
 {
-	public readonly bool supportsLandscapeLeft;
-	public readonly bool supportsLandscapeRight;
-	public readonly bool supportsPortrait;
-	public readonly bool supportsPortraitUpsideDown;
+	internal readonly bool supportsLandscapeLeft;
+	internal readonly bool supportsLandscapeRight;
+	internal readonly bool supportsPortrait;
+	internal readonly bool supportsPortraitUpsideDown;
 
-	public List<FResolutionLevel> resLevels = new List<FResolutionLevel>();
+	internal List<FResolutionLevel> resLevels = new List<FResolutionLevel>();
 	public Vector2 origin = new Vector2(0.5f, 0.5f);
 	public Color backgroundColor = Color.black;
 	public int targetFrameRate = 60;
