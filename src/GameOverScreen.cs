@@ -1398,7 +1398,6 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		else if(costumesButton.BoundingBox.Contains(vtPos))
 		{
 			DisableSingleTouch();
-			touchEnabled = false;
 			costumesButton.ButtonClickWithSpeed(touchScale);
 			costumesButton.RemoveNewIndicator();
 			costumesButton.StopNoticeMe();
