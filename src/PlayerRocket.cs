@@ -214,8 +214,8 @@ public class PlayerRocket : FContainer
 	
 	/// <summary>
 	/// An enemy counts as passed once the rocket is above it by more than its hit range. Each one
-	/// is told once per shot, with the signed x distance (negative when the shot passed on its
-	/// left).
+	/// is told once per shot how far outside that range the shot passed, signed (negative on its
+	/// left): the moon swings its wig more the nearer this is to 0.
 	/// </summary>
 	void CheckNearMisses(float rocketX, float rocketY)
 	{
@@ -229,10 +229,13 @@ public class PlayerRocket : FContainer
 				continue;
 			}
 			
-			if (rocketY - enemy.y > Mathf.Sqrt(enemy.collisionDistSQ))
+			float hitRange = Mathf.Sqrt(enemy.collisionDistSQ);
+			if (rocketY - enemy.y > hitRange)
 			{
 				passedEnemies.Add(enemy);
-				enemy.NearMissWithXDist(rocketX - enemy.x);
+				float xDist = rocketX - enemy.x;
+				float gap = Mathf.Max(Mathf.Abs(xDist) - hitRange, 0f);
+				enemy.NearMissWithXDist(xDist < 0f ? -gap : gap);
 			}
 		}
 	}
