@@ -82,7 +82,7 @@ public static class Host
 
 	static void AddLabels(FNode node, List<KeyValuePair<string, Vector2>> labels)
 	{
-		if (!node.isVisible || node.alpha <= 0f) return;
+		if (!node.isVisible || node.alpha <= 0f || node.scaleX == 0f || node.scaleY == 0f) return;
 		FLabel label = node as FLabel;
 		if (label != null)
 		{
