@@ -171,8 +171,9 @@ public class PlayTests
 	}
 
 	// MoveGoal: with 1 life a goal lights the heart (2 lives); with 2 the hit counts four times; a second goal in that
-	// count zaps the oldest red thing, or gives 50 points when there is none. Play never gets there with no red thing
-	// (every 5th hit spawns one and only a lost life or a zap removes one), so the last case clears them first.
+	// count zaps the oldest red thing, or gives 50 points when there is none. Only an x2 hit counts far enough (4 x 20
+	// against a 70 step), so the challenge, with no x2, never gets there. In classic, unbroken tens make every 4th hit a
+	// double goal while every 5th spawns a red thing, so the zaps use them up: the 29th ten gives the 50.
 	[Fact]
 	public void GoalBonusesFollowTheLivesBanked()
 	{
@@ -189,11 +190,8 @@ public class PlayTests
 		Assert.True(PlayUntil(() => { reds = Reds().Count; return game.goalBonus == GamePlay.bonusTypes.doubleGoal; }, 10));
 		Assert.True(WaitFor(() => Armed, 5f));
 		Assert.Equal(reds - 1, Reds().Count);
-		Assert.True(PlayUntil(() =>
-		{
-			if (game.goalBonus == GamePlay.bonusTypes.x4BonusPt2) game.AccessRocket().RemoveAllSubEnemies();
-			return game.goalBonus == GamePlay.bonusTypes.doubleGoal2;
-		}, 10));
+		Assert.True(PlayUntil(() => game.goalBonus == GamePlay.bonusTypes.doubleGoal2, 10));
+		Assert.Equal(new[] { 29, 0 }, new[] { game.totalHits, Reds().Count });
 		before = Score + Get<int>(game, "scoreIncrease");
 		Assert.True(WaitFor(() => Armed, 5f));
 		Assert.Equal(before + 50, Score);
