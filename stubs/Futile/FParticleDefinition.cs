@@ -1,13 +1,11 @@
 // Stand-in for FParticleDefinition from the game's extended Futile: the recipe for one particle, given to
-// FParticleSystem.AddParticle, which copies it at that moment (the game changes one definition between adds).
+// FParticleSystem.AddParticle, which reads it at that moment (the game changes one definition between adds).
 // Angles are in degrees; each *Var field is a random +/- spread around its value.
 using System;
 using UnityEngine;
 
 public class FParticleDefinition
 {
-	internal string elementName;
-
 	// Where the particle is emitted, in the particle system's space.
 	public float x = 0f;
 	public float y = 0f;
@@ -49,7 +47,6 @@ public class FParticleDefinition
 
 	public FParticleDefinition(string elementName)
 	{
-		this.elementName = elementName;
 	}
 
 	public void SetStartColor(float r, float g, float b, float a)
@@ -60,11 +57,5 @@ public class FParticleDefinition
 	public void SetEndColor(float r, float g, float b, float a)
 	{
 		endColor = new Color(r, g, b, a);
-	}
-
-	// A copy of the values as they are now.
-	internal FParticleDefinition Copy()
-	{
-		return (FParticleDefinition)MemberwiseClone();
 	}
 }

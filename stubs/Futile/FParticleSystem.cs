@@ -1,6 +1,6 @@
 // Stand-in for FParticleSystem from the game's extended Futile: a node that holds up to `maxParticleCount` live
-// particles. AddParticle copies the definition as it is at that moment and gives the copy a life of lifetime +/-
-// lifeVar seconds of game time (Time.time, which stands still while Time.timeScale is 0); when the system is full
+// particles. AddParticle gives a particle a life of the definition's lifetime +/- lifeVar (as they are at that
+// moment) seconds of game time (Time.time, which stands still while Time.timeScale is 0); when the system is full
 // the oldest particle makes room. A particle is gone once its life is over: the expired ones are dropped whenever
 // the system is used, so it needs no per-frame update. Nothing is drawn: there is no renderer here.
 using System;
@@ -11,7 +11,6 @@ public class FParticleSystem : FNode
 {
 	private class Particle
 	{
-		public FParticleDefinition definition;
 		public float deathTime;
 	}
 
@@ -26,23 +25,12 @@ public class FParticleSystem : FNode
 		_maxParticleCount = maxParticleCount;
 	}
 
-	// Live particles.
-	internal int particleCount
-	{
-		get
-		{
-			RemoveExpired();
-			return _particles.Count;
-		}
-	}
-
 	public void AddParticle(FParticleDefinition definition)
 	{
 		if (_maxParticleCount <= 0) return;
 		RemoveExpired();
 		if (_particles.Count >= _maxParticleCount) _particles.RemoveAt(0);
 		Particle particle = new Particle();
-		particle.definition = definition.Copy();
 		particle.deathTime = Time.time + definition.lifetime + RXRandom.Range(-definition.lifeVar, definition.lifeVar);
 		_particles.Add(particle);
 	}

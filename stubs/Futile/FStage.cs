@@ -6,10 +6,7 @@ using UnityEngine;
 
 public class FStage : FContainer
 {
-	public readonly string name;
-
 	public FStage(string name) : base()
 	{
-		this.name = name;
 	}
 }

@@ -38,14 +38,10 @@ public class Futile : MonoBehaviour
 	private static List<DelayedCall> _delayedCalls = new List<DelayedCall>();
 
 	private static float _displayScale = 1f;
-	private static float _resourceScale = 1f;
 	private static string _resourceSuffix = "";
 	private static Vector2 _origin = new Vector2(0.5f, 0.5f);
 
 	public static bool gamePaused { get; set; }
-
-	private FutileParams _futileParams = null;
-	private Color _backgroundColor = Color.black;
 
 	static Futile()
 	{
@@ -79,7 +75,6 @@ public class Futile : MonoBehaviour
 		_capturedTouches.Clear();
 		_delayedCalls.Clear();
 		_displayScale = 1f;
-		_resourceScale = 1f;
 		_resourceSuffix = "";
 		_origin = new Vector2(0.5f, 0.5f);
 		gamePaused = false;
@@ -90,7 +85,6 @@ public class Futile : MonoBehaviour
 	// from it, and adds the default stage.
 	public void Init(FutileParams futileParams)
 	{
-		_futileParams = futileParams;
 		float screenHeight = Screen.height;
 		FResolutionLevel chosen = null;
 		foreach (FResolutionLevel level in futileParams.resLevels)
@@ -107,11 +101,9 @@ public class Futile : MonoBehaviour
 		if (chosen == null) throw new FutileException("Init: FutileParams has no resolution level");
 
 		_displayScale = chosen.displayScale;
-		_resourceScale = chosen.resourceScale;
 		_resourceSuffix = chosen.resourceSuffix;
 		_origin = futileParams.origin;
 		_screen = new FScreen(Screen.width / _displayScale, Screen.height / _displayScale);
-		_backgroundColor = futileParams.backgroundColor;
 
 		EnsureDefaultStage();
 		EnsureInstance();
@@ -188,20 +180,9 @@ public class Futile : MonoBehaviour
 		get { return 1f / _displayScale; }
 	}
 
-	// How much larger than one pixel per point the chosen art is (the level's second scale).
-	internal static float resourceScale
-	{
-		get { return _resourceScale; }
-	}
-
 	public static string resourceSuffix
 	{
 		get { return _resourceSuffix; }
-	}
-
-	internal Color backgroundColor
-	{
-		get { return _backgroundColor; }
 	}
 
 	// Adds the stage in front of all others (moving it there if it is already drawn).
@@ -225,9 +206,9 @@ public class Futile : MonoBehaviour
 		return _stages.Contains(s);
 	}
 
+	// Nothing is drawn, so there is no background to colour.
 	public void ChageBackgroundColor(Color newColor)
 	{
-		_backgroundColor = newColor;
 	}
 
 	// Calls the action once, after delay seconds of game time.

@@ -9,17 +9,11 @@ internal class FResolutionLevel
 {
 	public float maxScreenHeight;
 	public float displayScale;
-	public float resourceScale;
 	public string resourceSuffix;
 }
 
 public class FutileParams
 {
-	internal readonly bool supportsLandscapeLeft;
-	internal readonly bool supportsLandscapeRight;
-	internal readonly bool supportsPortrait;
-	internal readonly bool supportsPortraitUpsideDown;
-
 	internal List<FResolutionLevel> resLevels = new List<FResolutionLevel>();
 	public Vector2 origin = new Vector2(0.5f, 0.5f);
 	public Color backgroundColor = Color.black;
@@ -27,14 +21,10 @@ public class FutileParams
 
 	public FutileParams(bool supportsLandscapeLeft, bool supportsLandscapeRight, bool supportsPortrait, bool supportsPortraitUpsideDown)
 	{
-		this.supportsLandscapeLeft = supportsLandscapeLeft;
-		this.supportsLandscapeRight = supportsLandscapeRight;
-		this.supportsPortrait = supportsPortrait;
-		this.supportsPortraitUpsideDown = supportsPortraitUpsideDown;
 	}
 
 	public void AddResolutionLevel(float maxScreenHeight, float displayScale, float resourceScale, string resourceSuffix)
 	{
-		resLevels.Add(new FResolutionLevel { maxScreenHeight = maxScreenHeight, displayScale = displayScale, resourceScale = resourceScale, resourceSuffix = resourceSuffix });
+		resLevels.Add(new FResolutionLevel { maxScreenHeight = maxScreenHeight, displayScale = displayScale, resourceSuffix = resourceSuffix });
 	}
 }

@@ -19,9 +19,6 @@ internal sealed class GoTweenProperty
 
 	// Set when the tween starts.
 	private MemberInfo _member;
-	// Only for a Vector2 "position" on a target that has no such member: its x and y are moved instead.
-	private MemberInfo _xMember;
-	private MemberInfo _yMember;
 	private float[] _start;
 	private float[] _end;
 
@@ -49,17 +46,12 @@ internal sealed class GoTweenProperty
 	{
 		Type type = target.GetType();
 		_member = FindMember(type, _name);
-		if (_member == null && _valueType == typeof(Vector2) && _name == "position")
-		{
-			_xMember = FindMember(type, "x");
-			_yMember = FindMember(type, "y");
-		}
-		if (_member == null && (_xMember == null || _yMember == null))
+		if (_member == null)
 			throw new InvalidOperationException("GoKit: " + type.Name + " has no settable property '" + _name + "'");
-		if (_member != null && MemberType(_member) != _valueType)
+		if (MemberType(_member) != _valueType)
 			throw new InvalidOperationException("GoKit: " + type.Name + "." + _name + " is a " + MemberType(_member).Name + ", not a " + _valueType.Name);
 
-		_start = ToComponents(Read(target));
+		_start = ToComponents(GetValue(_member, target));
 		_end = new float[_value.Length];
 		for (int i = 0; i < _value.Length; i++)
 		{
@@ -75,25 +67,7 @@ internal sealed class GoTweenProperty
 		{
 			current[i] = _start[i] + (_end[i] - _start[i]) * eased;
 		}
-		Write(target, FromComponents(_valueType, current));
-	}
-
-	private object Read(object target)
-	{
-		if (_member != null) return GetValue(_member, target);
-		return new Vector2((float)GetValue(_xMember, target), (float)GetValue(_yMember, target));
-	}
-
-	private void Write(object target, object value)
-	{
-		if (_member != null)
-		{
-			SetValue(_member, target, value);
-			return;
-		}
-		Vector2 v = (Vector2)value;
-		SetValue(_xMember, target, v.x);
-		SetValue(_yMember, target, v.y);
+		SetValue(_member, target, FromComponents(_valueType, current));
 	}
 
 	// The most derived readable and writable property (or field) of that name, public or not.

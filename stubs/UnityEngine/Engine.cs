@@ -163,7 +163,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
 		public static Touch[] touches { get { return _touches; } }
-		public static int touchCount { get { return _touches.Length; } }
 
 		// True for the one frame in which the host pressed the key.
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public int width { get; private set; }
 		public int height { get; private set; }
-		public bool isReadable { get; private set; } = true;
 		Color[] pixels;
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
@@ -41,11 +40,9 @@ namespace UnityEngine
 
 		public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, pixels.Length); }
 
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-
+		// Nothing to upload: there is no GPU copy.
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
-			if (makeNoLongerReadable) isReadable = false;
 		}
 
 		// An 8-bit RGB PNG, rows stored top first as PNG wants (Unity's rows start at the bottom).
