@@ -1552,6 +1552,7 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       watchVidButton.ClickAnimWithSpeed(0.1f);
       totalXMovement = 0;
       lastTouchPos = touch.position;
+      startedVideo = true;
 
       Futile.instance.StartDelayedCallback(WatchVidClicked, 0.2f);
     }

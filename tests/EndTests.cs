@@ -296,7 +296,9 @@ public class EndTests
 		Host.Back();
 		Host.Wait(1f);
 		Play.Tap("COSTUME");
-		Play.Tap("+ 40", 3f);
+		Play.Tap("+ 40", 0f);
+		Host.Back(); // ignored while the video starts
+		Host.Wait(3f);
 		Assert.Equal(190, game.tStars);
 	}
 }
