@@ -3123,6 +3123,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 			if ((gameOver == false) && (playerWinStarted == false))
 			{
 				resumingFromInactive = false;
+				waitForEndExpression = false;
 	
 				FSoundManager.PauseAllSound();
 				
@@ -3431,6 +3432,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		
 		Go.killAllTweens();
 		Futile.instance.StopAllDelayedCalls();
+		moon.StopFacialAnimation();
 		
 		if (playerWinScreen != null)
 		{

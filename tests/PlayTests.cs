@@ -234,6 +234,32 @@ public class PlayTests
 
 	// ---- starting, aiming and reading
 
+	// A pause asked for while the moon changes expression waits for the change; coming back from the background pauses
+	// at once and drops that wait, and a restart ends the change, so neither holds up a later pause or resume.
+	[Fact]
+	public void APauseDuringAnExpressionChangeIsNotLeftWaiting()
+	{
+		Start();
+		EnemyMoon moon = game.AccessMoon();
+		Shoot();
+		Assert.True(WaitFor(() => moon.changingExpression, 3f));
+		Play.Tap("II", 0f);
+		Host.Background();
+		Host.Foreground();
+		Host.Wait(1f);
+		Play.Tap("RESUME", 3f);
+		Assert.False(Play.Shows("PAUSED"));
+		Shoot();
+		Assert.True(WaitFor(() => moon.changingExpression, 3f));
+		Host.Background();
+		Host.Foreground();
+		Host.Wait(1f);
+		Play.Tap("RESTART");
+		Assert.True(WaitFor(() => Armed, 2f));
+		Play.Tap("II");
+		Assert.True(Play.Shows("PAUSED"));
+	}
+
 	void Start(bool challenge = false, bool keepSave = false)
 	{
 		game = Play.NewGame(keepSave);
