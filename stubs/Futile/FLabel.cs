@@ -5,14 +5,10 @@
 using System;
 using UnityEngine;
 
-public class FLabel : FNode
+public class FLabel : FFacetNode
 {
 	private FAtlasManager.FontInfo _font;
 	private string _text;
-	private Color _color = Color.white;
-	private FShader _shader = FShader.Basic;
-	private float _anchorX = 0.5f;
-	private float _anchorY = 0.5f;
 
 	public FLabel(string fontName, string text) : base()
 	{
@@ -27,52 +23,10 @@ public class FLabel : FNode
 		set { _text = value ?? ""; }
 	}
 
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public FShader shader
-	{
-		get { return _shader; }
-		set { _shader = value; }
-	}
-
 	public float opacity
 	{
 		get { return alpha; }
 		set { alpha = value; }
-	}
-
-	// Anchor as a fraction of the text's box: (0,0) bottom-left, (0.5,0.5) centre (the default).
-	public float anchorX
-	{
-		get { return _anchorX; }
-		set { _anchorX = value; }
-	}
-
-	public float anchorY
-	{
-		get { return _anchorY; }
-		set { _anchorY = value; }
-	}
-
-	public void SetAnchor(float newX, float newY)
-	{
-		_anchorX = newX;
-		_anchorY = newY;
-	}
-
-	public void SetAnchor(Vector2 newAnchor)
-	{
-		_anchorX = newAnchor.x;
-		_anchorY = newAnchor.y;
-	}
-
-	public Vector2 GetAnchor()
-	{
-		return new Vector2(_anchorX, _anchorY);
 	}
 
 	// The text's box in the label's own space (unscaled points), placed by the anchor and the font's offset:

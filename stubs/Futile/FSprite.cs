@@ -5,14 +5,10 @@
 using System;
 using UnityEngine;
 
-public class FSprite : FNode
+public class FSprite : FFacetNode
 {
 	protected FAtlasElement _element;
-	protected Color _color = Color.white;
 	protected Color _baseColor = Color.white;
-	protected FShader _shader = FShader.Basic;
-	protected float _anchorX = 0.5f;
-	protected float _anchorY = 0.5f;
 	protected float _simpleSkewX = 0f;
 
 	public FSprite(string elementName) : this(Futile.atlasManager.GetElementWithName(elementName))
@@ -40,12 +36,6 @@ public class FSprite : FNode
 		element = Futile.atlasManager.GetElementWithName(elementName);
 	}
 
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
-
 	// Stored colour, independent of color; white until set.
 	public Color baseColor
 	{
@@ -57,12 +47,6 @@ public class FSprite : FNode
 	public void ChangeColor(float r, float g, float b)
 	{
 		_color = new Color(r, g, b, _color.a);
-	}
-
-	public FShader shader
-	{
-		get { return _shader; }
-		set { _shader = value; }
 	}
 
 	// The element's rectangle in the sprite's own space (unscaled points), placed by the anchor.
@@ -87,36 +71,6 @@ public class FSprite : FNode
 	{
 		get { return _scaleY * _element.height; }
 		set { scaleY = value / _element.height; }
-	}
-
-	// Anchor as a fraction of the element's size: (0,0) bottom-left, (0.5,0.5) centre (the default).
-	public float anchorX
-	{
-		get { return _anchorX; }
-		set { _anchorX = value; }
-	}
-
-	public float anchorY
-	{
-		get { return _anchorY; }
-		set { _anchorY = value; }
-	}
-
-	public void SetAnchor(float newX, float newY)
-	{
-		_anchorX = newX;
-		_anchorY = newY;
-	}
-
-	public void SetAnchor(Vector2 newAnchor)
-	{
-		_anchorX = newAnchor.x;
-		_anchorY = newAnchor.y;
-	}
-
-	public Vector2 GetAnchor()
-	{
-		return new Vector2(_anchorX, _anchorY);
 	}
 
 	// Mirrors the sprite left to right about its position.
