@@ -868,17 +868,16 @@ public partial class EnemyMoon : EnemyBase {
             }
             float rightBlushX;
             float leftBlushX;
-            // Here mouthHolderX is already a centered offset but is compared against myRadius and
-            // used without adding myRadius. The result differs from the blush branch in
-            // NewExpression.
-            if (mouthHolderX > myRadius){
-                rightBlushX = rightBlushY*xHolderMax + mouthHolderX;
+            // mouthHolderX is a centred offset, so myRadius is added to it here as in the blush
+            // branch of NewExpression.
+            if (mouthHolderX > 0f){
+                rightBlushX = rightBlushY*xHolderMax + mouthHolderX + myRadius;
                 leftBlushX = myRadius - leftBlushY*xHolderMax;
                 if (rightBlushX > rightBlushXBound){
                     rightBlushX = rightBlushXBound;
                 }
             }else{
-                leftBlushX = mouthHolderX - leftBlushY*xHolderMax;
+                leftBlushX = mouthHolderX + myRadius - leftBlushY*xHolderMax;
                 rightBlushX = myRadius + rightBlushY*xHolderMax;
                 if (leftBlushX < leftBlushXBound){
                     leftBlushX = leftBlushXBound;
@@ -889,15 +888,15 @@ public partial class EnemyMoon : EnemyBase {
             leftBlushY -= myRadius;
             rightBlushY -= myRadius;
         
-            // This multiplies the stored blushLevel again on every beat, so repeated emphasis
-            // compounds the strength until the next NewExpression resets it.
-            blushLevel *= blushStrength;
+            // The strength is applied to a copy, so the stored blushLevel stays as NewExpression set
+            // it and repeated emphasis gives the same level every beat.
+            float beatBlushLevel = blushLevel * blushStrength;
             Go.to(leftBlush, tweenTimes, new GoTweenConfig().
                 fPositionX(leftBlushX).fPositionY(leftBlushY).
-                fAlpha(blushLevel).fScaleY(leftBlushScaleY).setId(expressionTweenID));
+                fAlpha(beatBlushLevel).fScaleY(leftBlushScaleY).setId(expressionTweenID));
             Go.to(rightBlush, tweenTimes, new GoTweenConfig().
                 fPositionX(rightBlushX).fPositionY(rightBlushY).
-                fAlpha(blushLevel).fScaleY(rightBlushScaleY).setId(expressionTweenID));
+                fAlpha(beatBlushLevel).fScaleY(rightBlushScaleY).setId(expressionTweenID));
         }
         
         if (moustacheOn){

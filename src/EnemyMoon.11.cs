@@ -346,7 +346,7 @@ public partial class EnemyMoon : EnemyBase
 		Go.to (rightBrowHolder, tweenTime, new GoTweenConfig().floatProp("x", rightEyeX + eyeRadius * 0.5F).floatProp("y", rightEyeY + eyeRadius * 1.5F * rightEyeS).floatProp("rotation", 35).floatProp("scaleX", rightEyeS * 0.7F).floatProp("scaleY", rightEyeS * 0.7F));
 		Go.to (leftEye, tweenTime, new GoTweenConfig().floatProp("x", leftEyeX).floatProp("y", leftEyeY).floatProp("scale", leftEyeS));
 		Go.to (rightEye, tweenTime, new GoTweenConfig().floatProp("x", rightEyeX).floatProp("y", rightEyeY).floatProp("scale", rightEyeS));
-		Go.to(leftPupil, tweenTime, new GoTweenConfig().floatProp("x", eyeRadius * -0.56F).floatProp("y", 0.25F).floatProp("scale", 0.6F));
+		Go.to(leftPupil, tweenTime, new GoTweenConfig().floatProp("x", eyeRadius * -0.56F).floatProp("y", eyeRadius * 0.25F).floatProp("scale", 0.6F));
 		Go.to(rightPupil, tweenTime, new GoTweenConfig().floatProp("x", eyeRadius * -0.6F).floatProp("y", eyeRadius * 0.4F).floatProp("scale", 0.4F));
 		if (glassesOn && glassesHolder.isVisible) {
 			if (glassesAreSingle) {
@@ -437,10 +437,12 @@ public partial class EnemyMoon : EnemyBase
 		// This flag is set before the whistle is dropped and before the line plays.
 		costumeChangedSinceGameOver = true;
 		FSoundManager.PlayVocal("sfx/weirdDream", 1F, 1F);
-		// The animation is only scheduled when beatanimDelay is above 0.01; at zero the line plays
-		// with no face animation.
+		// The animation is scheduled when beatanimDelay is above 0.01; a smaller delay starts it at
+		// once.
 		if(beatanimDelay > 0.01F){
 			Futile.instance.StartDelayedCallback(AnimateWeirdDreamLine, beatanimDelay);
+		}else{
+			AnimateWeirdDreamLine();
 		}
 	}
 
@@ -624,8 +626,8 @@ public partial class EnemyMoon : EnemyBase
 			// current one. Stored ids are one lower than the table values, so they can index
 			// partyWhistleFrames from zero.
 			if (frameToShow != mouthSingFrameID + 1) {
-				if(frameToShow < mouthSingFrameID){
-					frameToShow = mouthSingFrameID;
+				if(frameToShow < mouthSingFrameID + 1){
+					frameToShow = mouthSingFrameID + 1;
 				}
 				mouthSingFrameID = frameToShow - 1;
 				auxSpr1L.element = partyWhistleFrames [mouthSingFrameID];

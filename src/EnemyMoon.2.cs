@@ -73,8 +73,9 @@ public partial class EnemyMoon:EnemyBase {
 		}
 		
 		// Divides the usable height (the span between the limits less one diameter) into 32.5
-		// units, since the band widths below add up to 1+1.5+...+5 = 32.5 units. The top band line
-		// therefore ends one diameter below upperLimit.
+		// units: the nine bands below add up to 1+1.5+...+5 = 27 units, and the 10-point band above
+		// the top line takes the remaining 5.5, so it ends one radius below upperLimit, about where
+		// the moon's centre turns back.
 		scoreCalcFactor= (upperLimit -lowerLimit-myRadius*2f)/32.5f;
 		
 		// The lowest band line is where the moon's centre sits when its edge rests on lowerLimit.
@@ -82,7 +83,7 @@ public partial class EnemyMoon:EnemyBase {
 		float scale= 0.5f;
 		scoringLines[0]= 0f;
 		// Each band is half a unit wider than the one below it. With scoreCalcFactor 10, the lines
-		// sit at 0, 10, 25, 45 and so on, up to 325 for line 9, before the bottom offset is added.
+		// sit at 0, 10, 25, 45 and so on, up to 270 for line 9, before the bottom offset is added.
 		for(int i=1; i<10; i++){
 			scale+=0.5f;
 			scoringLines[i]= scoreCalcFactor*scale + scoringLines[i-1];

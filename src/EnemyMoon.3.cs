@@ -373,9 +373,9 @@ public partial class EnemyMoon : EnemyBase
 			this.glassesRArm.element = fatlasManager.GetElementWithName("coolGlassesArm");
 			this.leftCostumeBrow.x = this.leftBrow.textureRect.width * 0.02f;
 			this.leftCostumeBrow.y = this.leftBrow.textureRect.height * -0.2f;
-			// Cool mirrors the brow x. Villain, king, hilda and pirate copy the same x to both
-			// sides.
-			this.rightCostumeBrow.x = -this.leftCostumeBrow.x;
+			// The right brow holder is flipped, so copying the x mirrors it, as for the other
+			// costumes.
+			this.rightCostumeBrow.x = this.leftCostumeBrow.x;
 			this.rightCostumeBrow.y = this.leftCostumeBrow.y;
 			this.leftCostumeBrow.rotation = 11f;
 			this.rightCostumeBrow.rotation = 11f;
@@ -507,8 +507,7 @@ public partial class EnemyMoon : EnemyBase
 			this.auxSpr2L.SetAnchor(0.63f, 0.85f);
 			this.auxSpr2R.SetAnchor(this.auxSpr2L.GetAnchor());
 			this.auxSpr3L.SetAnchor(0.66f, 0.92f);
-			// auxSpr3R copies the anchor of auxSpr1L, not of auxSpr3L.
-			this.auxSpr3R.SetAnchor(this.auxSpr1L.GetAnchor());
+			this.auxSpr3R.SetAnchor(this.auxSpr3L.GetAnchor());
 			this.auxSpr1L.sortZ = -1f;
 			this.auxSpr2L.sortZ = -1f;
 			this.auxSpr3L.sortZ = -2f;

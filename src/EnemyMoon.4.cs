@@ -22,7 +22,8 @@ public partial class EnemyMoon : EnemyBase {
 		FAtlasManager atlM = Futile.atlasManager;
 		float myScaleBonus;
 		// Hi-res sprites are drawn at half scale so the face keeps the same size on screen. The
-		// pupils below divide by this factor instead, which doubles them when hi-res is on.
+		// pupils below divide by this factor instead, which doubles them when hi-res is on: they sit
+		// inside the eyeballs, which SwitchToHiresMoon draws at 0.5, so on screen they keep their size.
 		if(hiresSpritesOn){
 			myScaleBonus=0.5f;
 			leftSpawnCrater.element = 	atlM.GetElementWithName("spawn1Hires");

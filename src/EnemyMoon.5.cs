@@ -662,7 +662,7 @@ public partial class EnemyMoon : EnemyBase
 		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(topSpeedLeft2 + (combo2 * 3.0f), false) )); // over
 		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(topSpeedLeft2, false) )); // back
 		
-		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(auxSpr2R.rotation + combo1, false) )); // in
+		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(auxSpr2R.rotation + combo3, false) )); // in
 		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(topSpeedRight - (combo3 * 3.0f), false) )); // over
 		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(topSpeedRight, false) )); // back
 		

@@ -74,9 +74,9 @@ public override void NearMissWithXDist(float missDist)
 }
 
 /// <summary>
-/// Self-repeating ring animation: both chains call HulaHoop again on completion, so the loop ends
-/// only through the early return in the cool-down branch. Each call starts two chains, and each
-/// chain starts the method again when done.
+/// Self-repeating ring animation: the rotation chain calls HulaHoop again on completion, so the
+/// loop ends only through the early return in the cool-down branch. Each call starts two chains,
+/// and only one of them starts the method again, so one cycle runs at a time.
 /// </summary>
 private void HulaHoop()
 {	
@@ -138,12 +138,11 @@ private void HulaHoop()
 	GoTweenChain chainHulaHoopR = new GoTweenChain();
 	chainHulaHoopR.autoRemoveOnComplete = true;
 	// The scale chain's segments total 2 x animSpeed, matching the rotation chain's two animSpeed
-	// segments, so both chains finish together.
+	// segments, so both chains finish together and the rotation chain's handler starts the next
+	// cycle for both.
 	chainHulaHoopR.append( new GoTween(ringHolder, animSpeed * 0.5f, new GoTweenConfig().fScaleY( -ringScaleY1 + ringScaleYDest, false ).setEaseType( GoEaseType.SineInOut ) ) )
 						.append(new GoTween(ringHolder, animSpeed, new GoTweenConfig().fScaleY( ringScaleY2 + ringScaleYDest2, false ).setEaseType( GoEaseType.SineInOut ) ) )
-						.append(new GoTween(ringHolder, animSpeed * 0.5f, new GoTweenConfig().fScaleY( ringScaleYDest3, false ).setEaseType( GoEaseType.SineInOut ) ) ).setOnCompleteHandler((c) => {
-    		HulaHoop();	
-		});
+						.append(new GoTween(ringHolder, animSpeed * 0.5f, new GoTweenConfig().fScaleY( ringScaleYDest3, false ).setEaseType( GoEaseType.SineInOut ) ) );
 	
 	chainHulaHoopL.play();
 	chainHulaHoopR.play();

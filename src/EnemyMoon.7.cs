@@ -339,7 +339,7 @@ public partial class EnemyMoon : EnemyBase {
 		float beatPos = this.singleBeatTiming * (float)this.beatCount - Time.deltaTime * 0.5f;
 		// Positive once the song has passed the beat's time; the overshoot is subtracted from the
 		// queued animation start so late frames do not push the animation later.
-		float beatOffset = currentSongPosSeconds - this.prevSongPartStart - (beatPos - Time.deltaTime);
+		float beatOffset = currentSongPosSeconds - this.prevSongPartStart - beatPos;
 		if (beatOffset >= 0f) {
 			if (this.beatCount < 32) {
 				if (this.beatCount > 0) {
@@ -494,7 +494,7 @@ public partial class EnemyMoon : EnemyBase {
                 Go.to(auxSpr2L, tweenTime, new GoTweenConfig().fRotation(31f + angerLevel * 1.5f));
                 Go.to(auxSpr2R, tweenTime, new GoTweenConfig().fRotation(-31f - angerLevel * 1.5f));
                 Go.to(auxSpr3L, tweenTime, new GoTweenConfig().fRotation(19f + angerLevel));
-                Go.to(auxSpr3R, tweenTime, new GoTweenConfig().fRotation(-19f + angerLevel));
+                Go.to(auxSpr3R, tweenTime, new GoTweenConfig().fRotation(-19f - angerLevel));
             }
             else if(currentBeatType == EnemyMoon.beatTypes.kickDrum || currentBeatType == EnemyMoon.beatTypes.snareDrum) {
                 Go.to(auxSpr1L, tweenTime, new GoTweenConfig().fRotation(4f));

@@ -84,8 +84,10 @@ public partial class EnemyMoon : EnemyBase
 
 	public void StopSpawnAnim()
 	{
-		// Does nothing unless a spawn animation is running, so repeated calls are harmless.
-		if (this.isSpawnAnimRunning != 0)
+		// Does nothing unless a spawn animation is running and not yet stopped; spawnAnimActive is
+		// cleared below while isSpawnAnimRunning stays set for the hit reaction, so a second call
+		// in that time is harmless.
+		if (this.isSpawnAnimRunning != 0 && this.spawnAnimActive)
 		{
 			this.spawnAnimActive = false;
 			if (this.isSpawnAnimRunning == 2)

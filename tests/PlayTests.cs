@@ -101,6 +101,27 @@ public class PlayTests
 		}
 	}
 
+	// The saturn costume's ring swings while a red thing comes out: one cycle of its two chains at a time, each cycle
+	// started by the one before.
+	[Fact]
+	public void TheSaturnRingSwingsOneCycleAtATime()
+	{
+		Play.NewGame();
+		PData.SetString("chill", "1" + new string('0', 11) + "1" + new string('0', 8));
+		PData.SetInt("cx", (int)GamePlay.costumeTypes.saturn);
+		PData.Save();
+		Start(keepSave: true);
+		for (int i = 0; i < 5; i++) Shoot();
+		Assert.True(WaitFor(() => Reds().Count == 1, 3f));
+		FContainer ring = Get<FContainer>(game.AccessMoon(), "ringHolder");
+		List<AbstractGoTween> tweens = (List<AbstractGoTween>)typeof(Go).GetField("_tweens", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		MethodInfo hasTarget = typeof(AbstractGoTween).GetMethod("HasTarget", BindingFlags.NonPublic | BindingFlags.Instance);
+		int most = 0;
+		Host.Wait(0.5f);
+		WaitFor(() => { most = Math.Max(most, tweens.Count(t => (bool)hasTarget.Invoke(t, new object[] { ring }))); return false; }, 1f);
+		Assert.Equal(2, most);
+	}
+
 	[Fact]
 	public void TheChallengeClockEndsTheGameAndTheNextGameStartsFull()
 	{
