@@ -163,11 +163,13 @@ public class AdManager
     public void HandleAMBannerFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         // A failed load clears the loaded flag, so the next ShowBanner requests again instead of
-        // showing.
+        // showing. A banner hidden here is also marked as not to be shown, so a later load keeps it
+        // hidden.
         amBannerLoaded = false;
         if (amBannerVisible)
         {
             amBanner.Hide();
+            canShow = false;
             amBannerVisible = false;
         }
     }

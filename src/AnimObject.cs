@@ -445,10 +445,10 @@ public class AnimObject : FContainer {
 				
 				//check for elastic return
 				if (opacRetDur != 0.0f) {
-					// Return goes to the opacity stored by StoreInitialShapeAndPos; the return
-					// duration is cleared so the next arrival ends the fade.
+					// Return goes to the opacity stored by StoreInitialShapeAndPos, from the target
+					// just reached; the return duration is cleared so the next arrival ends the fade.
 					opacityTarget = initialOpacity;
-					perSecondOpacityChange = (opacityTarget - mainSprite.alpha) / opacRetDur;
+					perSecondOpacityChange = (opacityTarget - localOpacity) / opacRetDur;
 					opacRetDur = 0.0f;
 				}
 				else {

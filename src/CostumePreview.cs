@@ -637,6 +637,8 @@ public class CostumePreview : FContainer
 				beard.scaleY = 0.7f;
 				beard.y = myRadius * -0.5f;
 				beard.color = new Color(beardDefaultBrightness,beardDefaultBrightness,beardDefaultBrightness);
+				// Copied into baseColor so the brightness setter keeps the grey tint.
+				beard.baseColor = beard.color;
 				
 				
 				//eyepatch
@@ -1424,6 +1426,8 @@ public class CostumePreview : FContainer
 	/// </summary>
 	public void ActivateNewIndicator()
 	{
+		// The random costume has no indicator sprite, so it returns before touching it.
+		if(thisCostume == GamePlay.costumeTypes.randomCostume) return;
 		newIndicator.color = GamePlay.colBlueTextBase;
 		newIndicator.scale = 4.5f;
 		

@@ -1247,13 +1247,13 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       }
     }
 
-    // Eases the counter back after CoinEnd bumps coinSpr, 0.1 per frame, keeping the labels 0.25
-    // larger than the coin.
+    // Eases the counter back after CoinEnd bumps coinSpr, 0.1 per frame down to 1, keeping the
+    // labels 0.25 larger than the coin.
     if (coinSpr.scale > 1)
     {
       coinTotalTop.scale = coinSpr.scale + 0.25f;
       coinTotalBase.scale = coinTotalTop.scale;
-      coinSpr.scale = coinSpr.scale - 0.1f;
+      coinSpr.scale = Mathf.Max(coinSpr.scale - 0.1f, 1f);
     }
   }
 
@@ -1301,6 +1301,14 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
         if (validSelection == false)
         {
           SetButtonLocked(true);
+          // The "NOT ENOUGH COINS!" text that UnlockClicked left goes back to the price.
+          if (resetUnlockButtonText == true)
+          {
+            unlockLabel.text = "UNLOCK NOW";
+            costumeCostLabel.text = costumeCost.ToString();
+            costumeCostLabel.x = unlockButtonCoin.textureRect.width * 0.5f;
+            resetUnlockButtonText = false;
+          }
           Go.to(unlockButton, 0.12f, new GoTweenConfig().floatProp("scale", 0.85f).setIterations(2, GoLoopType.PingPong));
         }
       }
@@ -1535,7 +1543,8 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     minAutoSpeed = 5.0f;
     isTouching = true;
     // Starts lastTouchPos off-screen so a touch outside the carousel and buttons fails the later y
-    // checks.
+    // checks; x is the touch's, so a drag up into the carousel moves it from there.
+    lastTouchPos.x = touch.position.x;
     lastTouchPos.y = -screenHeight;
     totalXMovement = 0;
 

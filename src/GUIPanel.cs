@@ -18,6 +18,9 @@ public class GUIPanel : FContainer
 	
 	// Tween-related
 	private GoTweenConfig clickHilightLayer;
+	// The push still running, and the scale it returns to.
+	private GoTween pushTween;
+	private float pushRestScale;
 	
 	/// <summary>
 	/// Decides which fields exist: flat panels have no bgLayer and their border sprites carry the
@@ -302,8 +305,15 @@ public class GUIPanel : FContainer
 	
 	public void ClickAnimWithSpeed(float animSpeed)
 	{
-		// Panel Push
-		Go.to(this, animSpeed, new GoTweenConfig().fScale(0.95f * scale).setIterations(2, GoLoopType.PingPong));
+		// Panel Push. A click during a push first puts the panel back at its rest scale, so the
+		// new push does not start from the pushed-in scale and leave the panel shrunk.
+		if(pushTween != null)
+		{
+			pushTween.destroy();
+			scale = pushRestScale;
+		}
+		pushRestScale = scale;
+		pushTween = Go.to(this, animSpeed, new GoTweenConfig().fScale(0.95f * scale).setIterations(2, GoLoopType.PingPong).onComplete(c => pushTween = null));
 		
 		// Flat panels get only the push, with no highlight flash.
 		if(flatRect) return;

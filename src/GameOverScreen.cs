@@ -395,8 +395,9 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 	
 	public void Backpressed()
 	{
-		// Back is ignored while animations run or while a press is being handled.
-		if(!touchEnabled)
+		// Back is ignored while animations run or while a press is being handled, but it closes a
+		// share snapshot once it is on screen.
+		if(!touchEnabled && !(showingSnapShot && shareShotSprite != null))
 			return;
 		
 		if(showingSnapShot)
@@ -801,7 +802,8 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 	
 	void ApplyAverageBonus()
 	{	
-		// With no bonus, counting is skipped and no coins are applied on this path.
+		// With no bonus, counting is skipped and the coins are applied next. A zero time bonus
+		// comes here on the second pass, so the listener of the first pass is dropped too.
 		if(avgPtsPerHit != 0)
 		{
 			avgPtsCountUp = 0;
@@ -816,7 +818,8 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		}
 		else
 		{
-			Futile.instance.StartDelayedCallback(FadeInButtons,0.12f);
+			RemoveListenForUpdate();
+			Futile.instance.StartDelayedCallback(ApplyCoins,0.12f);
 		}
 	}
 	
@@ -954,7 +957,7 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 					// The timeLeft == 0 test makes the time bonus run only once. ApplyTimeBonus
 					// reuses this loop, and on its second pass timeLeft is non-zero, so the loop
 					// falls through to coins. If timeRemaining is 0, the bonus is 0 and
-					// ApplyAverageBonus goes straight to FadeInButtons.
+					// ApplyAverageBonus goes straight to the coins.
 					if(sharedGP.gameMode == GamePlay.gameModes.sixtySecChallenge && playerWon && timeLeft == 0)
 					{	// Bonus points! Time remaining x 5
 						timeLeft = sharedGP.AccessTopPanel().timeRemaining;
@@ -1332,8 +1335,9 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 
 	void ResetGameOverMenu()
 	{
-		// ShowHint may still be pending from FadeInButtons.
+		// ShowHint may still be pending from FadeInButtons, and ApplyCoinsPt2 from ApplyCoins.
 		Futile.instance.StopDelayedCall(ShowHint); // This could quite possibly be running still.
+		Futile.instance.StopDelayedCall(ApplyCoinsPt2);
 		waitingForUser = false;
 		quitButton.isVisible = false;
 		costumesButton.StopNoticeMe();

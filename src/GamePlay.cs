@@ -261,7 +261,7 @@ public class GamePlay : MonoBehaviour
 	bool resumingFromInactive;
 	public bool gamePaused;
 	bool autoScrollOn;
-	bool onCostumesScreen;
+	public bool onCostumesScreen { get; private set; }
 	bool moveGoalActive;
 	AdManager _adManager;
 	/// <summary>
@@ -2665,7 +2665,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 			addedPoints = addPoints;
 			
 			extralife = extralife + extralifeInc;
-			nextGoalLabel.text = extralife.ToString();
+			nextGoalLabel.text = "GOAL: " + extralife;
 			
 			if (goalLabelAboveLine != 0)
 			{

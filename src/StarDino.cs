@@ -173,9 +173,7 @@ public class StarDino : FContainer
         bodyRot1 = 8 * headingNum;
         bodyRot2 = 0;
 
-        // This leg offset uses -0.58 of the height while the constructor uses -0.65, so legs sit
-        // differently after a flip.
-        legsFrame1.SetPosition(legsFrame1.textureRect.width * 0.1f * headingNum, legsFrame1.textureRect.height * -0.58f);
+        legsFrame1.SetPosition(legsFrame1.textureRect.width * 0.1f * headingNum, legsFrame1.textureRect.height * -0.65f);
         legsFrame2.SetPosition(legsFrame1.GetPosition());
         legsFrame3.SetPosition(legsFrame1.GetPosition());
     }

@@ -417,8 +417,14 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
         AddChild(pressStart);
     }
 
+    /// <summary>
+    /// Touch comes back only while the title is still in use: not once the game is starting, and
+    /// not under the costume menu, which gives it back when it closes.
+    /// </summary>
     private void RestoreTouch(){
-        EnableSingleTouch();
+        if(titleScreenReady && !sharedGameplay.onCostumesScreen){
+            EnableSingleTouch();
+        }
     }
 
     /// <summary>

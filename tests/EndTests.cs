@@ -230,6 +230,24 @@ public class EndTests
 		Assert.Equal(-1, PData.GetInt("cx"));
 	}
 
+	// Parts of the costume menu: the random preview, which has no "new" badge, is revealed without one; a button
+	// pushed again during its push springs back to its own size.
+	[Fact]
+	public void TheRandomPreviewRevealsAndAButtonPushedTwiceKeepsItsSize()
+	{
+		Play.NewGame();
+		CostumePreview random = new CostumePreview(GamePlay.costumeTypes.randomCostume);
+		Futile.stage.AddChild(random);
+		random.RevealCostume(0f, 1f);
+		GUIPanel button = new GUIPanel(new Vector2(100f, 40f), Color.white);
+		button.scale = 0.7f;
+		button.ClickAnimWithSpeed(0.1f);
+		Host.Wait(0.05f);
+		button.ClickAnimWithSpeed(0.1f);
+		Host.Wait(0.5f);
+		Assert.Equal(0.7f, button.scale);
+	}
+
 	[Fact]
 	public void ShareWritesAPngAndComesBackToGameOver()
 	{
@@ -262,6 +280,25 @@ public class EndTests
 		Assert.True(left > 0 && Play.Shows("TIME BONUS: " + left + "s x 5 ="));
 		Assert.Contains((score + score / game.totalHits + left * 5).ToString(), Play.Texts());
 		Assert.Equal(1, game.AccessMoon().winTally);
+	}
+
+	// The final hit lands as the challenge clock runs out: a time bonus of 0, and the coins are still paid.
+	[Fact]
+	public void AChallengeWonAsTheClockRunsOutStillPaysTheCoins()
+	{
+		GamePlay game = Play.NewGame();
+		Play.Tap("CLASSIC MODE");
+		StartGame(game);
+		EnemyMoon moon = game.AccessMoon();
+		Set(moon, "songLevel", 18);
+		Set(moon, "angerLevel", 22);
+		Until(() => (int)Get(moon, "reachedFinalAngerLevel") == 1, 15f);
+		Shoot(game);
+		Set(game.AccessTopPanel(), "timeLeft", 0f);
+		Until(() => Play.Shows("YOU BEAT THE MOON!"), 60f);
+		Until(() => Play.Shows("TIME BONUS: 0s x 5 =") && Play.Shows("BACK"), 20f);
+		int score = (int)Get(game, "playerScore");
+		Assert.Equal((score + score / game.totalHits) / 10, game.tStars);
 	}
 
 	[Fact]

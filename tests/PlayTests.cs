@@ -122,6 +122,21 @@ public class PlayTests
 		Assert.Equal(2, most);
 	}
 
+	// A background object's elastic fade that reaches its target within one frame still fades back to where it
+	// started, and ends.
+	[Fact]
+	public void AnElasticFadeWithinOneFrameStillReturns()
+	{
+		Play.NewGame();
+		AnimObject cloud = new AnimObject("dust1");
+		cloud.StoreInitialShapeAndPos();
+		Futile.stage.AddChild(cloud);
+		cloud.ChangeOpacityTo(0.2f, 0.005f);
+		Host.Wait(0.5f);
+		Assert.Equal(1f, cloud.AccessMainSprite().alpha);
+		Assert.False(Get<bool>(cloud, "isFading"));
+	}
+
 	[Fact]
 	public void TheChallengeClockEndsTheGameAndTheNextGameStartsFull()
 	{

@@ -148,6 +148,20 @@ public class TitleTests
 		Assert.True(PlayKit.Authenticated);
 	}
 
+	// A tap that opens the costume menu also folds the Play Games buttons, but gives the title no touch under the
+	// menu: a tap while the menu's own touch is off (its coins counting in) starts no game behind it.
+	[Fact]
+	public void FoldingThePlayGamesButtonsLeavesTheTitleUnderTheCostumeMenuAlone()
+	{
+		GamePlay game = Play.NewGame();
+		Play.Tap("GOOGLE PLAY");
+		Play.Tap("COSTUME");
+		Play.Tap("+ 150", 0.5f);
+		Host.Tap(0f, -131f);
+		Host.Wait(3f);
+		Assert.True(game.onTitleScreen && game.onCostumesScreen);
+	}
+
 	// The costume string: the current layout with "cx", the older short layout whose first digit is the costume,
 	// random (-1), an unknown costume, and no save; each is read and written back in the current layout.
 	[Theory]
