@@ -373,11 +373,10 @@ public class GUIPanel : FContainer
 	
 	public Rect GetBoundingBox()
 	{
-		// Despite the names, these hold the full scaled width and height; the rect is centred on x
-		// and y by halving them below.
-		float halfWidth = guiPanelSize.x * scaleX;		// Account for any scaling since instatiation
-		float halfHeight = guiPanelSize.y * scaleY;
+		// The full scaled width and height; the rect is centred on x and y by halving them below.
+		float scaledWidth = guiPanelSize.x * scaleX;		// Account for any scaling since instatiation
+		float scaledHeight = guiPanelSize.y * scaleY;
 		
-		return new Rect(x - halfWidth * 0.5f, y - halfHeight * 0.5f, halfWidth, halfHeight);
+		return new Rect(x - scaledWidth * 0.5f, y - scaledHeight * 0.5f, scaledWidth, scaledHeight);
 	}
 }
