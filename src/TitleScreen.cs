@@ -148,8 +148,8 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
     {
         float sH = Futile.screen.height;
         float hHeight = sH * 0.5f;
-        float hWidth = Futile.screen.width;
-        float xPos = hWidth;
+        float sW = Futile.screen.width;
+        float xPos = sW;
 
         //Title
         FLabel optionsLabel = new FLabel("HeaderFontBase","OPTIONS");
@@ -241,14 +241,14 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
 
         infoBGBar.width = credit1.textRect.width * 1.1f;
         // Keeps a 4-pixel margin on each side when the credit text is wider than the screen.
-        if(infoBGBar.width > hWidth - 8f){
-            infoBGBar.width = hWidth - 8f;
+        if(infoBGBar.width > sW - 8f){
+            infoBGBar.width = sW - 8f;
         }
         infoBGBar.height = (credit1.y + credit1.textRect.height * 0.35f) - (credit4PosY - credit4.textRect.height * 0.75f);
 
         AddChild(credit2);
         AddChild(credit1);
-        infoBGBar.x = hWidth;
+        infoBGBar.x = sW;
 
 
         FLabel copyright = new FLabel("SmallFontTop","© 2014, 2015 Alex Rivera");
@@ -297,8 +297,7 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
     {
         float sW = Futile.screen.width;
         float mid = sW * 0.5f;
-        float yPos = Futile.screen.height * 0.5f;
-        float midPoint = yPos;
+        float midPoint = Futile.screen.height * 0.5f;
 
         //check if there are new costumes.
         bool newCostumes = sharedGameplay.CheckNewCostumeUnlocks(0,false);
@@ -382,10 +381,10 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
 
         Go.addTween(touchToStartFadeSeq);
 
-        Rect t1 = modeSelectText.textRect;
+        Rect modeTextRect = modeSelectText.textRect;
         // Full-width band around the mode text. A touch on its right half (x > 0) selects the next
         // mode, and a touch on its left half the previous one.
-        modeSelectArea = new Rect(10f - mid, modeSelectText.y - t1.height * 1.65f, sW - 20f, t1.height * 2.55f);
+        modeSelectArea = new Rect(10f - mid, modeSelectText.y - modeTextRect.height * 1.65f, sW - 20f, modeTextRect.height * 2.55f);
 
         switch(sharedGameplay.gameMode){
             case GamePlay.gameModes.classicMode:
@@ -545,7 +544,7 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
         float touchSpeed = 0.1f;
         Vector2 touchPos = touch.position;
 
-        bool animateArrows = true;
+        bool foldExtraGPButtons = true;
 
         if(titleActive){
             if(gPlayButton.BoundingBox.Contains(touchPos) && waitingOnGPSignIn == 0){
@@ -555,13 +554,13 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
                 // When not signed in, the extra buttons are revealed only after sign-in succeeds;
                 // waitingToShowExtraGPButtons carries that intent.
                 if(!PlayKit.Authenticated){
-                    animateArrows = false;
+                    foldExtraGPButtons = false;
                     waitingOnGPSignIn = 1;
                     Futile.instance.StartDelayedCallback(GPSignInClicked,0.3f);
                     waitingToShowExtraGPButtons = true;
                 } else{
                     if(scoreButton.alpha < 0.2f){
-                        animateArrows = false;
+                        foldExtraGPButtons = false;
                         ShowLBAndAchButtons();
                     }
 
@@ -619,7 +618,7 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
                 }
             }
             // Any other title-page touch also folds the extra Google Play buttons away.
-            if(animateArrows && scoreButton.alpha > 0.2f){
+            if(foldExtraGPButtons && scoreButton.alpha > 0.2f){
                 HideLBAndAchButtons();
             }
         }else if(optionsActive){
