@@ -667,22 +667,22 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 	
 		float popTime = 0.1f;
 		
-		GoTweenChain t = new GoTweenChain();
-		t.autoRemoveOnComplete = true;
-		var twb = new GoTween(scoreNumberBase,popTime,numOrigScale);
-		var twb1 = new GoTween(scoreNumberBase,popTime,numOrigScale120pc);
-		var twb2 = new GoTween(scoreNumberBase,popTime,numOrigScale);
-		t.append(twb).append(twb1).append(twb2);
+		GoTweenChain baseChain = new GoTweenChain();
+		baseChain.autoRemoveOnComplete = true;
+		var baseShrink = new GoTween(scoreNumberBase,popTime,numOrigScale);
+		var baseBounce = new GoTween(scoreNumberBase,popTime,numOrigScale120pc);
+		var baseSettle = new GoTween(scoreNumberBase,popTime,numOrigScale);
+		baseChain.append(baseShrink).append(baseBounce).append(baseSettle);
 		
-		GoTweenChain s = new GoTweenChain();
-		s.autoRemoveOnComplete = true;
-		var tw = new GoTween(scoreNumberTop,popTime*1.2f,numOrigScale85pc.onComplete((c)=>{TriggerSpecialEffects();}));
-		var tw1 = new GoTween(scoreNumberTop,popTime*0.9f,numOrigScale140pc);
-		var tw2 = new GoTween(scoreNumberTop,popTime,numOrigScale);
-		s.append(tw).append(tw1).append(tw2);
+		GoTweenChain topChain = new GoTweenChain();
+		topChain.autoRemoveOnComplete = true;
+		var topShrink = new GoTween(scoreNumberTop,popTime*1.2f,numOrigScale85pc.onComplete((c)=>{TriggerSpecialEffects();}));
+		var topBounce = new GoTween(scoreNumberTop,popTime*0.9f,numOrigScale140pc);
+		var topSettle = new GoTween(scoreNumberTop,popTime,numOrigScale);
+		topChain.append(topShrink).append(topBounce).append(topSettle);
 		
-		t.play();
-		s.play();
+		baseChain.play();
+		topChain.play();
 		
 	}
 	
@@ -864,13 +864,13 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 
 		Go.to(newCoinsNumBase,0.25f,newCoinsBaseTween);
 
-		GoTweenChain c = new GoTweenChain();
-		c.autoRemoveOnComplete = true;
-		GoTween twa = new GoTween(newCoinsNumTop,0.25f,newCoinsTConfig1);
-		GoTween twa1 = new GoTween(newCoinsNumTop,0.35f,newCoinsTConfig2);
-		GoTween twa2 = new GoTween(newCoinsNumTop,0.3f,newCoinsTConfig3);
-		c.append(twa).append(twa1).append(twa2);
-		c.play();
+		GoTweenChain coinChain = new GoTweenChain();
+		coinChain.autoRemoveOnComplete = true;
+		GoTween coinGrow = new GoTween(newCoinsNumTop,0.25f,newCoinsTConfig1);
+		GoTween coinFly = new GoTween(newCoinsNumTop,0.35f,newCoinsTConfig2);
+		GoTween coinFade = new GoTween(newCoinsNumTop,0.3f,newCoinsTConfig3);
+		coinChain.append(coinGrow).append(coinFly).append(coinFade);
+		coinChain.play();
 		FSoundManager.PlaySound("sfx/g3",0.75f,1.5f);
 		
 		Futile.instance.StartDelayedCallback(FadeInButtons,0.2f);
@@ -994,13 +994,13 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		// first part switches the text in AnnounceHiScorePt2.
 		Go.to(scoreTextTop,0.05f,new GoTweenConfig().fScaleX(1.5f).fScaleY(0.30f).setIterations(2,GoLoopType.PingPong));
 		
-		GoTweenChain c = new GoTweenChain();
-		c.autoRemoveOnComplete = true;
-		GoTween bNum1 = new GoTween(scoreTextBase,0.05f,newHiScoreTextScalePt1);
-		GoTween bNum2 = new GoTween(scoreTextBase,0.1f,newHiScoreTextScalePt2);
-		c.append(bNum1).append(bNum2);
+		GoTweenChain headerChain = new GoTweenChain();
+		headerChain.autoRemoveOnComplete = true;
+		GoTween headerSquash = new GoTween(scoreTextBase,0.05f,newHiScoreTextScalePt1);
+		GoTween headerRestore = new GoTween(scoreTextBase,0.1f,newHiScoreTextScalePt2);
+		headerChain.append(headerSquash).append(headerRestore);
 		
-		c.play();
+		headerChain.play();
 		
 		scoreNumberTop.scale = 1.65f;
 		scoreNumberBase.scale = 1.5f;
