@@ -504,12 +504,12 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 
 		float buttonY = avgTextTop.y - buttonRaise;
 
-		float backButtonSize = 0.7f;
+		float sideButtonScale = 0.7f;
 
-		shareButton = new MyButton("symbolShare",GamePlay.colButtonBlue,backButtonSize);
+		shareButton = new MyButton("symbolShare",GamePlay.colButtonBlue,sideButtonScale);
 		AddChild(shareButton);
 
-		costumesButton = new MyButton("symbolCostume",GamePlay.colButtonBlue,backButtonSize);
+		costumesButton = new MyButton("symbolCostume",GamePlay.colButtonBlue,sideButtonScale);
 		AddChild(costumesButton);
 
 		float xOffset = buttonWidth*1.2f;
@@ -1386,38 +1386,38 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 	
 	public bool HandleSingleTouchBegan(FTouch touch)
 	{
-		float touchScale = 0.1f;
+		float touchSpeed = 0.1f;
 		
-		Vector2 vtPos = touch.position;
+		Vector2 touchPos = touch.position;
 		// Buttons are tested in this order. Each accepted press disables touch until the next
 		// screen step re-enables it.
-		if(quitButton.BoundingBox.Contains(vtPos))
+		if(quitButton.BoundingBox.Contains(touchPos))
 		{
 			DisableSingleTouch();
 			touchEnabled = false;
-			quitButton.ButtonClickWithSpeed(touchScale);
+			quitButton.ButtonClickWithSpeed(touchSpeed);
 			Futile.instance.StartDelayedCallback(QuitPressed,0.2f);
 		}
 		
-		else if(costumesButton.BoundingBox.Contains(vtPos))
+		else if(costumesButton.BoundingBox.Contains(touchPos))
 		{
 			DisableSingleTouch();
-			costumesButton.ButtonClickWithSpeed(touchScale);
+			costumesButton.ButtonClickWithSpeed(touchSpeed);
 			costumesButton.RemoveNewIndicator();
 			costumesButton.StopNoticeMe();
 			costumesButton.y = quitButton.y;
 			sharedGP.ShowCostumeMenu();
 		}
 		
-		else if(shareButton.BoundingBox.Contains(vtPos))
+		else if(shareButton.BoundingBox.Contains(touchPos))
 		{
 			DisableSingleTouch();
 			touchEnabled = false;
-			shareButton.ButtonClickWithSpeed(touchScale);
+			shareButton.ButtonClickWithSpeed(touchSpeed);
 			Futile.instance.StartDelayedCallback(CreateShareShot,0.2f);
 		}
 		
-		else if(showingRateMe && rateButtonRect.Contains(vtPos))
+		else if(showingRateMe && rateButtonRect.Contains(touchPos))
 		{
 			if(!sharedGP.ratingPressed)
 			{
