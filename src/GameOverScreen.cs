@@ -1028,7 +1028,7 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 	
 	void ApplyTimeBonus()
 	{
-		avgPtsPerHit = (int)(timeLeft * 5);
+		avgPtsPerHit = timeLeft * 5;
 		avgPtsCountDown = avgPtsPerHit;
 		avgPtsCountUp = 0;
 
