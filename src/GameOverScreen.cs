@@ -1753,16 +1753,16 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareBody);
 		
 		AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-		AndroidJavaObject uriObject = new AndroidJavaObject("java.io.File", filePath);
+		AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", filePath);
 		
-		AndroidJavaObject uriObject2 = uriClass.CallStatic<AndroidJavaObject>("fromFile",uriObject);
+		AndroidJavaObject fileUri = uriClass.CallStatic<AndroidJavaObject>("fromFile",fileObject);
 		// The stream extra is added only when the written file is seen to exist. The text and
 		// subject are sent either way.
-		bool fileExists = uriObject.Call<bool>("exists");
+		bool fileExists = fileObject.Call<bool>("exists");
 		
 		if (fileExists)
 		{
-			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"),uriObject2);
+			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"),fileUri);
 		}
 		
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
