@@ -242,15 +242,15 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		AddChildAtIndex(gameModeBase,30);
 		AddChildAtIndex(gameModeTop,31);
 		
-		float mod = sharedGP.hdScale;
+		float hdScale = sharedGP.hdScale;
 		
 		mainAdditivePS = sharedGP.AccessAdditiveParticleBatch();
 		
 		impactLines = new ExpLinesA("expLine3-3");
-		impactLines.startScale = 0.75f*mod;
-		impactLines.startScaleVar = 0.16f*mod;
-		impactLines.endScale = 2.0f*mod;
-		impactLines.endScaleVar = 0.08f*mod;
+		impactLines.startScale = 0.75f*hdScale;
+		impactLines.startScaleVar = 0.16f*hdScale;
+		impactLines.endScale = 2.0f*hdScale;
+		impactLines.endScaleVar = 0.08f*hdScale;
 		impactLines.emitAngleVar = 16;
 		impactLines.startScaleY = impactLines.startScale*2.0f;
 		impactLines.startScaleYVar = impactLines.startScaleVar;
@@ -263,10 +263,10 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		
 		impactPuff = new BigBangSmoke();
 		impactPuff.SetStartColor(0.8f,0.8f,1.0f,0.1f);
-		impactPuff.startScale = 3.0f*mod;
-		impactPuff.startScaleVar = 0.15f*mod;
-		impactPuff.endScale = 0.57f*mod;
-		impactPuff.endScaleVar = 0.08f*mod;
+		impactPuff.startScale = 3.0f*hdScale;
+		impactPuff.startScaleVar = 0.15f*hdScale;
+		impactPuff.endScale = 0.57f*hdScale;
+		impactPuff.endScaleVar = 0.08f*hdScale;
 		impactPuff.lifetime = 2.5f;
 		impactPuff.lifeVar = 0.75f;
 		impactPuff.accelY = -50f;
@@ -427,7 +427,7 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		int flareCount;
 		int expCount;
 		
-		float mod = sharedGP.hdScale;
+		float hdScale = sharedGP.hdScale;
 		
 		// Particle counts scale with the score up to 700. Example: 350 gives 12 lines and 15
 		// puffs. At 50, lines compute to 1 and are raised to the floor of 4, with 10 puffs.
@@ -447,18 +447,18 @@ public class GameOverScreen : FContainer, FSingleTouchableInterface, FCapturedTo
 		// BURST!
 		float modExp = pValue*0.00125f;
 		
-		impactPuff.startScale = (1.5f + modExp)*mod;
+		impactPuff.startScale = (1.5f + modExp)*hdScale;
 		impactPuff.startScaleVar = impactPuff.startScale*0.15f;
-		impactPuff.endScale = (0.75f + modExp)*mod;
+		impactPuff.endScale = (0.75f + modExp)*hdScale;
 		impactPuff.endScaleVar = impactPuff.endScale*0.15f;
 		impactPuff.speed = 600 + pValue*0.25f;
 		impactPuff.speedVar = impactPuff.speed*0.08f;
 		
 		modExp *= 0.25f;
 		
-		impactLines.startScale = (0.75f + modExp)*mod;
+		impactLines.startScale = (0.75f + modExp)*hdScale;
 		impactLines.startScaleVar = impactLines.startScale*0.16f;
-		impactLines.endScale = (2f + modExp)*mod;
+		impactLines.endScale = (2f + modExp)*hdScale;
 		impactLines.endScaleVar = impactLines.endScale*0.10f;
 		impactLines.startScaleY = impactLines.startScale*2f;
 		impactLines.startScaleYVar = impactLines.startScaleVar;
