@@ -843,7 +843,7 @@ public class CostumePreview : FContainer
 					petal.scaleY = 1.0f + (RXRandom.Float(0.1f) - 0.05f);
 					// Converts degrees to radians. The negated sine follows Futile's clockwise
 					// rotation, so each petal points outward along its own angle.
-					rotR = 0.017453292f * petal.rotation;
+					rotR = Mathf.Deg2Rad * petal.rotation;
 					petal.x = (petalDist * Mathf.Cos(rotR));
 					petal.y = (-petalDist * Mathf.Sin(rotR));
 					
