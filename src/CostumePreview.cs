@@ -252,9 +252,9 @@ public class CostumePreview : FContainer
 		rightEye = new FSprite(eyeEl);
 		rightEye.flipX = true;
 		
-		// Per-costume multiplier for the mouth scale. It is applied as 0.85 * oScale after the
+		// Per-costume multiplier for the mouth scale. It is applied as 0.85 * mouthScaleFactor after the
 		// switch, so monster's 1.4 gives a mouth scale of 1.19.
-		float oScale = 1f;
+		float mouthScaleFactor = 1f;
 		
 		//positions for all sprites with a central, common x
 		mouth.y = myRadius * -0.533f;
@@ -551,9 +551,9 @@ public class CostumePreview : FContainer
 				leftBrow.rotation = -2.0f;
 				rightBrow.rotation = 2f;
 			
-				// Shrinks the whole face to 75%, while oScale 1.4 enlarges the mouth inside it.
+				// Shrinks the whole face to 75%, while mouthScaleFactor 1.4 enlarges the mouth inside it.
 				faceHolder.scale = 0.75f;
-				oScale = 1.4f;
+				mouthScaleFactor = 1.4f;
 			break;
 			
 			
@@ -782,7 +782,7 @@ public class CostumePreview : FContainer
 
 				faceHolder.y = 10f;
 				faceHolder.scale = 0.75f;
-				oScale = 1.1f;
+				mouthScaleFactor = 1.1f;
 			break;
 			
 			case GamePlay.costumeTypes.alien:
@@ -829,11 +829,11 @@ public class CostumePreview : FContainer
 				// With 22 petals each step is about 16.36°, so the petals close a full circle
 				// around a radius of 30.75.
 				float rotAdvance = 360.0f/petalCount;
-				FAtlasElement atl = fam.GetElementWithName("petal"); 
+				FAtlasElement petalElement = fam.GetElementWithName("petal"); 
 				
 				for(int a = 0;a<petalCount;a++)
 				{
-					petal = new FSprite(atl);
+					petal = new FSprite(petalElement);
 					petal.shader = FShader.Basic;
 					// Random depth from -1 to -4 behind the head. Deeper petals (below -2) get
 					// narrower scaleX, which gives a sense of depth.
@@ -1022,7 +1022,7 @@ public class CostumePreview : FContainer
 				rightEar.rotation = 60f;
 				
 				faceHolder.scale = 0.84f;
-				oScale = 1.0f;
+				mouthScaleFactor = 1.0f;
 				nose.anchorY = 0.4f;
 			break;
 			
@@ -1042,7 +1042,7 @@ public class CostumePreview : FContainer
 				rightEar.rotation = 18f;
 				
 				faceHolder.scale = 0.7f;
-				oScale = 1.0f;
+				mouthScaleFactor = 1.0f;
 				// The face sits above the bee head sprite (sortZ 2) and wings (1), and alongside
 				// the front legs (3).
 				faceHolder.sortZ = 3.0f;
@@ -1182,7 +1182,7 @@ public class CostumePreview : FContainer
 				whistleImg.anchorY = 0.51f;
 				
 				// Party costume swaps in the "ooh" mouth. Its scale of 0.65 is kept because the
-				// later 0.85 * oScale rescale skips partyMoon.
+				// later 0.85 * mouthScaleFactor rescale skips partyMoon.
 				mouth.SetElementByName("oohMouthb");
 				
 				moonHat = new FSprite("partyHat");
@@ -1252,7 +1252,7 @@ public class CostumePreview : FContainer
 				rightEar.scale = 0.95f;
 				
 				faceHolder.scale = 0.8f;
-				oScale = 1.3f;
+				mouthScaleFactor = 1.3f;
 				faceHolder.y = 9.0f;
 				
 				
@@ -1333,7 +1333,7 @@ public class CostumePreview : FContainer
 		
 		// Applied after the switch, so any mouth scale set there is overwritten, except for
 		// partyMoon.
-		if(thisCostume != GamePlay.costumeTypes.partyMoon) mouth.scale = 0.85f * oScale;
+		if(thisCostume != GamePlay.costumeTypes.partyMoon) mouth.scale = 0.85f * mouthScaleFactor;
 		
 		
 		if(leftSpawnCrater != null)
