@@ -87,14 +87,14 @@ public class WinGame : FContainer
 		doneTop = new FLabel("HeaderFontTop", "DONE");
 		doneBase = new FLabel("HeaderFontBase", "DONE");
 		
-		float wellWidth = wellTop.textRect.width * fontSpread;
-		float doneWidth = doneTop.textRect.width * fontSpread;
+		float leftWidth = wellTop.textRect.width * fontSpread;
+		float rightWidth = doneTop.textRect.width * fontSpread;
 		// Shifts the pair so its combined spread width is centred on zero. Example: widths 200 and
 		// 100 give horOffset 200 - 150 = 50, so WELL ends at -50 and DONE at 100.
-		float horOffset = (wellWidth - (wellWidth + doneWidth) * 0.5f);
+		float horOffset = (leftWidth - (leftWidth + rightWidth) * 0.5f);
 		
 		
-		wellEndPos = new Vector2(wellWidth * -0.5f + horOffset, yOffset * 0.5f);
+		wellEndPos = new Vector2(leftWidth * -0.5f + horOffset, yOffset * 0.5f);
 		// Captions start 80 units outside their end position and above it at scale 4, then tween
 		// inward and down to fontScale.
 		wellTop.x = wellEndPos.x - 80f;
@@ -110,7 +110,7 @@ public class WinGame : FContainer
 		wellTop.scale = 4f;
 		wellBase.scale = 4f;
 		
-		doneEndPos = new Vector2(doneWidth * 0.5f + horOffset, wellEndPos.y);
+		doneEndPos = new Vector2(rightWidth * 0.5f + horOffset, wellEndPos.y);
 		doneTop.x = doneEndPos.x + 80f;
 		doneTop.y = wellTop.y;
 		doneBase.x = doneTop.x;
@@ -130,7 +130,7 @@ public class WinGame : FContainer
 		wellTop.isVisible = false;
 		wellBase.isVisible = false;
 		
-		// Reused variables: from here wellWidth and doneWidth hold the YOU and WIN! widths with a
+		// Reused variables: from here leftWidth and rightWidth hold the YOU and WIN! widths with a
 		// slightly wider spread.
 		fontSpread = 1.5f;
 		
@@ -139,11 +139,11 @@ public class WinGame : FContainer
 		winTop = new FLabel("HeaderFontTop", "WIN!");
 		winBase = new FLabel("HeaderFontBase", "WIN!");
 		
-		wellWidth = youTop.textRect.width * fontSpread;
-		doneWidth = winTop.textRect.width * fontSpread;
-		horOffset = (wellWidth - (wellWidth + doneWidth) * 0.5f);
+		leftWidth = youTop.textRect.width * fontSpread;
+		rightWidth = winTop.textRect.width * fontSpread;
+		horOffset = (leftWidth - (leftWidth + rightWidth) * 0.5f);
 		
-		youEndPos = new Vector2(wellWidth * -0.5f + horOffset, yOffset * 0.2f);
+		youEndPos = new Vector2(leftWidth * -0.5f + horOffset, yOffset * 0.2f);
 		youTop.x = youEndPos.x - 80f;
 		youTop.y = youEndPos.y + 20f;
 		youBase.x = youTop.x;
@@ -153,7 +153,7 @@ public class WinGame : FContainer
 		youTop.scale = 4f;
 		youBase.scale = 4f;
 		
-		winEndPos = new Vector2(doneWidth * 0.5f + horOffset, youEndPos.y);
+		winEndPos = new Vector2(rightWidth * 0.5f + horOffset, youEndPos.y);
 		winTop.x = winEndPos.x + 80f;
 		winTop.y = youTop.y;
 		winBase.x = winTop.x;
