@@ -1389,31 +1389,31 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     }
     else
     {
-      float cCheck;
+      float leftEndX;
 
       if (randomAvailable)
       {
-        cCheck = costRand.x;
+        leftEndX = costRand.x;
       }
       else
       {
-        cCheck = cost0.x;
+        leftEndX = cost0.x;
       }
 
-      if (cCheck + xDist > slideUpperLimit)
+      if (leftEndX + xDist > slideUpperLimit)
       {
-        xDist = slideUpperLimit - cCheck;
+        xDist = slideUpperLimit - leftEndX;
         xVel = -0.25f;
       }
     }
     float cX, absX;
     CostumePreview cPreview;
-    float buttonSwap = 0;
+    float snapOffset = 0;
 
     for (int h = 0; h < numCost; h++)
     {
       cPreview = cList[h];
-      var checkTagForID = h - 1;
+      var previewCostumeID = h - 1;
       cX = cPreview.x;
 
       // When gliding slowly and not touching, a preview crossing x = 0 is recorded, so the
@@ -1422,11 +1422,11 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       {
         if (cX >= 0 && cX + xDist <= 0)
         {
-          buttonSwap = cX + xDist;
+          snapOffset = cX + xDist;
         }
         else if (cX <= 0 && cX + xDist >= 0)
         {
-          buttonSwap = cX + xDist;
+          snapOffset = cX + xDist;
         }
       }
       cX += xDist;
@@ -1454,11 +1454,11 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       }
       else
       {
-        if (cPreview.scale >= 0.85f && checkTagForID != currentInfoCostumeID)
+        if (cPreview.scale >= 0.85f && previewCostumeID != currentInfoCostumeID)
         {
           cPreview.sortZ = 5.0f;
           shouldSortByZ = true;
-          DisplayInfoForCostume((GamePlay.costumeTypes)checkTagForID);
+          DisplayInfoForCostume((GamePlay.costumeTypes)previewCostumeID);
         }
       }
 
@@ -1493,13 +1493,13 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       }
     }
 
-    // The recursive slide moves by -buttonSwap, so the crossing preview lands on 0. That inner
+    // The recursive slide moves by -snapOffset, so the crossing preview lands on 0. That inner
     // call records no new crossing because every preview is already settled, and deceleration
     // stops.
-    if (Mathf.Abs(buttonSwap) > 0.001f)
+    if (Mathf.Abs(snapOffset) > 0.001f)
     {
       decelerateActive = false;
-      SlideCostumesByXDist(-buttonSwap);
+      SlideCostumesByXDist(-snapOffset);
     }
 
     if (newArrowRight.isVisible && cList[rightmostNewCostume + 1].x < (screenWidth * 0.5f))
@@ -1585,11 +1585,11 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     if (touch.position.y > selectorBottomY)
     {
       xVel = touch.position.x - lastTouchPos.x;
-      float tXNOnAbs = Mathf.Abs(xVel);
-      totalXMovement += tXNOnAbs;
+      float moveDist = Mathf.Abs(xVel);
+      totalXMovement += moveDist;
       lastTouchPos = touch.position;
 
-      if (tXNOnAbs > 0.01f)
+      if (moveDist > 0.01f)
       {
         SlideCostumesByXDist(xVel);
       }
@@ -1670,8 +1670,8 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       }
       else
       {
-        float xVelOther, xVelAbs;
-        float checkClosestFix = 99999f;
+        float previewX, previewDist;
+        float closestDist = 99999f;
 
         CostumePreview cPreview;
         int cLen = cList.Length;
@@ -1679,12 +1679,12 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
         for (int h = 0; h < cLen; h++)
         {
           cPreview = cList[h];
-          xVelOther = cPreview.x;
-          xVelAbs = Mathf.Abs(xVelOther);
-          if (xVelAbs < checkClosestFix)
+          previewX = cPreview.x;
+          previewDist = Mathf.Abs(previewX);
+          if (previewDist < closestDist)
           {
-            checkClosestFix = xVelAbs;
-            if (xVelOther < 0)
+            closestDist = previewDist;
+            if (previewX < 0)
             {
               xVel = 10;
             }
