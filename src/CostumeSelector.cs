@@ -704,11 +704,11 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     Go.to(costumesTitle, 0.15f, new GoTweenConfig().floatProp("alpha", GamePlay.textTopOpac));
     Go.to(costumesTitleBase, 0.15f, fadeIn);
 
-    GoTweenConfig moneyTreesL = new GoTweenConfig().floatProp("x", 150, true);
+    GoTweenConfig coinSlideIn = new GoTweenConfig().floatProp("x", 150, true);
 
-    Go.to(coinSpr, 0.15f, moneyTreesL);
-    Go.to(coinTotalTop, 0.15f, moneyTreesL);
-    Go.to(coinTotalBase, 0.15f, moneyTreesL);
+    Go.to(coinSpr, 0.15f, coinSlideIn);
+    Go.to(coinTotalTop, 0.15f, coinSlideIn);
+    Go.to(coinTotalBase, 0.15f, coinSlideIn);
 
     // Keeps the configured scale as the tween target before collapsing it to 0. The video button
     // reuses the same target.
@@ -716,15 +716,15 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     unlockButton.scaleY = 0;
     unlockButton.isVisible = true;
 
-    GoTweenConfig mTreesR = new GoTweenConfig().floatProp("scaleY", targetSc);
-    Go.to(unlockButton, 0.1f, mTreesR);
+    GoTweenConfig buttonOpen = new GoTweenConfig().floatProp("scaleY", targetSc);
+    Go.to(unlockButton, 0.1f, buttonOpen);
 
     if (vidButtonOn == true)
     {
       watchVidButton.scaleY = 0;
       watchVidButton.isVisible = true;
 
-      Go.to(watchVidButton, 0.1f, mTreesR);
+      Go.to(watchVidButton, 0.1f, buttonOpen);
     }
 
     PopIn();
@@ -736,8 +736,8 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
   /// </summary>
   private void PopIn()
   {
-    float cWait = 0.1f;
-    float aWait = 0.0f;
+    float popTime = 0.1f;
+    float popDelay = 0.0f;
 
     int aLen = cList.Length;
     int startInt;
@@ -752,16 +752,16 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       startInt = 1;
     }
 
-	for (int y = startInt; y < aLen; y++)
+	for (int i = startInt; i < aLen; i++)
 	{
-		CostumePreview cTarget = cList [y];
+		CostumePreview cTarget = cList [i];
 
 		float targetSc = cTarget.scale;
 		cTarget.scale = 0;
 		cTarget.isVisible = true;
-		Go.to (cTarget, cWait, new GoTweenConfig ().setDelay (aWait).floatProp ("scale", targetSc).onComplete (c => { cTarget.isVisible = true; }));
+		Go.to (cTarget, popTime, new GoTweenConfig ().setDelay (popDelay).floatProp ("scale", targetSc).onComplete (c => { cTarget.isVisible = true; }));
 
-		aWait += 0.01f;
+		popDelay += 0.01f;
 	}
 
     Go.to(costumeName, 0.15f, fadeIn);
@@ -1172,9 +1172,9 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
   {
     int cLen = cList.Length;
 
-    for (int y = 1; y < cLen; y++)
+    for (int i = 1; i < cLen; i++)
     {
-      CostumePreview cTarget = cList[y];
+      CostumePreview cTarget = cList[i];
       cTarget.DeactivateNewIndicator();
     }
 
