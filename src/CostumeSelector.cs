@@ -211,10 +211,10 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     // Local snapshot of the coin total, used for the labels and the video-button check. Yippee
     // later sets the field of the same name.
     int origCTotal = sharedGamePlay.tStars;
-    string orig2 = origCTotal.ToString();
+    string coinText = origCTotal.ToString();
 
-    coinTotalTop = new FLabel("SmallFontTop", orig2);
-    coinTotalBase = new FLabel("SmallFontBase", orig2);
+    coinTotalTop = new FLabel("SmallFontTop", coinText);
+    coinTotalBase = new FLabel("SmallFontBase", coinText);
 
     coinTotalTop.scale = 1.25f;
     coinTotalBase.scale = 1.25f;
@@ -445,7 +445,7 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     AddChild(costumesTitle);
     AddChild(coinTotalTop);
 
-    float cHeight = coinSpr.textureRect.width;
+    float coinSize = coinSpr.textureRect.width;
 
     unlockButtonUnlock = new Color(0.8f, 0.57f, 0.875f);
     unlockButtonGrey = new Color(0.5f, 0.5f, 0.6f);
@@ -459,14 +459,14 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     costumeCostLabel.scale = 0.75f;
     unlockButtonCoin.scale = 1;
 
-    float buttonWidth = costumeCostLabel.textRect.width * costumeCostLabel.scale  + (cHeight * unlockButtonCoin.scale);
+    float buttonWidth = costumeCostLabel.textRect.width * costumeCostLabel.scale  + (coinSize * unlockButtonCoin.scale);
 
     unlockLabel.anchorY = -0.1f;
     costumeCostLabel.anchorY = 0.8f;
 
     costumeCostLabel.x = buttonWidth * 0.5f * ( (costumeCostLabel.textRect.width * costumeCostLabel.scale) / buttonWidth) - 12;
-    unlockButtonCoin.x = buttonWidth * -0.5f * ( (cHeight * unlockButtonCoin.scale) / buttonWidth ) - 16;
-    unlockButtonCoin.y = cHeight * -0.45f;
+    unlockButtonCoin.x = buttonWidth * -0.5f * ( (coinSize * unlockButtonCoin.scale) / buttonWidth ) - 16;
+    unlockButtonCoin.y = coinSize * -0.45f;
     unlockLabel.shader = FShader.Additive;
     costumeCostLabel.shader = FShader.Additive;
     unlockLabel.alpha = 0.6f;
@@ -527,13 +527,13 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
       getCoinsSprite = new FSprite(unlockButtonCoin.element);
       getCoinsSprite.scale = 1.5f;
 
-      getCoinsLabel.x = cHeight * -0.22f;
+      getCoinsLabel.x = coinSize * -0.22f;
 
       getCoinsLabel.alpha = 0.6f;
       getCoinsLabel.anchorY = 0.4f;
       getCoinsLabel.shader = FShader.Additive;
 
-      getCoinsSprite.x = -cHeight * 2.25f;
+      getCoinsSprite.x = -coinSize * 2.25f;
 
       watchVidButton.AddChild(getCoinsLabel);
       watchVidButton.AddChild(getCoinsSprite);
