@@ -696,10 +696,10 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
   {
     Go.to(curtain, 0.1f, new GoTweenConfig().floatProp("alpha", 0.9f));
     Go.to(backdrop, 0.15f, new GoTweenConfig().floatProp("scaleY", 1.0f));
-    Futile.instance.StartDelayedCallback(RevelMenuPt2, 0.15f);
+    Futile.instance.StartDelayedCallback(RevealMenuPt2, 0.15f);
   }
 
-  private void RevelMenuPt2()
+  private void RevealMenuPt2()
   {
     Go.to(costumesTitle, 0.15f, new GoTweenConfig().floatProp("alpha", GamePlay.textTopOpac));
     Go.to(costumesTitleBase, 0.15f, fadeIn);
