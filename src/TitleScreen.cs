@@ -310,19 +310,19 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
         bSpacing = exitOptionsButton.AccessContainerSprite().width * 0.35f;
         // Bottom row y. With midPoint at half the screen height, this places the row bSpacing
         // above the bottom edge.
-        float ePos = bSpacing - midPoint;
-        exitOptionsButton.SetPosition(mid + bSpacing,ePos);
+        float rowY = bSpacing - midPoint;
+        exitOptionsButton.SetPosition(mid + bSpacing,rowY);
         AddChild(exitOptionsButton);
         Color bColour = GamePlay.colButtonBlue;
         optionsButton = new MyButton("symbolOptions",bColour,bScale);
-        optionsButton.SetPosition(mid - bSpacing,ePos);
+        optionsButton.SetPosition(mid - bSpacing,rowY);
         AddChild(optionsButton);
         helpButton = new MyButton("symbolHelp",GamePlay.colButtonPurple,bScale);
-        helpButton.SetPosition(0f, ePos);
+        helpButton.SetPosition(0f, rowY);
         AddChild(helpButton);
 
         costumeButton = new MyButton("symbolCostume",bColour,bScale);
-        costumeButton.SetPosition((bSpacing * 2), ePos);
+        costumeButton.SetPosition((bSpacing * 2), rowY);
         AddChild(costumeButton);
 
         if(newCostumes){
@@ -331,7 +331,7 @@ public class TitleScreen : FContainer, FSingleTouchableInterface, FCapturedTouch
 
         //Play services
         gPlayButton = new MyButton("symbolGooglePlay",bColour,bScale);
-        gPlayButton.SetPosition((bSpacing * -2), ePos);
+        gPlayButton.SetPosition((bSpacing * -2), rowY);
 
         gPlayMenuBar = new FSprite(Futile.whiteElement);
         gPlayMenuBar.scaleY = gPlayButton.BoundingBox.height / gPlayMenuBar.textureRect.height * 0.5f;
