@@ -322,8 +322,8 @@ public class CostumeSelector : FContainer, FSingleTouchableInterface, FCapturedT
     yPos = -26.0f;
     yOffset = 62f;
 
-    float bbQuad = 50f;
-    moonBoundingBox = new Rect(-bbQuad, yOffset - bbQuad + yPos, bbQuad * 2, bbQuad * 2);
+    float moonBoxHalf = 50f;
+    moonBoundingBox = new Rect(-moonBoxHalf, yOffset - moonBoxHalf + yPos, moonBoxHalf * 2, moonBoxHalf * 2);
 
 		float startX;
 
