@@ -254,8 +254,8 @@ public class WinGame : FContainer
 		float mainPause = 0.1f;
 		float innerPause = 0.05f;
 		
-		FLabel tempTop;
-		FLabel tempBase;
+		FLabel captionTop;
+		FLabel captionBase;
 		GoTweenChain tweenChainTop = new GoTweenChain();
 		tweenChainTop.autoRemoveOnComplete = true;
 		GoTweenChain tweenChainBase = new GoTweenChain();
@@ -266,8 +266,8 @@ public class WinGame : FContainer
 		// calls are ignored.
 		switch(messageID){
 		case 1:
-			tempTop = wellTop;
-			tempBase = wellBase;
+			captionTop = wellTop;
+			captionBase = wellBase;
 			sparksX = wellEndPos.x;
 			sparksY = wellEndPos.y;
 			
@@ -275,8 +275,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(5, 25, beatLength);
 			break;
 		case 2:
-			tempTop = doneTop;
-			tempBase = doneBase;
+			captionTop = doneTop;
+			captionBase = doneBase;
 			sparksX = doneEndPos.x;
 			sparksY = doneEndPos.y;
 			
@@ -284,8 +284,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(6, 25, beatLength);
 			break;
 		case 3:
-			tempTop = youTop;
-			tempBase = youBase;
+			captionTop = youTop;
+			captionBase = youBase;
 			sparksX = youEndPos.x;
 			sparksY = youEndPos.y;
 			
@@ -293,8 +293,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(5, 25, beatLength);
 			break;
 		case 4:
-			tempTop = winTop;
-			tempBase = winBase;
+			captionTop = winTop;
+			captionBase = winBase;
 			sparksX = winEndPos.x;
 			sparksY = winEndPos.y;
 			
@@ -306,20 +306,20 @@ public class WinGame : FContainer
 		}
 		
 		// Sparks spread up to 30% of the caption width to either side of its centre.
-		sparksXVar = tempBase.textRect.width * 0.3f;
+		sparksXVar = captionBase.textRect.width * 0.3f;
 		
 		// Reveal the text element
-		tempTop.isVisible = true;
-		tempBase.isVisible = true;
+		captionTop.isVisible = true;
+		captionBase.isVisible = true;
 		
 		// Animate the top of the message on a chain
-		tweenMain = new GoTween(tempTop, mainPause, new GoTweenConfig().fScale(fontScale).fPositionX(sparksX).fPositionY(sparksY).onComplete(PlaySparks));
-		tweenChainTop.append(tweenMain).append(new GoTween(tempTop, innerPause, bounceUp)).append(new GoTween(tempTop, innerPause, bounceDown));
+		tweenMain = new GoTween(captionTop, mainPause, new GoTweenConfig().fScale(fontScale).fPositionX(sparksX).fPositionY(sparksY).onComplete(PlaySparks));
+		tweenChainTop.append(tweenMain).append(new GoTween(captionTop, innerPause, bounceUp)).append(new GoTween(captionTop, innerPause, bounceDown));
 		tweenChainTop.play();
 		
 		// Animate the base of the message on a separate chain to allow for different delay
-		tweenMain = new GoTween(tempBase, mainPause, new GoTweenConfig().fScale(fontScale).fPositionX(sparksX).fPositionY(sparksY - baseOffset));
-		tweenChainBase.append(tweenMain).append(new GoTween(tempBase, innerPause, bounceUp)).append(new GoTween(tempBase, innerPause, bounceDown));
+		tweenMain = new GoTween(captionBase, mainPause, new GoTweenConfig().fScale(fontScale).fPositionX(sparksX).fPositionY(sparksY - baseOffset));
+		tweenChainBase.append(tweenMain).append(new GoTween(captionBase, innerPause, bounceUp)).append(new GoTween(captionBase, innerPause, bounceDown));
 		tweenChainBase.play();
 		
 		// Incremented before PlaySparks runs at tween end, so the sound switch there sees 2 to 5
@@ -408,8 +408,8 @@ public class WinGame : FContainer
 			beatAnimActive = false;
 		}
 		
-		FLabel tempTop;
-		FLabel tempBase;
+		FLabel captionTop;
+		FLabel captionBase;
 		GoTweenChain tweenChainTop = new GoTweenChain();
 		tweenChainTop.autoRemoveOnComplete = true;
 		GoTweenChain tweenChainBase = new GoTweenChain();
@@ -418,8 +418,8 @@ public class WinGame : FContainer
 		
 		switch(messageID){
 		case 10:
-			tempTop = wellTop;
-			tempBase = wellBase;
+			captionTop = wellTop;
+			captionBase = wellBase;
 			sparksX = wellEndPos.x;
 			sparksY = wellEndPos.y;
 			
@@ -427,8 +427,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(5, 25, beatLength);
 			break;
 		case 11:
-			tempTop = doneTop;
-			tempBase = doneBase;
+			captionTop = doneTop;
+			captionBase = doneBase;
 			sparksX = doneEndPos.x;
 			sparksY = doneEndPos.y;
 			
@@ -436,8 +436,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(6, 25, beatLength);
 			break;
 		case 12:
-			tempTop = youTop;
-			tempBase = youBase;
+			captionTop = youTop;
+			captionBase = youBase;
 			sparksX = youEndPos.x;
 			sparksY = youEndPos.y;
 			
@@ -445,8 +445,8 @@ public class WinGame : FContainer
 			sharedGP.AnimToSongBeat(5, 25, beatLength);
 			break;
 		case 13:
-			tempTop = winTop;
-			tempBase = winBase;
+			captionTop = winTop;
+			captionBase = winBase;
 			sparksX = winEndPos.x;
 			sparksY = winEndPos.y;
 			
@@ -457,20 +457,20 @@ public class WinGame : FContainer
 			return;
 		}
 		
-		sparksXVar = tempBase.textRect.width * 0.3f;
+		sparksXVar = captionBase.textRect.width * 0.3f;
 		
 		// Reveal the text element
-		tempTop.isVisible = true;
-		tempBase.isVisible = true;
+		captionTop.isVisible = true;
+		captionBase.isVisible = true;
 		
 		// Animate the top of the message on a chain
-		tweenMain = new GoTween(tempTop, innerPause, bounceUp);
-		tweenChainTop.append(tweenMain).append(new GoTween(tempTop, innerPause, shrinkFadeOut));
+		tweenMain = new GoTween(captionTop, innerPause, bounceUp);
+		tweenChainTop.append(tweenMain).append(new GoTween(captionTop, innerPause, shrinkFadeOut));
 		tweenChainTop.play();
 		
 		// Animate the base of the message on a separate chain to allow for different delay
-		tweenMain = new GoTween(tempBase, innerPause, bounceUp2);
-		tweenChainBase.append(tweenMain).append(new GoTween(tempBase, innerPause, shrinkFadeOut));
+		tweenMain = new GoTween(captionBase, innerPause, bounceUp2);
+		tweenChainBase.append(tweenMain).append(new GoTween(captionBase, innerPause, shrinkFadeOut));
 		tweenChainBase.play();
 		
 		messageID++;
