@@ -64,21 +64,21 @@ public class EnemyBase : FContainer
     {
         float totalVelSQ = totalVelocity * totalVelocity;
 
-        float velXSquared;
+        float ySpeedShareSq;
 
         if (isMoon) {   // Adding limits to moon that don't apply to dummy
             float minMoonSlowdown = 0.2f;
             // This is the squared fraction of speed put into y: 0.2..0.7 for moons, 0.1..0.9
             // otherwise, with x getting the rest so the total speed is unchanged.
-            velXSquared = (RXRandom.Float() * (0.7f - minMoonSlowdown) + minMoonSlowdown);
+            ySpeedShareSq = (RXRandom.Float() * (0.7f - minMoonSlowdown) + minMoonSlowdown);
         } else { // We're using the dummy
-            velXSquared = (RXRandom.Float() * 8.0f + 1.0f) * 0.1f;
+            ySpeedShareSq = (RXRandom.Float() * 8.0f + 1.0f) * 0.1f;
         }
 
-        float vYSqr = velXSquared * totalVelSQ;
+        float vYSqr = ySpeedShareSq * totalVelSQ;
         enemyVel.y = Mathf.Sqrt(vYSqr) * intendedFrameRate;
 
-        float vXSquared = (1 - velXSquared) * totalVelSQ;
+        float vXSquared = (1 - ySpeedShareSq) * totalVelSQ;
         enemyVel.x = Mathf.Sqrt(vXSquared) * intendedFrameRate;
 
         if (isMoon) {
@@ -109,14 +109,14 @@ public class EnemyBase : FContainer
     {
         // Moves by the smoothed frame time rather than raw deltaTime, with velocities stored per
         // second.
-        float currentFrameRate = sharedGP.smoothedDelta;
+        float frameTime = sharedGP.smoothedDelta;
 
 
         float locX = x;
         float locY = y;
 
-        locX += (enemyVel.x * currentFrameRate);
-        locY += (enemyVel.y * currentFrameRate);
+        locX += (enemyVel.x * frameTime);
+        locY += (enemyVel.y * frameTime);
 
 
         if (locX < (minEdgeDist - screenHalfWidth)) {
