@@ -63,8 +63,8 @@ public class EnemyRed : EnemyBase
     }
 
 	private void SpawnSelf(){
-		EnemyMoon mornm = GamePlay.sharedGamePlay.AccessMoon();
-		Vector2 posOffset = mornm.spawnPoint;
+		EnemyMoon moon = GamePlay.sharedGamePlay.AccessMoon();
+		Vector2 posOffset = moon.spawnPoint;
         // The spawn side follows the sign of the moon's spawn point, so later drift and reveal
         // moves go outward on that side.
         if (posOffset.x < 0)
@@ -75,7 +75,7 @@ public class EnemyRed : EnemyBase
         {
             sideToSpawnOn = 1;
         }
-        x = mornm.x + posOffset.x;
+        x = moon.x + posOffset.x;
 		// y uses the spawn point directly, while x is offset from the moon's x.
 		y = posOffset.y;
 		totalVelocity = 3;
@@ -102,11 +102,11 @@ public class EnemyRed : EnemyBase
 		});
 		chain.autoRemoveOnComplete = true;
 		chain.play();
-		GoTweenChain aniPunchX = new GoTweenChain().append(new GoTween(this, 0.06666F, revealScale1))
+		GoTweenChain revealPunch = new GoTweenChain().append(new GoTween(this, 0.06666F, revealScale1))
 			.append(new GoTween(this, 0.1F, revealScale2))
 				.append(new GoTween(this, 0.15F, revealScale3));
-		aniPunchX.autoRemoveOnComplete = true;
-		aniPunchX.goToAndPlay(0);
+		revealPunch.autoRemoveOnComplete = true;
+		revealPunch.goToAndPlay(0);
 	}
 
 	private void ActivateSubEnemy(){
