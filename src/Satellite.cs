@@ -30,7 +30,7 @@ public class Satellite : FContainer {
 		orbitPaused = false;
 		
 		// Degrees to radians.
-		float ang = zAngle * 0.017453292f;
+		float ang = zAngle * Mathf.Deg2Rad;
 		
 		cosTheta = Mathf.Cos(ang);
 		sinTheta = Mathf.Sin(ang);
