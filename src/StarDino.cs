@@ -183,10 +183,10 @@ public class StarDino : FContainer
         float deltaTime = Time.deltaTime;
 
         // Alpha on the bodies
-        float fPC = 2.353f * deltaTime;
+        float opacStep = 2.353f * deltaTime;
 
         if (b1Fading == true) {
-            body1Opac -= fPC;
+            body1Opac -= opacStep;
             if (body1Opac <= 0f) {
                 // Overshoot past a bound is reflected back, e.g. -0.02 becomes 0.02, keeping the
                 // opacity in 0..1 without losing time.
@@ -194,7 +194,7 @@ public class StarDino : FContainer
                 b1Fading = false;
             }
         } else {
-            body1Opac += fPC;
+            body1Opac += opacStep;
             if (body1Opac >= 1f) {
                 body1Opac = 1f - (body1Opac - 1f);
                 b1Fading = true;
@@ -202,13 +202,13 @@ public class StarDino : FContainer
         }
 
         if (b2Fading == true) {
-            body2Opac -= fPC;
+            body2Opac -= opacStep;
             if (body2Opac <= 0f) {
                 body2Opac *= -1;
                 b2Fading = false;
             }
         } else {
-            body2Opac += fPC;
+            body2Opac += opacStep;
             if (body2Opac >= 1f) {
                 body2Opac = 1f - (body2Opac - 1f);
                 b2Fading = true;
@@ -216,13 +216,13 @@ public class StarDino : FContainer
         }
 
         if (b3Fading == true) {
-            body3Opac -= fPC;
+            body3Opac -= opacStep;
             if (body3Opac <= 0f) {
                 body3Opac *= -1;
                 b3Fading = false;
             }
         } else {
-            body3Opac += fPC;
+            body3Opac += opacStep;
             if (body3Opac >= 1f) {
                 body3Opac = 1f - (body3Opac - 1f);
                 b3Fading = true;
