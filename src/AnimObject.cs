@@ -412,20 +412,20 @@ public class AnimObject : FContainer {
 			// Wrapping moves the stop anchor as well, so a later spring back does not pull the
 			// object across the screen.
 			if (localX > XPosLimit) {
-				float posLer = XPosLimit * 2;
+				float wrapDist = XPosLimit * 2;
 				
-				localX -= posLer;
-				localY -= posLer * overallMoveGradient;
-				lastStoppedPosX -= posLer;
-				lastStoppedPosY -= posLer * overallMoveGradient;
+				localX -= wrapDist;
+				localY -= wrapDist * overallMoveGradient;
+				lastStoppedPosX -= wrapDist;
+				lastStoppedPosY -= wrapDist * overallMoveGradient;
 			}
 			else if (localX < -XPosLimit) {
-				float posLer = XPosLimit * 2;
+				float wrapDist = XPosLimit * 2;
 				
-				localX += posLer;
-				localY += posLer * overallMoveGradient;
-				lastStoppedPosX += posLer;
-				lastStoppedPosY += posLer * overallMoveGradient;
+				localX += wrapDist;
+				localY += wrapDist * overallMoveGradient;
+				lastStoppedPosX += wrapDist;
+				lastStoppedPosY += wrapDist * overallMoveGradient;
 			}
 			
 			x = localX;
@@ -519,18 +519,18 @@ public class AnimObject : FContainer {
 				// Drift already wraps above; wrapping here too would shift twice in one frame.
 				if (!isDrifting) {
 					if (localX > XPosLimit) {
-						float posLer = XPosLimit * 2;
-						localY -= posLer * overallMoveGradient;
-						lastStoppedPosY -= posLer * overallMoveGradient;
-						localX -= posLer;
-						lastStoppedPosX -= posLer;
+						float wrapDist = XPosLimit * 2;
+						localY -= wrapDist * overallMoveGradient;
+						lastStoppedPosY -= wrapDist * overallMoveGradient;
+						localX -= wrapDist;
+						lastStoppedPosX -= wrapDist;
 					}
 					else if (localX < -XPosLimit) {
-						float posLer = XPosLimit * 2;
-						localY += posLer * overallMoveGradient;
-						lastStoppedPosY += posLer * overallMoveGradient;
-						localX += posLer;
-						lastStoppedPosX += posLer;
+						float wrapDist = XPosLimit * 2;
+						localY += wrapDist * overallMoveGradient;
+						lastStoppedPosY += wrapDist * overallMoveGradient;
+						localX += wrapDist;
+						lastStoppedPosX += wrapDist;
 					}
 				}
 			}
