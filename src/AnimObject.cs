@@ -223,8 +223,7 @@ public class AnimObject : FContainer {
 		
 		rotModifierCurr = 0.0f;
 		// Relative offset from current angle; the absolute target is not kept, only the delta.
-		float rotModifierTargLocal = degrees - rotation;
-		RotateBy(rotModifierTargLocal, totalTime);
+		RotateBy(degrees - rotation, totalTime);
 	}
 	
 	public void RotateBy(float degrees, float totalTime) {
