@@ -70,7 +70,7 @@ public class PointsLabel : FContainer
 		
 		updateActive = false;
 		
-		float screenHalfW = Futile.screen.width;
+		float screenWidth = Futile.screen.width;
 		
 		perfectShotParticlesSystem = new FParticleSystem(12);
 		perfectShotParticlesSystem.shader = FShader.Additive;
@@ -78,7 +78,7 @@ public class PointsLabel : FContainer
 		
 		pointsLabelBase = new FLabel("HeaderFontBase", "10");
 		this.AddChild(pointsLabelBase);
-		pointsLabelBase.x = screenHalfW;
+		pointsLabelBase.x = screenWidth;
 		
 		// The base label sits a little below the top one. With a text rect 100 high, the offset is
 		// 4.
@@ -93,7 +93,7 @@ public class PointsLabel : FContainer
 		pointsLabelTop.shader = FShader.Additive;
 		this.AddChild(pointsLabelTop);
 		
-		pointsLabelTop.x = screenHalfW;
+		pointsLabelTop.x = screenWidth;
 		
 		
 		x4LabelTop = new FLabel("HeaderFontTop", "X4");
@@ -124,7 +124,7 @@ public class PointsLabel : FContainer
 		perfectShotParticles.accelY = -350f;
 		SetParticlesToTenPtStyle(false);
 		
-		perfectShotParticlesSystem.x = screenHalfW;
+		perfectShotParticlesSystem.x = screenWidth;
 		perfectShotParticlesSystem.AddParticle(perfectShotParticles);
 		
 		x4BonusParticles = new SparkyStarburst();
