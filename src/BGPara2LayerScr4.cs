@@ -172,7 +172,7 @@ public class BGPara2LayerScr4 : BGObjectsContainerX {
 			ranY -= screenHeight * 0.4f;
 			starFlash.SetPosition(ranX, ranY);
 			// Size grows with song level: level 4 gives 0.8 + 0.2 = 1.0 times hdScale.
-			starFlash.ScaleTo((0.8f + ((float)songLev * 0.05f)) * hdScale, 0.2f);
+			starFlash.ScaleTo((0.8f + (songLev * 0.05f)) * hdScale, 0.2f);
 			
 			cloud10.ChangeOpacityTo(cloudOp, singleBeatTime);
 			cloud11.ChangeOpacityTo(cloudOp, singleBeatTime);

@@ -58,7 +58,7 @@ public class CoolHair : FContainer
     public void MessHair()				// Grabs a random hair strand, and rotates it +/- Value of 7 to 15
     {
         // RXRandom.Int(8) gives 0..7, so the nudge is 7 to 14 degrees.
-        int rHair = RXRandom.Int((int)totalHairs);
+        int rHair = RXRandom.Int(totalHairs);
 
         int mRot = RXRandom.Int(8) + 7;     // Extent to which we want to mess it up
 

@@ -695,7 +695,7 @@ public class PointsLabel : FContainer
 				}
 				else {
 					
-					float scaleAddAmt = (float)points*0.0075f;
+					float scaleAddAmt = points*0.0075f;
 					
 					targetScaleX = 1.6f+scaleAddAmt;
 					targetScaleY = 1f+scaleAddAmt*0.5f;
@@ -721,7 +721,7 @@ public class PointsLabel : FContainer
 					// With 10 points and no fever, X4 gives 40, which is caught above. For any
 					// other total, scale grows with points, for example 20 gives scaleX 1.4 + 0.1
 					// = 1.5.
-					float scaleAddAmt = (float)points*0.005f;
+					float scaleAddAmt = points*0.005f;
 					
 					targetScaleX = 1.4f+scaleAddAmt;
 					targetScaleY = 1f+scaleAddAmt*0.5f;
@@ -844,9 +844,9 @@ public class PointsLabel : FContainer
 		// The burst grows with points, for example 40 points gives 40*0.125 + 4 = 9 particles on
 		// each side. The same definition is added again and again, with only its x changed between
 		// adds, and the mirrored angles are set for the second side.
-		int numParticles = (int)((float)points*0.125f)+4;
+		int numParticles = (int)(points*0.125f)+4;
 		
-		x4BonusParticles.startScale = ((float)points*0.0075f+0.6f)*hdScale;
+		x4BonusParticles.startScale = (points*0.0075f+0.6f)*hdScale;
 		
 		float xPos = pointsLabelTop.x-18;
 		
@@ -897,7 +897,7 @@ public class PointsLabel : FContainer
 		
 		// The stars are spread evenly around a circle, for example 12 particles at 30° apart or 10
 		// at 36° apart.
-		float angleUnit = 360f/(float)totalParticles;
+		float angleUnit = 360f/totalParticles;
 		
 		for (int i = 0; i < totalParticles; i++)
 		{
