@@ -540,7 +540,7 @@ public class GamePlay : MonoBehaviour
 		boltCluster = null;
 	
 		string futileSuffix;
-		float widthMinMax, heightMinMax;
+		float displayScale, resourceScale;
 		float currentWidth = Screen.width;
 		float currentHeight = Screen.height;
 		
@@ -548,32 +548,32 @@ public class GamePlay : MonoBehaviour
 		if (currentHeight <= 568f)
 		{
 			futileSuffix = "_S1";
-			heightMinMax = 1f;
+			resourceScale = 1f;
 		}
 		else if (currentHeight <= 1136f)
 		{
 			futileSuffix = "_S2";
-			heightMinMax = 2f;
+			resourceScale = 2f;
 		}
 		else
 		{
 			futileSuffix = "_S4";
-			heightMinMax = 4f;
+			resourceScale = 4f;
 		}
 	
 		//If we have a wide screen, scale based on height
 		if (currentWidth / currentHeight >= (2f / 3f))
 		{
-			widthMinMax = currentHeight/(3f / 2f * 320f);
-			if (widthMinMax > heightMinMax)
-				widthMinMax = heightMinMax;
+			displayScale = currentHeight/(3f / 2f * 320f);
+			if (displayScale > resourceScale)
+				displayScale = resourceScale;
 		}
 		//Otherwise, scale on width
 		else
-			widthMinMax= currentWidth/320f;
+			displayScale= currentWidth/320f;
 		
 		FutileParams futileParams = new FutileParams(false, false, true, true);
-		futileParams.AddResolutionLevel(currentHeight,		widthMinMax,	heightMinMax,	futileSuffix);
+		futileParams.AddResolutionLevel(currentHeight,		displayScale,	resourceScale,	futileSuffix);
 		futileParams.origin = new Vector2(0.5f, 0.5f);
 		futileParams.backgroundColor = bgColor;
 		futileParams.targetFrameRate = ((int)intendedFramerate);
