@@ -747,8 +747,8 @@ public class GamePlay : MonoBehaviour
 		int preferredPlayfieldGap = 144;
 		int maxPlayfieldYOffset = 170;
 		
-		int dunnoMuch = 50;
-		int greatTheseValsAreSlightlyDifferent = 44;
+		int maxTopPanelHeight = 50;
+		int minTopPanelHeight = 44;
 		int newPlayfieldYOffset = 152;
 		
 		playfieldYOffset = newPlayfieldYOffset;
@@ -786,9 +786,9 @@ public class GamePlay : MonoBehaviour
 				// Extra vertical room for taller devices
 				tallPhone = false;
 			}
-			else if (heightGap < greatTheseValsAreSlightlyDifferent)
+			else if (heightGap < minTopPanelHeight)
 			{
-				offsetForScreenSize = greatTheseValsAreSlightlyDifferent - heightGap;
+				offsetForScreenSize = minTopPanelHeight - heightGap;
 				
 				playfieldYOffset = playfieldYOffset - offsetForScreenSize;
 				if (playfieldYOffset < preferredPlayfieldGap)
@@ -798,11 +798,11 @@ public class GamePlay : MonoBehaviour
 					playfieldHeight = playfieldHeight - offsetForScreenSize;
 				}
 			}
-			else if (heightGap > dunnoMuch)
+			else if (heightGap > maxTopPanelHeight)
 			{
 				// Gaps beyond 50 raise the playfield by the excess. For example, a gap of 70 gives
 				// 152 + 20 = 172, capped at 170.
-				offsetForScreenSize = heightGap - dunnoMuch;
+				offsetForScreenSize = heightGap - maxTopPanelHeight;
 				
 				playfieldYOffset = playfieldYOffset + offsetForScreenSize;
 				if (playfieldYOffset > maxPlayfieldYOffset)
