@@ -1430,10 +1430,10 @@ Debug.Log ("Changing costume to " + activeCostume);
 			hiScoreLine.y = playfieldYOffset + (prevScore * pixelsToPointsRatio);
 			hiScoreLineOldYpos = hiScoreLine.y;
 			
-			int rLen = extralifeInc * pixelsToPointsRatio;
+			int goalStepHeight = extralifeInc * pixelsToPointsRatio;
 			// Opacity falls from 1 at the baseline to 0 at a full step. For example, prevScore 35
 			// gives a distance of 385: (770 - 385) / (385 + 770) = 0.33.
-			float opac = ((float)rLen - (hiScoreLine.y - playfieldYOffset)) / ((hiScoreLine.y - playfieldYOffset) + rLen);
+			float opac = (goalStepHeight - (hiScoreLine.y - playfieldYOffset)) / ((hiScoreLine.y - playfieldYOffset) + goalStepHeight);
 			hiScoreLine.InitHiScoreLineOpac(opac);
 			hsLineLabel.alpha = opac;
 		}
@@ -2632,7 +2632,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 	{
 		// Local vars
 		float delta = Time.deltaTime;
-		int rLen = extralifeInc * pixelsToPointsRatio;
+		int goalStepHeight = extralifeInc * pixelsToPointsRatio;
 		
 		// Clamped so rounding never overshoots the increase.
 		if (addedPoints < scoreIncrease)
@@ -2695,7 +2695,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 					goalBonus = GamePlay.bonusTypes.doubleGoal2;
 				}
 					// The goal line jumps up a full step (770) to the next goal.
-					goalOldYpos = goalOldYpos + rLen;
+					goalOldYpos = goalOldYpos + goalStepHeight;
 			}
 			else if (lives > 2)
 			{
@@ -2703,7 +2703,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 				goalBonus = GamePlay.bonusTypes.x4BonusGoal;
 				addedPoints = addPoints;
 				// The line is placed one step above the baseline plus the points already counted.
-				goalOldYpos = playfieldYOffset + rLen + (addPoints * pixelsToPointsRatio);
+				goalOldYpos = playfieldYOffset + goalStepHeight + (addPoints * pixelsToPointsRatio);
 				
 				// Orbs change colour only if four times the increase, less what is already
 				// counted, still reaches another full goal step. For example, 20 * 4 - 10 = 70.
@@ -2729,7 +2729,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 			{
 				goalBonus = GamePlay.bonusTypes.standardGoal;
 				
-				goalOldYpos = goalOldYpos + rLen;
+				goalOldYpos = goalOldYpos + goalStepHeight;
 			}
 			
 			zapBolt1.finishedZapping = false;
@@ -2892,10 +2892,10 @@ Debug.Log ("Changing costume to " + activeCostume);
 		else
 		{
 			// SET COLORS //
-			float gameUiAlphaValue = ((float)goalOldYpos - addedPoints * (float)pixelsToPointsRatio - (float)playfieldYOffset);
+			float goalLineHeight = (goalOldYpos - addedPoints * pixelsToPointsRatio - playfieldYOffset);
 			// Same fade as in InitVariables: opacity 1 at the baseline and 0 one goal step (770)
 			// above it.
-			float opac = ((float)rLen - gameUiAlphaValue) / (gameUiAlphaValue + (float)rLen);
+			float opac = (goalStepHeight - goalLineHeight) / (goalLineHeight + goalStepHeight);
 
 			nextGoalLine.UpdateOpacity(opac);
 			targetBaseLine.UpdateOpacity(opac);
@@ -2903,8 +2903,8 @@ Debug.Log ("Changing costume to " + activeCostume);
 			
 			if (hiScoreLineActive == 1)
 			{
-				float hiScoreAlphaValue = (float)hiScoreLine.y - (float)playfieldYOffset;
-				float hiScoreOpac = ((float)rLen - hiScoreAlphaValue) / (hiScoreAlphaValue + (float)rLen);
+				float hiScoreLineHeight = hiScoreLine.y - playfieldYOffset;
+				float hiScoreOpac = (goalStepHeight - hiScoreLineHeight) / (hiScoreLineHeight + goalStepHeight);
 				hiScoreLine.UpdateOpacity(hiScoreOpac);
 				hsLineLabel.alpha = hiScoreOpac;
 			}
@@ -3013,9 +3013,9 @@ Debug.Log ("Changing costume to " + activeCostume);
 	/// </summary>
 	void UpdateHiScoreLine()
 	{
-		float hiScoreAddedPoints = (float)hiScoreLineOldYpos - (addedPoints * (float)pixelsToPointsRatio);
+		float newHiScoreLineY = hiScoreLineOldYpos - (addedPoints * pixelsToPointsRatio);
 		
-		if (hiScoreAddedPoints < playfieldYOffset)
+		if (newHiScoreLineY < playfieldYOffset)
 		{
 			FSoundManager.PlaySound("sfx/rocketHit2", 1f, 1.25f);
 			FSoundManager.PlaySound("sfx/g" + 3, 1f, 1.2f);
@@ -3055,7 +3055,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		}
 		else
 		{
-			hiScoreLine.y = hiScoreAddedPoints;
+			hiScoreLine.y = newHiScoreLineY;
 		}
 	} // end UpdateHiScoreLine()
 	
