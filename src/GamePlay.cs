@@ -1455,15 +1455,13 @@ Debug.Log ("Changing costume to " + activeCostume);
 		// to either show the label right above its line or out of view.
 		
 		// Cast to floats for more accurate comparisons
-		float floatYForLabelCheck = (float)prevScore;
-		float floatExtraLives = (float)extralifeInc;
 		// offRatio is the fractional part of prevScore / 70. The thresholds 0.971 and 0.0286 are
 		// about 68/70 and 2/70, so they catch a best within 2 points of a goal, where the two
 		// labels would overlap.
-		float floatResult = (floatYForLabelCheck / floatExtraLives);
+		float bestInGoalSteps = ((float)prevScore / (float)extralifeInc);
 		
-		int remainder = (prevScore / extralifeInc);
-		float offRatio = floatResult - remainder;
+		int wholeGoalSteps = (prevScore / extralifeInc);
+		float offRatio = bestInGoalSteps - wholeGoalSteps;
 		
 		goalLabelAboveLine = 0;
 		bool hideHiLabel = false;
@@ -1472,7 +1470,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		// Also ints truncate, not round, so we need to go to the next number.
 		if (offRatio > 0.971f)
 		{
-			goalLabelAboveLine = remainder + 1;
+			goalLabelAboveLine = wholeGoalSteps + 1;
 		}
 		else if (offRatio < 0.0286)
 		{
