@@ -2376,14 +2376,14 @@ Debug.Log ("Changing costume to " + activeCostume);
 
 		// Average points per hit, added to the final score. For example, 300 points over 25 hits
 		// gives 12.
-		int prevBonus;
+		int avgBonus;
 		if (totalHits != 0)
 		{
-			prevBonus = (playerScore / totalHits);
+			avgBonus = (playerScore / totalHits);
 		}
 		else
 		{
-			prevBonus = 0;
+			avgBonus = 0;
 		}
 		
 		int timeBonus = 0;
@@ -2397,30 +2397,30 @@ Debug.Log ("Changing costume to " + activeCostume);
 			}
 		}
 		
-		int finalScore = (playerScore + prevBonus + timeBonus);
+		int finalScore = (playerScore + avgBonus + timeBonus);
 		
 		if (gameMode == gameModes.classicMode)
 		{
-			if (prevBonus > 10f)
+			if (avgBonus > 10f)
 			{
 				PlayKit.SubmitAchievement("ACHIEVEMENT_ID_AVERAGE_10");
 			}
-			if (prevBonus > 20f)
+			if (avgBonus > 20f)
 			{
 				PlayKit.SubmitAchievement("ACHIEVEMENT_ID_AVERAGE_20");
 			}
-			if (prevBonus > 30f)
+			if (avgBonus > 30f)
 			{
 				PlayKit.SubmitAchievement("ACHIEVEMENT_ID_AVERAGE_30");
 			}
 		}
 		
 		titleStage.AddChild(_gameOverScreen);
-		_gameOverScreen.DisplayGameOver(playerScore, prevScore, prevBonus, playerWinStarted);
+		_gameOverScreen.DisplayGameOver(playerScore, prevScore, avgBonus, playerWinStarted);
 		
 		// Scores are only posted to leaderboards when the average is below 60. Finished runs are
 		// also posted with the last argument set to true.
-		if (prevBonus < 60f)
+		if (avgBonus < 60f)
 		{
 			PlayKit.PostScore(finalScore, gameMode, false);
 			
