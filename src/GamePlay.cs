@@ -1170,7 +1170,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		touchIndicator.scaleX = 0.5f;
 		touchIndicator.scaleY = 3f;
 		touchIndicator.anchorY = 0.85f;
-		touchIndicator.SetPosition(0f, (float)playfieldYOffset);
+		touchIndicator.SetPosition(0f, playfieldYOffset);
 		touchIndicator.isVisible = false;
 		touchIndicator.shader = FShader.Additive;
 		Futile.stage.AddChild(touchIndicator);
@@ -3848,7 +3848,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		
 		// F A S T
 		int bflashCount = 18;
-		float bflashAngleDelta = 360f / ((float)bflashCount);
+		float bflashAngleDelta = 360f / bflashCount;
 		
 		bangFlashSprite.x = moon.x;
 		bangFlashSprite.y = moon.y;
@@ -3859,7 +3859,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		}
 
 		int basmokeCount = 22;
-		float basmokeAngleDelta = 360f / ((float)basmokeCount);
+		float basmokeAngleDelta = 360f / basmokeCount;
 		
 		bangSmokeSprite.dampeningPercent = 10;
 		bangSmokeSprite.accelY = 25;
@@ -3872,7 +3872,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		}
 		
 		int balineCount = 28;
-		float balineAngleDelta = 360f / ((float)balineCount);
+		float balineAngleDelta = 360f / balineCount;
 		
 		bangLinesSprite.x = moon.x;
 		bangLinesSprite.y = moon.y;
@@ -3892,9 +3892,9 @@ Debug.Log ("Changing costume to " + activeCostume);
 		bangStarSprite3.x = moon.x;
 		bangStarSprite3.y = moon.y;
 		
-		int starByte = 36;
+		int starCount = 36;
 		// 36 of each of the three star colours, 108 stars in all.
-		for (int i = 0 ; i < starByte ; i++)
+		for (int i = 0 ; i < starCount ; i++)
 		{
 			additiveParticleSys.AddParticle(bangStarSprite1);
 			additiveParticleSys.AddParticle(bangStarSprite2);
