@@ -3311,13 +3311,13 @@ Debug.Log ("Changing costume to " + activeCostume);
 		
 		// slightly more gameData
 		
-		int tGameMode = PData.GetInt("mode");
-		if (tGameMode < 1 || tGameMode > 2)
+		int savedMode = PData.GetInt("mode");
+		if (savedMode < 1 || savedMode > 2)
 		{
-			tGameMode = 1;
+			savedMode = 1;
 		}
 		
-		gameMode = (GamePlay.gameModes)tGameMode;
+		gameMode = (GamePlay.gameModes)savedMode;
 
 		intArray = new List<int>();
 		activeCostume = 0;
