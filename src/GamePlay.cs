@@ -3255,14 +3255,14 @@ Debug.Log ("Changing costume to " + activeCostume);
 		PData.SetInt("t2", moon.winTally);
 		
 		// One digit per costume in costumeTypes order. The states 0 to 2 each fit a single digit.
-		string tS = String.Empty;
+		string costumeDigits = String.Empty;
 		
 		for (int i = 0 ; i < intArray.Count ; i++)
 		{
-			tS = tS + intArray[i].ToString();
+			costumeDigits = costumeDigits + intArray[i].ToString();
 		}
 
-		PData.SetString("chill", tS);
+		PData.SetString("chill", costumeDigits);
 		
 		if (randomCostumeOn)
 		{
