@@ -221,7 +221,7 @@ public class GamePlay : MonoBehaviour
 	/// Remaining game-over screens before the banner ad is shown again. It counts down in
 	/// ShowGameOver and is seeded in LoadPdata.
 	/// </summary>
-	int bOn;
+	int bannerSkipsLeft;
 	
 	// Score and game state //
 	float hiScoreLineOldYpos;
@@ -2449,10 +2449,10 @@ Debug.Log ("Changing costume to " + activeCostume);
 		onGameOverScreen = true;
 		if (_adManager != null)
 		{
-			// The banner is skipped for the first bOn game-over screens after launch.
-			if (bOn > 0)
+			// The banner is skipped for the first bannerSkipsLeft game-over screens after launch.
+			if (bannerSkipsLeft > 0)
 			{
-				bOn--;
+				bannerSkipsLeft--;
 			}
 			else
 			{
@@ -3381,20 +3381,20 @@ Debug.Log ("Changing costume to " + activeCostume);
 		// Replaces the flag set in the older-layout branch above with the stored "bc" value.
 		needToGiveBonus = !PData.GetBool("bc");
 		
-		bOn = PData.GetInt("vamb");
+		bannerSkipsLeft = PData.GetInt("vamb");
 		// A player owed a bonus skips the banner for 2 game-over screens, others for 6. 6 is only
 		// written when no value is stored.
 		if (needToGiveBonus)
 		{
-			bOn = 2;
-			PData.SetInt("vamb", bOn);
+			bannerSkipsLeft = 2;
+			PData.SetInt("vamb", bannerSkipsLeft);
 		}
 		else
 		{
-			if (bOn == 0)
+			if (bannerSkipsLeft == 0)
 			{
-				bOn = 6;
-				PData.SetInt("vamb", bOn);
+				bannerSkipsLeft = 6;
+				PData.SetInt("vamb", bannerSkipsLeft);
 			}
 		}
 	}
