@@ -1339,7 +1339,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 		SavePdata();
 	}
 	
-	bool willAM = false;
+	bool interstitialRequested = false;
 	
 	/// <summary>
 	/// Resets per-run state. It runs on launch, on each title-to-game transition and on restart.
@@ -2001,7 +2001,7 @@ Debug.Log ("Changing costume to " + activeCostume);
 				{
 					FSoundManager.UnPauseMusic1();
 				}
-				else if (!willAM)
+				else if (!interstitialRequested)
 				{
 					moon.ResumeMusicAfterGamePause();
 				}
@@ -3442,19 +3442,19 @@ Debug.Log ("Changing costume to " + activeCostume);
 		}
 		
 		playerWinStarted = false;
-		willAM = false;
+		interstitialRequested = false;
 		
 		gameOverBG.isVisible = false;
 		
-		// Leaving the game-over screen is when an interstitial is requested. willAM also keeps the
+		// Leaving the game-over screen is when an interstitial is requested. interstitialRequested also keeps the
 		// moon's music from resuming after a resume.
 		if (_gameOverScreen.container != null)
 		{
 			_gameOverScreen.RemoveFromContainer();
 			onGameOverScreen = false;
-			willAM = true;
+			interstitialRequested = true;
 			
-			if (willAM && _adManager != null)
+			if (interstitialRequested && _adManager != null)
 			{
 				_adManager.ShowInt();
 			}
