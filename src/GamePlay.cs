@@ -2667,13 +2667,13 @@ Debug.Log ("Changing costume to " + activeCostume);
 			
 			if (goalLabelAboveLine != 0)
 			{
-				// 70 here matches extralifeInc. It moves the goal label out of the hi-score
+				// This moves the goal label out of the hi-score
 				// label's way only while the two coincide.
-				if ((extralife / 70) == goalLabelAboveLine)
+				if ((extralife / extralifeInc) == goalLabelAboveLine)
 				{
 					nextGoalLabel.anchorY = -0.1f;
 				}
-				else if ((extralife/70) > goalLabelAboveLine)
+				else if ((extralife/extralifeInc) > goalLabelAboveLine)
 				{
 					nextGoalLabel.anchorY = 0.9f;
 					goalLabelAboveLine = 0;
