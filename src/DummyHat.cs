@@ -7,7 +7,7 @@ public class DummyHat : FSprite
     private float lowerLimit;
     private float rotAmount;
     private float gravity;
-    private float yScaleChangePerFrame;
+    private float yScaleChangePerSecond;
     private bool yScaleLoop;
     private float gravVelLimit;
     private float targetFramerate;
@@ -32,7 +32,7 @@ public class DummyHat : FSprite
         } else {
             gravity = 0.98f * targetFramerate;
         }
-        yScaleChangePerFrame = yScaleDelta * targetFramerate;
+        yScaleChangePerSecond = yScaleDelta * targetFramerate;
         yScaleLoop = loopYScale;
         gravVelLimit = gravLimit * targetFramerate;
 
@@ -65,17 +65,17 @@ public class DummyHat : FSprite
             rotation -= 360;
         }
 
-        if (yScaleChangePerFrame != 0) {
-            scaleY += yScaleChangePerFrame * deltaTime;
+        if (yScaleChangePerSecond != 0) {
+            scaleY += yScaleChangePerSecond * deltaTime;
 
             if (yScaleLoop) {
                 // Looping bounces scaleY between -1 and 1, flipping the hat through itself.
                 if (scaleY < -1f) {
                     scaleY = -1f;
-                    yScaleChangePerFrame *= -1;
+                    yScaleChangePerSecond *= -1;
                 } else if (scaleY > 1f) {
                     scaleY = 1f;
-                    yScaleChangePerFrame *= -1;
+                    yScaleChangePerSecond *= -1;
                 }
             }
         }
