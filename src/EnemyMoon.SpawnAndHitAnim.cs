@@ -10,38 +10,38 @@ public partial class EnemyMoon : EnemyBase
 		// reads 2 as the left crater and any other non-zero value as the right.
 		this.isSpawnAnimRunning = whichSide + 1;
 		this.NewExpression(9, false, true);
-		float num = 0.1f;
+		float stepTime = 0.1f;
 		// Shake distance grows with anger: at angerLevel 1 the bracket is 1, so a radius of 100
-		// gives 3.5, halved below to 1.75. The body sway (num3) is three quarters of that, about
+		// gives 3.5, halved below to 1.75. The body sway (swayDist) is three quarters of that, about
 		// 1.31.
-		float num2 = this.myRadius * ((7f * (float)this.angerLevel - 7f) / 17f + 1f) * 0.035f;
-		num2 *= 0.5f;
-		float num3 = num2 * 0.75f;
-		float num4 = this.x + num3;
-		float num5 = this.x - num3;
-		GoTween element = new GoTween(this.faceHolder, num, new GoTweenConfig().fPositionX(-num2, false), null);
+		float shakeDist = this.myRadius * ((7f * this.angerLevel - 7f) / 17f + 1f) * 0.035f;
+		shakeDist *= 0.5f;
+		float swayDist = shakeDist * 0.75f;
+		float swayRightX = this.x + swayDist;
+		float swayLeftX = this.x - swayDist;
+		GoTween faceShakeStart = new GoTween(this.faceHolder, stepTime, new GoTweenConfig().fPositionX(-shakeDist, false), null);
 		// Sixteen ping-pong legs of 0.1 s give 1.6 s of shaking. With the 0.1 s moves in and out
 		// and the 0.25 s delay, EndSpawnAnim fires about 2.05 s after play.
-		GoTween goTweenToMe = new GoTween(this.faceHolder, num, new GoTweenConfig().fPositionX(num2, false).setIterations(16, GoLoopType.PingPong), null);
-		GoTween element2 = new GoTween(this.faceHolder, num, new GoTweenConfig().fPositionX(0f, false), null);
-		GoTweenChain element3 = new GoTweenChain().append(element).append(goTweenToMe).append(element2).appendDelay(0.25f);
-		element3.setOnCompleteHandler(delegate(AbstractGoTween c)
+		GoTween faceShake = new GoTween(this.faceHolder, stepTime, new GoTweenConfig().fPositionX(shakeDist, false).setIterations(16, GoLoopType.PingPong), null);
+		GoTween faceShakeEnd = new GoTween(this.faceHolder, stepTime, new GoTweenConfig().fPositionX(0f, false), null);
+		GoTweenChain faceShakeChain = new GoTweenChain().append(faceShakeStart).append(faceShake).append(faceShakeEnd).appendDelay(0.25f);
+		faceShakeChain.setOnCompleteHandler(delegate(AbstractGoTween c)
 		{
 			this.EndSpawnAnim();
 		});
-		element3.id = this.expressionTweenID;
-		element3.autoRemoveOnComplete = true;
+		faceShakeChain.id = this.expressionTweenID;
+		faceShakeChain.autoRemoveOnComplete = true;
 		// Both spawn chains use id 4 because StopSpawnAnim finds and destroys them by that id.
-		element3.id = 4;
-		element3.play();
-		GoTween element4 = new GoTween(this, num, new GoTweenConfig().fPositionX(num5, false), null);
-		GoTween goTweenToMe2 = new GoTween(this, num, new GoTweenConfig().fPositionX(num4, false).setIterations(16, GoLoopType.PingPong), null);
+		faceShakeChain.id = 4;
+		faceShakeChain.play();
+		GoTween swayStart = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(swayLeftX, false), null);
+		GoTween sway = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(swayRightX, false).setIterations(16, GoLoopType.PingPong), null);
 		// Captures the current x so the body returns to where the spawn started.
-		GoTween element5 = new GoTween(this, num, new GoTweenConfig().fPositionX(this.x, false), null);
-		GoTweenChain goTweenChainToMe = new GoTweenChain().append(element4).append(goTweenToMe2).append(element5);
-		goTweenChainToMe.autoRemoveOnComplete = true;
-		goTweenChainToMe.id = 4;
-		goTweenChainToMe.play();
+		GoTween swayEnd = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(this.x, false), null);
+		GoTweenChain swayChain = new GoTweenChain().append(swayStart).append(sway).append(swayEnd);
+		swayChain.autoRemoveOnComplete = true;
+		swayChain.id = 4;
+		swayChain.play();
 		this.spawnAnimTimer = 0f;
 		this.spawnAnimActive = true;
 		if (this.hatHolder.isVisible && this.hatOn)
@@ -53,7 +53,7 @@ public partial class EnemyMoon : EnemyBase
 		if (this.costumeType == GamePlay.costumeTypes.saturn)
 		{
 			// Hoop distance scales with anger; at angerLevel 20 it is 11 and the max is 13.5.
-			this.hulaHoopDist = (float)this.angerLevel * 0.55f;
+			this.hulaHoopDist = this.angerLevel * 0.55f;
 			// The max is taken before the clamp below, so at angerLevel 40 the distance is clamped
 			// to 16 while the max stays at 24.5.
 			this.hulaHoopMaxDist = this.hulaHoopDist + 2.5f;
@@ -63,22 +63,22 @@ public partial class EnemyMoon : EnemyBase
 			}
 			this.hulaHoopCoolDown = false;
 			// At angerLevel 10 this gives 0.69.
-			this.hulaHoopAngleReduction = (float)this.angerLevel * 0.024f + 0.45f;
+			this.hulaHoopAngleReduction = this.angerLevel * 0.024f + 0.45f;
 			this.HulaHoop();
 		}
 		else if (this.costumeType == GamePlay.costumeTypes.wiggy)
 		{
-			this.WigShake(num, num2, 8);
+			this.WigShake(stepTime, shakeDist, 8);
 		}
 		else if (this.costumeType == GamePlay.costumeTypes.octopus)
 		{
 			// Tentacles swing slower and wider, with twice the step time and triple the distance,
 			// over half as many wiggles as the bee.
-			this.LegWiggle(num * 2f, num2 * 3f, 4);
+			this.LegWiggle(stepTime * 2f, shakeDist * 3f, 4);
 		}
 		else if (this.costumeType == GamePlay.costumeTypes.bee)
 		{
-			this.LegWiggle(num, num2 * 6f, 8);
+			this.LegWiggle(stepTime, shakeDist * 6f, 8);
 		}
 	}
 
