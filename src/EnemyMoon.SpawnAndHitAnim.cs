@@ -286,34 +286,34 @@ public partial class EnemyMoon : EnemyBase
 		}
 		// Degrees to radians, negated to match the sprite's rotation direction. 0.017453292 is
 		// pi/180.
-		float num = this.hatHolder.rotation * -0.017453292f;
-		float d = Mathf.Sin(num);
-		float d2 = Mathf.Cos(num);
+		float hatAngle = this.hatHolder.rotation * -0.017453292f;
+		float sinAngle = Mathf.Sin(hatAngle);
+		float cosAngle = Mathf.Cos(hatAngle);
 		// Rotates the offset (0, hatHolderChild.y) by the hat tilt to get the flower centre in the
 		// moon's parent space.
-		Vector2 thisPos = new Vector2(-this.hatHolderChild.y * d + this.x, this.hatHolderChild.y * d2 + this.y);
-		float num2;
+		Vector2 flowerPos = new Vector2(-this.hatHolderChild.y * sinAngle + this.x, this.hatHolderChild.y * cosAngle + this.y);
+		float flowerSpeedX;
 		// The flower drifts away from the spawn side: +2 from side 1 and -2 otherwise, halved when
 		// thrown.
 		if (this.spawnSide == 1)
 		{
-			num2 = 2f;
+			flowerSpeedX = 2f;
 		}
 		else
 		{
-			num2 = -2f;
+			flowerSpeedX = -2f;
 		}
-		float num3 = 3f;
+		float petalSpeedX = 3f;
 		float gameObjectSpriteRotation = this.moonHat.rotation + this.hatHolder.rotation;
 		// The holder is hidden before the pieces are spawned as loose objects so the flower is
 		// never drawn twice.
 		this.hatHolder.isVisible = false;
-		this.sharedGamePlay.LoseHat(thisPos, num2 * 0.5f, RXRandom.Float(6f) + 12f, gameObjectSpriteRotation, this.moonHat.GetAnchor(), 1f, 1f, "cactusFlowerCenter", 15f, 0.4f, 0f, false, -20f, Futile.white, false, false);
-		this.sharedGamePlay.LoseHat(thisPos + this.auxSpr1L.GetPosition(), -num3, RXRandom.Float() + 4f, gameObjectSpriteRotation, this.auxSpr1L.GetAnchor(), 1f, 1f, "cactusPetal1", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
-		this.sharedGamePlay.LoseHat(thisPos + this.auxSpr1R.GetPosition(), num3, RXRandom.Float() + 4f, gameObjectSpriteRotation, this.auxSpr1R.GetAnchor(), 1f, 1f, "cactusPetal1", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, true);
-		this.sharedGamePlay.LoseHat(thisPos + this.auxSpr2L.GetPosition(), -num3 * 0.5f, RXRandom.Float(2f) + 7f, gameObjectSpriteRotation, this.auxSpr2L.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
-		this.sharedGamePlay.LoseHat(thisPos + this.auxSpr2R.GetPosition(), num3 * 0.5f, RXRandom.Float(2f) + 7f, gameObjectSpriteRotation, this.auxSpr2R.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, true);
-		this.sharedGamePlay.LoseHat(thisPos + this.auxSpr3L.GetPosition(), num3 * 0.1f, RXRandom.Float(3f) + 8f, gameObjectSpriteRotation, this.auxSpr3L.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
+		this.sharedGamePlay.LoseHat(flowerPos, flowerSpeedX * 0.5f, RXRandom.Float(6f) + 12f, gameObjectSpriteRotation, this.moonHat.GetAnchor(), 1f, 1f, "cactusFlowerCenter", 15f, 0.4f, 0f, false, -20f, Futile.white, false, false);
+		this.sharedGamePlay.LoseHat(flowerPos + this.auxSpr1L.GetPosition(), -petalSpeedX, RXRandom.Float() + 4f, gameObjectSpriteRotation, this.auxSpr1L.GetAnchor(), 1f, 1f, "cactusPetal1", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
+		this.sharedGamePlay.LoseHat(flowerPos + this.auxSpr1R.GetPosition(), petalSpeedX, RXRandom.Float() + 4f, gameObjectSpriteRotation, this.auxSpr1R.GetAnchor(), 1f, 1f, "cactusPetal1", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, true);
+		this.sharedGamePlay.LoseHat(flowerPos + this.auxSpr2L.GetPosition(), -petalSpeedX * 0.5f, RXRandom.Float(2f) + 7f, gameObjectSpriteRotation, this.auxSpr2L.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
+		this.sharedGamePlay.LoseHat(flowerPos + this.auxSpr2R.GetPosition(), petalSpeedX * 0.5f, RXRandom.Float(2f) + 7f, gameObjectSpriteRotation, this.auxSpr2R.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, true);
+		this.sharedGamePlay.LoseHat(flowerPos + this.auxSpr3L.GetPosition(), petalSpeedX * 0.1f, RXRandom.Float(3f) + 8f, gameObjectSpriteRotation, this.auxSpr3L.GetAnchor(), 1f, 1f, "cactusPetal2", RXRandom.Float(5f) + 3f, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -3f, Futile.white, false, false);
 	}
 
 	private void LosePetals(int numToLose)
@@ -385,44 +385,44 @@ public partial class EnemyMoon : EnemyBase
 				this.LoseCactusFlower();
 				return;
 			}
-			float num = this.hatHolder.rotation * -0.017453292f;
-			float d = Mathf.Sin(num);
-			float d2 = Mathf.Cos(num);
-			Vector2 thisPos = new Vector2(-this.hatHolderChild.y * d + this.x, this.hatHolderChild.y * d2 + this.y);
+			float hatAngle = this.hatHolder.rotation * -0.017453292f;
+			float sinAngle = Mathf.Sin(hatAngle);
+			float cosAngle = Mathf.Cos(hatAngle);
+			Vector2 hatPos = new Vector2(-this.hatHolderChild.y * sinAngle + this.x, this.hatHolderChild.y * cosAngle + this.y);
 			// Throw speed follows the tilt: 30 degrees gives 6. A zap on side 0 sends it the other
 			// way.
-			float num2 = Mathf.Abs(this.hatHolder.rotation * 0.2f);
+			float hatSpeedX = Mathf.Abs(this.hatHolder.rotation * 0.2f);
 			if (wasZapped && this.spawnSide == 0)
 			{
-				num2 *= -1f;
+				hatSpeedX *= -1f;
 			}
-			string tagToSetOrSwap;
+			string hatSpriteName;
 			switch (this.costumeType)
 			{
 			case GamePlay.costumeTypes.villain:
-				tagToSetOrSwap = "vHat";
+				hatSpriteName = "vHat";
 				break;
 			case GamePlay.costumeTypes.king:
-				tagToSetOrSwap = "kingCrown";
+				hatSpriteName = "kingCrown";
 				break;
 			case GamePlay.costumeTypes.hilda:
-				tagToSetOrSwap = "hildaHat";
+				hatSpriteName = "hildaHat";
 				break;
 			case GamePlay.costumeTypes.pirate:
-				tagToSetOrSwap = "pirateHat";
+				hatSpriteName = "pirateHat";
 				break;
 			case GamePlay.costumeTypes.octopus:
-				tagToSetOrSwap = "sailorHat";
+				hatSpriteName = "sailorHat";
 				break;
 			case GamePlay.costumeTypes.partyMoon:
 			{
-				tagToSetOrSwap = "partyHat";
-				float num3 = 3f;
+				hatSpriteName = "partyHat";
+				float tinselSpeedX = 3f;
 				float gameObjectSpriteRotation = this.moonHat.rotation + this.hatHolder.rotation;
-				this.sharedGamePlay.LoseHat(thisPos + this.auxSpr2L.GetPosition(), -num3, RXRandom.Float(2f) + 6f, gameObjectSpriteRotation + this.auxSpr2L.rotation, this.auxSpr2L.GetAnchor(), 1f, 1f, "tinsel3", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
-				this.sharedGamePlay.LoseHat(thisPos + this.auxSpr2R.GetPosition(), num3, RXRandom.Float(2f) + 6f, gameObjectSpriteRotation + this.auxSpr2R.rotation, this.auxSpr2R.GetAnchor(), 1f, 1f, "tinsel1", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
-				this.sharedGamePlay.LoseHat(thisPos + this.auxSpr3L.GetPosition(), -num3 * 0.5f, RXRandom.Float(3f) + 9f, gameObjectSpriteRotation + this.auxSpr3L.rotation, this.auxSpr3L.GetAnchor(), 1f, 1f, "tinsel4", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
-				this.sharedGamePlay.LoseHat(thisPos + this.auxSpr3R.GetPosition(), num3 * 0.5f, RXRandom.Float(3f) + 9f, gameObjectSpriteRotation + this.auxSpr3R.rotation, this.auxSpr3R.GetAnchor(), 1f, 1f, "tinsel2", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
+				this.sharedGamePlay.LoseHat(hatPos + this.auxSpr2L.GetPosition(), -tinselSpeedX, RXRandom.Float(2f) + 6f, gameObjectSpriteRotation + this.auxSpr2L.rotation, this.auxSpr2L.GetAnchor(), 1f, 1f, "tinsel3", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
+				this.sharedGamePlay.LoseHat(hatPos + this.auxSpr2R.GetPosition(), tinselSpeedX, RXRandom.Float(2f) + 6f, gameObjectSpriteRotation + this.auxSpr2R.rotation, this.auxSpr2R.GetAnchor(), 1f, 1f, "tinsel1", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
+				this.sharedGamePlay.LoseHat(hatPos + this.auxSpr3L.GetPosition(), -tinselSpeedX * 0.5f, RXRandom.Float(3f) + 9f, gameObjectSpriteRotation + this.auxSpr3L.rotation, this.auxSpr3L.GetAnchor(), 1f, 1f, "tinsel4", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
+				this.sharedGamePlay.LoseHat(hatPos + this.auxSpr3R.GetPosition(), tinselSpeedX * 0.5f, RXRandom.Float(3f) + 9f, gameObjectSpriteRotation + this.auxSpr3R.rotation, this.auxSpr3R.GetAnchor(), 1f, 1f, "tinsel2", RXRandom.Float(5f) + 5f, 0.25f, RXRandom.Float(0.2f) + 0.02f, true, -3f, Futile.white, false, false);
 				break;
 			}
 			// Costumes without a loose hat return here, so glasses and other accessories are not
@@ -430,7 +430,7 @@ public partial class EnemyMoon : EnemyBase
 			default:
 				return;
 			}
-			this.sharedGamePlay.LoseHat(thisPos, num2, 24f + RXRandom.Float(8f), this.moonHat.rotation + this.hatHolder.rotation, this.moonHat.GetAnchor(), this.moonHat.scaleX, this.moonHat.scaleY, tagToSetOrSwap, 20f, -1f, 0f, false, -80f, Futile.white, true, false);
+			this.sharedGamePlay.LoseHat(hatPos, hatSpeedX, 24f + RXRandom.Float(8f), this.moonHat.rotation + this.hatHolder.rotation, this.moonHat.GetAnchor(), this.moonHat.scaleX, this.moonHat.scaleY, hatSpriteName, 20f, -1f, 0f, false, -80f, Futile.white, true, false);
 			this.hatHolder.isVisible = false;
 			// Normally one item is lost per hit and the hat goes first; once the player has won,
 			// glasses and the rest fall as well.
@@ -441,7 +441,7 @@ public partial class EnemyMoon : EnemyBase
 		}
 		if (this.glassesHolder.isVisible)
 		{
-			Vector2 thisPos2 = new Vector2(this.glasses.x + this.x, this.glasses.y + this.y);
+			Vector2 glassesPos = new Vector2(this.glasses.x + this.x, this.glasses.y + this.y);
 			float speedX;
 			if (wasZapped)
 			{
@@ -459,23 +459,23 @@ public partial class EnemyMoon : EnemyBase
 				// Without a zap the glasses fly at a random speed between -2 and 2.
 				speedX = RXRandom.Float(4f) - 2f;
 			}
-			string tagToSetOrSwap2;
+			string glassesSpriteName;
 			switch (this.costumeType)
 			{
 			case GamePlay.costumeTypes.cool:
-				tagToSetOrSwap2 = "coolGlassesGood";
+				glassesSpriteName = "coolGlassesGood";
 				break;
 			case GamePlay.costumeTypes.pirate:
-				tagToSetOrSwap2 = "eyepatch";
+				glassesSpriteName = "eyepatch";
 				break;
 			case GamePlay.costumeTypes.partyMoon:
-				tagToSetOrSwap2 = "partyGlasses";
+				glassesSpriteName = "partyGlasses";
 				break;
 			// Costumes without loose glasses return here.
 			default:
 				return;
 			}
-			this.sharedGamePlay.LoseHat(thisPos2, speedX, 22f + RXRandom.Float(8f), this.glasses.rotation, this.glasses.GetAnchor(), this.glasses.scaleX, this.glasses.scaleY, tagToSetOrSwap2, 25f, -1f, 0f, false, -80f, Futile.white, false, false);
+			this.sharedGamePlay.LoseHat(glassesPos, speedX, 22f + RXRandom.Float(8f), this.glasses.rotation, this.glasses.GetAnchor(), this.glasses.scaleX, this.glasses.scaleY, glassesSpriteName, 25f, -1f, 0f, false, -80f, Futile.white, false, false);
 			this.glasses.isVisible = false;
 			this.glassesHolder.isVisible = false;
 			this.glassesLArm.isVisible = false;
@@ -485,36 +485,36 @@ public partial class EnemyMoon : EnemyBase
 		else if (this.costumeType == GamePlay.costumeTypes.onion && this.sproutCenter.isVisible)
 		{
 			// Sprouts launch from their top edge, one scaled texture height above their position.
-			Vector2 thisPos3 = new Vector2(this.sproutCenter.x + this.x, this.sproutCenter.y + this.y + this.sproutCenter.textureRect.height * this.sproutCenter.scaleY);
-			float num4;
+			Vector2 sproutPos = new Vector2(this.sproutCenter.x + this.x, this.sproutCenter.y + this.y + this.sproutCenter.textureRect.height * this.sproutCenter.scaleY);
+			float sproutSpeedX;
 			if (this.spawnSide != 0)
 			{
-				num4 = 2f;
+				sproutSpeedX = 2f;
 			}
 			else
 			{
-				num4 = -2f;
+				sproutSpeedX = -2f;
 			}
-			this.sharedGamePlay.LoseHat(thisPos3, num4, 20f, this.sproutCenter.rotation, new Vector2(0.5f, 0.5f), this.sproutCenter.scaleX, this.sproutCenter.scaleY, "sproutCenter", 5f, 0.8f, 0f, false, -60f, Futile.white, false, false);
+			this.sharedGamePlay.LoseHat(sproutPos, sproutSpeedX, 20f, this.sproutCenter.rotation, new Vector2(0.5f, 0.5f), this.sproutCenter.scaleX, this.sproutCenter.scaleY, "sproutCenter", 5f, 0.8f, 0f, false, -60f, Futile.white, false, false);
 			this.sproutCenter.isVisible = false;
 			// The side sprouts fly apart at plus or minus 4, whatever the spawn side.
-			num4 = -4f;
-			thisPos3.x = this.sproutLeft.x + this.x;
-			thisPos3.y = this.sproutLeft.y + this.y + this.sproutLeft.textureRect.height * this.sproutLeft.scaleY;
-			this.sharedGamePlay.LoseHat(thisPos3, num4, 17f, this.sproutLeft.rotation, new Vector2(0.5f, 0.5f), this.sproutLeft.scaleX, this.sproutLeft.scaleY, "sproutLeft", 9f, 0.8f, 0f, false, -60f, Futile.white, false, false);
+			sproutSpeedX = -4f;
+			sproutPos.x = this.sproutLeft.x + this.x;
+			sproutPos.y = this.sproutLeft.y + this.y + this.sproutLeft.textureRect.height * this.sproutLeft.scaleY;
+			this.sharedGamePlay.LoseHat(sproutPos, sproutSpeedX, 17f, this.sproutLeft.rotation, new Vector2(0.5f, 0.5f), this.sproutLeft.scaleX, this.sproutLeft.scaleY, "sproutLeft", 9f, 0.8f, 0f, false, -60f, Futile.white, false, false);
 			this.sproutLeft.isVisible = false;
-			thisPos3.x = this.sproutRight.x + this.x;
-			thisPos3.y = this.sproutRight.y + this.y + this.sproutRight.textureRect.height * this.sproutRight.scaleY;
-			this.sharedGamePlay.LoseHat(thisPos3, -num4, 15f, this.sproutRight.rotation, new Vector2(0.5f, 0.5f), this.sproutRight.scaleX, this.sproutRight.scaleY, "sproutRight", 11f, 0.8f, 0f, false, -60f, Futile.white, false, false);
+			sproutPos.x = this.sproutRight.x + this.x;
+			sproutPos.y = this.sproutRight.y + this.y + this.sproutRight.textureRect.height * this.sproutRight.scaleY;
+			this.sharedGamePlay.LoseHat(sproutPos, -sproutSpeedX, 15f, this.sproutRight.rotation, new Vector2(0.5f, 0.5f), this.sproutRight.scaleX, this.sproutRight.scaleY, "sproutRight", 11f, 0.8f, 0f, false, -60f, Futile.white, false, false);
 			this.sproutRight.isVisible = false;
 		}
 		else if (this.costumeType == GamePlay.costumeTypes.saturn && this.planetRingFront.isVisible)
 		{
-			float speedX2 = RXRandom.Float(8f) - 4f;
-			this.sharedGamePlay.LoseHat(this.GetPosition(), speedX2, 22f, this.planetRingFront.rotation, this.planetRingFront.GetAnchor(), 1f, this.planetRingFront.scaleY, "saturnRingsA", 12f, 0.9f, 0f, false, -80f, Futile.white, false, false);
+			float ringSpeedX = RXRandom.Float(8f) - 4f;
+			this.sharedGamePlay.LoseHat(this.GetPosition(), ringSpeedX, 22f, this.planetRingFront.rotation, this.planetRingFront.GetAnchor(), 1f, this.planetRingFront.scaleY, "saturnRingsA", 12f, 0.9f, 0f, false, -80f, Futile.white, false, false);
 			// Both ring halves share one speed and the front ring's rotation so they fall
 			// together.
-			this.sharedGamePlay.LoseHat(this.GetPosition(), speedX2, 22f, this.planetRingFront.rotation, this.planetRingBack.GetAnchor(), 1f, this.planetRingFront.scaleY, "saturnRingsB", 12f, 0.9f, 0f, false, -80f, Futile.white, false, false);
+			this.sharedGamePlay.LoseHat(this.GetPosition(), ringSpeedX, 22f, this.planetRingFront.rotation, this.planetRingBack.GetAnchor(), 1f, this.planetRingFront.scaleY, "saturnRingsB", 12f, 0.9f, 0f, false, -80f, Futile.white, false, false);
 			this.planetRingFront.isVisible = false;
 			this.planetRingBack.isVisible = false;
 		}
