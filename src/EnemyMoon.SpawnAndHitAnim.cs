@@ -322,46 +322,46 @@ public partial class EnemyMoon : EnemyBase
 		{
 			return;
 		}
-		bool flag = false;
+		bool dropAll = false;
 		// A negative count means drop every remaining petal. That path leaves petalVisibilities
 		// unchanged and throws the petals harder.
 		if (numToLose < 0)
 		{
 			numToLose = this.petalArray.Count;
-			flag = true;
+			dropAll = true;
 		}
-		int num = this.petalArray.Count;
+		int petalsLeft = this.petalArray.Count;
 		for (int i = 0; i < numToLose; i++)
 		{
-			if (num > 0)
+			if (petalsLeft > 0)
 			{
-				// Picks a random remaining petal; num tracks the shrinking list so the index stays
+				// Picks a random remaining petal; petalsLeft tracks the shrinking list so the index stays
 				// in range.
-				int index = RXRandom.Int(num);
-				FSprite fsprite = this.petalArray[index];
-				if (!flag)
+				int index = RXRandom.Int(petalsLeft);
+				FSprite petal = this.petalArray[index];
+				if (!dropAll)
 				{
-					this.petalVisibilities[fsprite.tag] = false;
+					this.petalVisibilities[petal.tag] = false;
 				}
 				this.petalArray.RemoveAt(index);
-				num--;
-				fsprite.isVisible = false;
+				petalsLeft--;
+				petal.isVisible = false;
 				float throwHeight = 0f;
 				// Only petals above the centre get lift unless all petals are dropped; a petal at
 				// y 50 gets a height of 10.
-				if (fsprite.y > 0f || flag)
+				if (petal.y > 0f || dropAll)
 				{
-					throwHeight = fsprite.y * 0.2f;
+					throwHeight = petal.y * 0.2f;
 				}
 				// Petals fly outward with their side: a petal at x -40 gets a speed of -2.
-				float throwSpeed = fsprite.x * 0.05f;
-				if (flag)
+				float throwSpeed = petal.x * 0.05f;
+				if (dropAll)
 				{
 					throwSpeed = throwSpeed * 2.5f + RXRandom.Float(0.5f);
 					throwHeight = throwHeight * 1.1f + RXRandom.Float(0.2f);
 				}
-				Vector2 thisPos = new Vector2(fsprite.x + this.x, fsprite.y + this.y);
-				this.sharedGamePlay.LoseHat(thisPos, throwSpeed, throwHeight, fsprite.rotation, fsprite.GetAnchor(), fsprite.scaleX, fsprite.scaleY, "petal", RXRandom.Int(5) + 1, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -2f, fsprite.color, false, false);
+				Vector2 petalPos = new Vector2(petal.x + this.x, petal.y + this.y);
+				this.sharedGamePlay.LoseHat(petalPos, throwSpeed, throwHeight, petal.rotation, petal.GetAnchor(), petal.scaleX, petal.scaleY, "petal", RXRandom.Int(5) + 1, 0.25f, RXRandom.Float(0.2f) + 0.05f, true, -2f, petal.color, false, false);
 			}
 			else
 			{
@@ -855,33 +855,33 @@ public partial class EnemyMoon : EnemyBase
 	{
 		// The eyeball position is taken in stage space because the rocket and look points are
 		// compared in stage space.
-		Vector2 vector = this.leftEyeball.LocalToStage(this.leftEyeball.GetPosition());
-		Vector2 vector2;
+		Vector2 eyePos = this.leftEyeball.LocalToStage(this.leftEyeball.GetPosition());
+		Vector2 lookTarget;
 		if (this.lookingAtPoint)
 		{
-			vector2 = this.pointToLookAt;
+			lookTarget = this.pointToLookAt;
 		}
 		else
 		{
-			vector2 = this.sharedGamePlay.AccessRocket().GetPosition();
+			lookTarget = this.sharedGamePlay.AccessRocket().GetPosition();
 		}
 		// Pupil shift is 6% of the distance to the target, then clamped to pupilRangeLimit with
 		// its direction kept.
-		float num = (vector2.x - vector.x) * 0.06f;
-		float num2 = (vector2.y - vector.y) * 0.06f;
-		float num3 = Mathf.Sqrt(num * num + num2 * num2);
-		if (num3 > this.pupilRangeLimit)
+		float shiftX = (lookTarget.x - eyePos.x) * 0.06f;
+		float shiftY = (lookTarget.y - eyePos.y) * 0.06f;
+		float shiftDist = Mathf.Sqrt(shiftX * shiftX + shiftY * shiftY);
+		if (shiftDist > this.pupilRangeLimit)
 		{
-			float d = this.pupilRangeLimit / num3;
-			num *= d;
-			num2 *= d;
+			float rangeScale = this.pupilRangeLimit / shiftDist;
+			shiftX *= rangeScale;
+			shiftY *= rangeScale;
 		}
 		// The shift eases in over six updates: a counter of 3 gives half the shift.
-		float d2 = this.pupilShiftCounter * 0.166666f;
-		num *= d2;
-		num2 *= d2;
-		this.leftPupil.x = num;
-		this.leftPupil.y = num2;
+		float easeIn = this.pupilShiftCounter * 0.166666f;
+		shiftX *= easeIn;
+		shiftY *= easeIn;
+		this.leftPupil.x = shiftX;
+		this.leftPupil.y = shiftY;
 		// The right pupil mirrors the left horizontally.
 		this.rightPupil.x = -this.leftPupil.x;
 		this.rightPupil.y = this.leftPupil.y;
@@ -889,13 +889,13 @@ public partial class EnemyMoon : EnemyBase
 		{
 			this.pupilShiftCounter++;
 		}
-		if (num2 >= 0f)
+		if (shiftY >= 0f)
 		{
 			// Looking up lifts the brows by half the pupil rise.
-			this.browsHolder.y = num2 * 0.5f;
+			this.browsHolder.y = shiftY * 0.5f;
 			if (this.costumeType == GamePlay.costumeTypes.pirate)
 			{
-				this.glassesHolder.y = this.rightEye.y + 4f + num2 * 0.5f;
+				this.glassesHolder.y = this.rightEye.y + 4f + shiftY * 0.5f;
 			}
 			if (this.leftLid.scaleY != 1f)
 			{
@@ -913,11 +913,11 @@ public partial class EnemyMoon : EnemyBase
 			}
 			if (this.bottomLidsOn)
 			{
-				// Looking down squashes the bottom lids: num2 -10 gives scaleY 0.625 and scaleX
+				// Looking down squashes the bottom lids: shiftY -10 gives scaleY 0.625 and scaleX
 				// 0.7.
-				this.leftLid.scaleY = 1f + num2 * 0.0375f;
+				this.leftLid.scaleY = 1f + shiftY * 0.0375f;
 				this.rightLid.scaleY = this.leftLid.scaleY;
-				this.leftLid.scaleX = 1f + num2 * 0.03f;
+				this.leftLid.scaleX = 1f + shiftY * 0.03f;
 				this.rightLid.scaleX = this.leftLid.scaleX;
 			}
 		}
