@@ -524,10 +524,10 @@ public partial class EnemyMoon : EnemyBase
 	{
 		// The alien costume uses flatter brows and blush and a lower cap on how far the mouth can
 		// drop.
-		bool flag = false;
+		bool isAlienMoon = false;
 		if (this.costumeType == GamePlay.costumeTypes.alien)
 		{
-			flag = true;
+			isAlienMoon = true;
 		}
 		// Expressions stay locked until EndHitAnim or EndInterruptedSpawnAnim releases them.
 		this.canChangeExpression = false;
@@ -544,199 +544,199 @@ public partial class EnemyMoon : EnemyBase
 		{
 			this.coolhairs.MessHair();
 		}
-		float num = 0.05f;
-		float d = 0.025f;
-		float num2 = RXRandom.Range(0.6f, 1f);
-		float num3 = RXRandom.Range(0.6f, 1f);
-		float num4 = RXRandom.Range(0.25f, 0.7f);
-		float num5 = num4;
-		float num6 = this.myRadius * num4;
-		float num7 = this.myRadius * -num4;
-		float num8 = RXRandom.Range(0.7f, 1.6f);
-		float num9 = RXRandom.Range(0.7f, 1.6f);
+		float tweenTime = 0.05f;
+		float browFadeTime = 0.025f;
+		float leftEyeScale = RXRandom.Range(0.6f, 1f);
+		float rightEyeScale = RXRandom.Range(0.6f, 1f);
+		float eyeSpread = RXRandom.Range(0.25f, 0.7f);
+		float pupilShift = eyeSpread;
+		float rightEyeX = this.myRadius * eyeSpread;
+		float leftEyeX = this.myRadius * -eyeSpread;
+		float leftEyeY = RXRandom.Range(0.7f, 1.6f);
+		float rightEyeY = RXRandom.Range(0.7f, 1.6f);
 		if (this.glassesOn && this.glassesAreSingle)
 		{
 			// For single-piece glasses a tall left eye shrinks the allowed eye mismatch so both
 			// lenses still fit the frame.
-			if (num8 > 1.2f && num4 > 0.5f)
+			if (leftEyeY > 1.2f && eyeSpread > 0.5f)
 			{
-				num4 -= num8 - 1.2f;
+				eyeSpread -= leftEyeY - 1.2f;
 			}
 		}
-		// Keeps the two eye scales within num4 of each other by averaging; for 1.6 and 0.8 with
-		// num4 0.5, num9 becomes 1.2.
-		if (num8 - num9 > num4)
+		// Keeps the two eye scales within eyeSpread of each other by averaging; for 1.6 and 0.8 with
+		// eyeSpread 0.5, rightEyeY becomes 1.2.
+		if (leftEyeY - rightEyeY > eyeSpread)
 		{
-			num9 = (num8 + num9) * 0.5f;
+			rightEyeY = (leftEyeY + rightEyeY) * 0.5f;
 		}
-		else if (num9 - num8 > num4)
+		else if (rightEyeY - leftEyeY > eyeSpread)
 		{
-			num9 = (num9 + num8) * 0.5f;
+			rightEyeY = (rightEyeY + leftEyeY) * 0.5f;
 		}
-		if (num8 - num9 > num4 || num9 - num8 > num4)
+		if (leftEyeY - rightEyeY > eyeSpread || rightEyeY - leftEyeY > eyeSpread)
 		{
-			num8 = num9;
+			leftEyeY = rightEyeY;
 		}
-		float num10 = RXRandom.Range(0.2f, 0.6f);
+		float pupilScale = RXRandom.Range(0.2f, 0.6f);
 		if (this.isSpawnAnimRunning != 0)
 		{
 			// A hit during spawn gives pupils above 1 for a wide-eyed shock.
-			num10 += 1f;
-			float num11 = RXRandom.Float(0.1f) + 1f;
-			int num12 = RXRandom.Int(3) + 1;
+			pupilScale += 1f;
+			float shockPitch = RXRandom.Float(0.1f) + 1f;
+			int shockSound = RXRandom.Int(3) + 1;
 			FSoundManager.StopVocal();
-			FSoundManager.PlayVocal("sfx/shocked" + num12, 1f, num11);
+			FSoundManager.PlayVocal("sfx/shocked" + shockSound, 1f, shockPitch);
 			this.MoonSquish(0.25f, 1.2f, 0.8f, 1f);
 			this.KnockOffHat(true);
 		}
-		else if (num10 < 0.1f)
+		else if (pupilScale < 0.1f)
 		{
-			num10 += 1f;
+			pupilScale += 1f;
 		}
 		if (this.isSpawnAnimRunning == 0)
 		{
-			if (num10 < 0.1f)
+			if (pupilScale < 0.1f)
 			{
-				num10 += 1f;
+				pupilScale += 1f;
 			}
-			// Larger pupils sit nearer the centre: num10 0.4 takes 0.05 off the horizontal shift.
-			num5 -= num10 * 0.125f;
-			float x;
-			float y;
-			float x2;
-			float y2;
+			// Larger pupils sit nearer the centre: pupilScale 0.4 takes 0.05 off the horizontal shift.
+			pupilShift -= pupilScale * 0.125f;
+			float leftPupilX;
+			float leftPupilY;
+			float rightPupilX;
+			float rightPupilY;
 			if (RXRandom.Bool())
 			{
-				x = this.eyeRadius * -num5;
-				y = this.eyeRadius * num8 - this.eyeRadius;
-				x2 = x;
-				y2 = this.eyeRadius * num9 - this.eyeRadius;
+				leftPupilX = this.eyeRadius * -pupilShift;
+				leftPupilY = this.eyeRadius * leftEyeY - this.eyeRadius;
+				rightPupilX = leftPupilX;
+				rightPupilY = this.eyeRadius * rightEyeY - this.eyeRadius;
 			}
 			else
 			{
-				x = this.eyeRadius * num5;
-				y = this.eyeRadius * (1f - num8);
-				x2 = x;
-				y2 = this.eyeRadius * (1f - num9);
+				leftPupilX = this.eyeRadius * pupilShift;
+				leftPupilY = this.eyeRadius * (1f - leftEyeY);
+				rightPupilX = leftPupilX;
+				rightPupilY = this.eyeRadius * (1f - rightEyeY);
 			}
-			Go.to(this.leftPupil, num, new GoTweenConfig().fScale(num10, false).fPositionX(x, false).fPositionY(y, false).setId(this.expressionTweenID));
-			Go.to(this.rightPupil, num, new GoTweenConfig().fScale(num10, false).fPositionX(x2, false).fPositionY(y2, false).setId(this.expressionTweenID));
+			Go.to(this.leftPupil, tweenTime, new GoTweenConfig().fScale(pupilScale, false).fPositionX(leftPupilX, false).fPositionY(leftPupilY, false).setId(this.expressionTweenID));
+			Go.to(this.rightPupil, tweenTime, new GoTweenConfig().fScale(pupilScale, false).fPositionX(rightPupilX, false).fPositionY(rightPupilY, false).setId(this.expressionTweenID));
 		}
 		// Converts the scale factors to vertical offsets: 1.3 with a radius of 100 gives 30.
-		num8 = num8 * this.myRadius - this.myRadius;
-		num9 = num9 * this.myRadius - this.myRadius;
-		float num13 = this.eyeRadius * 1.2f * num2;
-		float num14 = this.eyeRadius * 1.2f * num3;
-		float num15 = RXRandom.Range(0.2f, 1.2f);
+		leftEyeY = leftEyeY * this.myRadius - this.myRadius;
+		rightEyeY = rightEyeY * this.myRadius - this.myRadius;
+		float leftBrowDown = this.eyeRadius * 1.2f * leftEyeScale;
+		float rightBrowDown = this.eyeRadius * 1.2f * rightEyeScale;
+		float noseY = RXRandom.Range(0.2f, 1.2f);
 		// The nose sits halfway between the eyes' average offset and a random offset.
-		num15 = ((num8 + num9) * 0.5f + (this.myRadius * num15 - this.myRadius)) * 0.5f;
-		float num16 = (num7 + num13 + num6 - num14) * 0.5f;
-		float num17 = this.leftEyeShadow.textureRect.height;
-		float y3 = num8 + num17 * num2 * 0.85f;
-		float y4 = num9 + num17 * num3 * 0.85f;
-		float y5 = num8 - num17 * num2 * 0.4f;
-		float y6 = num9 - num17 * num3 * 0.4f;
-		if (flag)
+		noseY = ((leftEyeY + rightEyeY) * 0.5f + (this.myRadius * noseY - this.myRadius)) * 0.5f;
+		float noseX = (leftEyeX + leftBrowDown + rightEyeX - rightBrowDown) * 0.5f;
+		float eyeShadowHeight = this.leftEyeShadow.textureRect.height;
+		float leftBrowY = leftEyeY + eyeShadowHeight * leftEyeScale * 0.85f;
+		float rightBrowY = rightEyeY + eyeShadowHeight * rightEyeScale * 0.85f;
+		float leftLidY = leftEyeY - eyeShadowHeight * leftEyeScale * 0.4f;
+		float rightLidY = rightEyeY - eyeShadowHeight * rightEyeScale * 0.4f;
+		if (isAlienMoon)
 		{
-			y3 = num8 + num17 * num2 * 0.48f;
-			y4 = num9 + num17 * num3 * 0.48f;
+			leftBrowY = leftEyeY + eyeShadowHeight * leftEyeScale * 0.48f;
+			rightBrowY = rightEyeY + eyeShadowHeight * rightEyeScale * 0.48f;
 		}
-		float num18 = num2 * 0.2f;
-		float num19 = num18 * 2f;
-		float num20 = num3 * 0.2f;
-		float num21 = num20 * 2f;
-		float num22 = num8 - num13;
-		float num23 = num9 - num14;
-		float num24 = num15 - this.noseSize.y * 1.15f;
-		float num25;
+		float leftLidScaleY = leftEyeScale * 0.2f;
+		float leftLidScaleX = leftLidScaleY * 2f;
+		float rightLidScaleY = rightEyeScale * 0.2f;
+		float rightLidScaleX = rightLidScaleY * 2f;
+		float leftEyeMouthLimit = leftEyeY - leftBrowDown;
+		float rightEyeMouthLimit = rightEyeY - rightBrowDown;
+		float noseBound = noseY - this.noseSize.y * 1.15f;
+		float mouthLimit;
 		// The mouth's lowest point is the nose line if both eyes are above it, otherwise 3 below
 		// the lower eye.
-		if (num22 >= num24 && num23 >= num24)
+		if (leftEyeMouthLimit >= noseBound && rightEyeMouthLimit >= noseBound)
 		{
-			num25 = num24;
+			mouthLimit = noseBound;
 		}
-		else if (num22 < num23)
+		else if (leftEyeMouthLimit < rightEyeMouthLimit)
 		{
-			num25 = num22 - 3f;
+			mouthLimit = leftEyeMouthLimit - 3f;
 		}
 		else
 		{
-			num25 = num23 - 3f;
+			mouthLimit = rightEyeMouthLimit - 3f;
 		}
 		// Turns the offset back into a ratio of the radius: an offset of -40 with a radius of 100
 		// gives 0.6.
-		num25 = (num25 + myRadius) / myRadius;
-		if (flag && num25 > 0.71f)
+		mouthLimit = (mouthLimit + myRadius) / myRadius;
+		if (isAlienMoon && mouthLimit > 0.71f)
 		{
-			num25 = 0.71f;
+			mouthLimit = 0.71f;
 		}
-		float num26 = RXRandom.Range(0.2f, num25);
+		float mouthY = RXRandom.Range(0.2f, mouthLimit);
 		// The mouth drifts sideways by up to half of its vertical ratio either way.
-		float num27 = RXRandom.Range(1f - num26 * 0.5f, 1f + num26 * 0.5f);
-		num27 = num27 * this.myRadius - this.myRadius;
-		num26 = num26 * this.myRadius - this.myRadius;
-		float num28 = RXRandom.Range(-12f, 12f);
-		float num29 = RXRandom.Range(0.6f, 1f);
+		float mouthX = RXRandom.Range(1f - mouthY * 0.5f, 1f + mouthY * 0.5f);
+		mouthX = mouthX * this.myRadius - this.myRadius;
+		mouthY = mouthY * this.myRadius - this.myRadius;
+		float mouthRotation = RXRandom.Range(-12f, 12f);
+		float mouthScaleX = RXRandom.Range(0.6f, 1f);
 		if (this.partyWhistleActive)
 		{
 			// The mouth keeps full width while the party whistle is in use.
-			num29 = 1f;
+			mouthScaleX = 1f;
 		}
 		if (this.noseDivider.isVisible)
 		{
-			this.AnimateNoseDivider(num16, num15, num27, num26, num);
+			this.AnimateNoseDivider(noseX, noseY, mouthX, mouthY, tweenTime);
 		}
 		if (this.blushLevel > 0f)
 		{
-			float num30 = num8 - 17f - this.lBlushOrigPos.y;
-			num30 *= 0.5f;
-			num30 += this.lBlushOrigPos.y;
-			float num31 = num9 - 17f - this.rBlushOrigPos.y;
-			num31 *= 0.5f;
-			num31 += this.rBlushOrigPos.y;
-			float num32 = (num8 + this.myRadius) / this.myRadius;
-			float num33 = (num9 + this.myRadius) / this.myRadius;
-			float x3;
-			float y7;
+			float leftBlushY = leftEyeY - 17f - this.lBlushOrigPos.y;
+			leftBlushY *= 0.5f;
+			leftBlushY += this.lBlushOrigPos.y;
+			float rightBlushY = rightEyeY - 17f - this.rBlushOrigPos.y;
+			rightBlushY *= 0.5f;
+			rightBlushY += this.rBlushOrigPos.y;
+			float leftBlushScaleY = (leftEyeY + this.myRadius) / this.myRadius;
+			float rightBlushScaleY = (rightEyeY + this.myRadius) / this.myRadius;
+			float leftBlushXBound;
+			float rightBlushX;
 			// Blush maths works with the radius added so the values stay positive; it is removed
 			// again below.
-			num30 += this.myRadius;
-			num31 += this.myRadius;
-			const float num34 = 0.8f;
-			float num35;
-			float x4;
-			if (flag)
+			leftBlushY += this.myRadius;
+			rightBlushY += this.myRadius;
+			const float blushXMul = 0.8f;
+			float rightBlushXBound;
+			float leftBlushX;
+			if (isAlienMoon)
 			{
-				num35 = this.myRadius * 2f - num31;
-				x3 = num30;
+				rightBlushXBound = this.myRadius * 2f - rightBlushY;
+				leftBlushXBound = leftBlushY;
 			}
 			else
 			{
-				num35 = num31 * 1.1f + this.myRadius;
-				x3 = this.myRadius - num30 * 1.1f;
+				rightBlushXBound = rightBlushY * 1.1f + this.myRadius;
+				leftBlushXBound = this.myRadius - leftBlushY * 1.1f;
 			}
-			if (num27 > 0f)
+			if (mouthX > 0f)
 			{
-				y7 = num31 * num34 + num27 + this.myRadius;
-				x4 = this.myRadius - num30 * num34;
-				if (y7 > num35)
+				rightBlushX = rightBlushY * blushXMul + mouthX + this.myRadius;
+				leftBlushX = this.myRadius - leftBlushY * blushXMul;
+				if (rightBlushX > rightBlushXBound)
 				{
-					y7 = num35;
+					rightBlushX = rightBlushXBound;
 				}
 			}
 			else
 			{
-				x4 = num27 + this.myRadius - num30 * num34;
-				y7 = this.myRadius + num31 * num34;
-				if (x4 < x3)
+				leftBlushX = mouthX + this.myRadius - leftBlushY * blushXMul;
+				rightBlushX = this.myRadius + rightBlushY * blushXMul;
+				if (leftBlushX < leftBlushXBound)
 				{
-					x4 = x3;
+					leftBlushX = leftBlushXBound;
 				}
 			}
-			x4 -= this.myRadius;
-			y7 -= this.myRadius;
-			num30 -= this.myRadius;
-			num31 -= this.myRadius;
+			leftBlushX -= this.myRadius;
+			rightBlushX -= this.myRadius;
+			leftBlushY -= this.myRadius;
+			rightBlushY -= this.myRadius;
 			if (this.isSpawnAnimRunning != 0)
 			{
 				// Each hit during spawn fades the blush by 0.196, never below zero.
@@ -748,20 +748,20 @@ public partial class EnemyMoon : EnemyBase
 			}
 			// This scales the stored level, so the effect compounds over repeated hits.
 			this.blushLevel *= this.blushStrength;
-			Go.to(this.leftBlush, num, new GoTweenConfig().fPositionX(x4, false).fPositionY(num30, false).fAlpha(this.blushLevel, false).fScaleY(num32, false).setId(this.expressionTweenID));
-			Go.to(this.rightBlush, num, new GoTweenConfig().fPositionX(y7, false).fPositionY(num31, false).fAlpha(this.blushLevel, false).fScaleY(num33, false).setId(this.expressionTweenID));
+			Go.to(this.leftBlush, tweenTime, new GoTweenConfig().fPositionX(leftBlushX, false).fPositionY(leftBlushY, false).fAlpha(this.blushLevel, false).fScaleY(leftBlushScaleY, false).setId(this.expressionTweenID));
+			Go.to(this.rightBlush, tweenTime, new GoTweenConfig().fPositionX(rightBlushX, false).fPositionY(rightBlushY, false).fAlpha(this.blushLevel, false).fScaleY(rightBlushScaleY, false).setId(this.expressionTweenID));
 		}
 		if (this.moustacheOn)
 		{
-			this.AnimateMoustache(num16, num15, num27, num26, num28, num, true);
+			this.AnimateMoustache(noseX, noseY, mouthX, mouthY, mouthRotation, tweenTime, true);
 		}
 		if (this.earsOn)
 		{
-			this.AnimateEars(num, false, true, false);
+			this.AnimateEars(tweenTime, false, true, false);
 		}
 		if (this.baseEyeShadowOpac > 0f)
 		{
-			if (!flag)
+			if (!isAlienMoon)
 			{
 				// Eye shadow darkens with anger: angerLevel 50 adds about 0.1.
 				this.eyeShadowOpac = this.baseEyeShadowOpac + (float)this.angerLevel * 0.00196f;
@@ -773,53 +773,53 @@ public partial class EnemyMoon : EnemyBase
 		}
 		if (this.hatOn)
 		{
-			this.HatBounce(num * 1.25f, 0);
+			this.HatBounce(tweenTime * 1.25f, 0);
 		}
-		Go.to(this.leftEye, num, new GoTweenConfig().fPositionX(num7, false).fPositionY(num8, false).fScale(num2, false).setId(this.expressionTweenID));
-		Go.to(this.leftEyeShadow, num, new GoTweenConfig().fAlpha(this.eyeShadowOpac, false).setId(this.expressionTweenID));
-		Go.to(this.rightEye, num, new GoTweenConfig().fPositionX(num6, false).fPositionY(num9, false).fScale(num3, false).setId(this.expressionTweenID));
-		Go.to(this.rightEyeShadow, num, new GoTweenConfig().fAlpha(this.eyeShadowOpac, false).setId(this.expressionTweenID));
-		Go.to(this.mouthHolder, num, new GoTweenConfig().fPositionX(num27, false).fPositionY(num26, false).fScaleX(num29 * this.mouthDefaultScale, false).fRotation(num28, false).setId(this.expressionTweenID));
-		Go.to(this.nose, num, new GoTweenConfig().fPositionX(num16, false).fPositionY(num15, false).setId(this.expressionTweenID));
-		float num37;
-		float num38;
-		float num39;
-		float num40;
-		float num41;
-		float num42;
-		float num43;
-		if (!flag)
+		Go.to(this.leftEye, tweenTime, new GoTweenConfig().fPositionX(leftEyeX, false).fPositionY(leftEyeY, false).fScale(leftEyeScale, false).setId(this.expressionTweenID));
+		Go.to(this.leftEyeShadow, tweenTime, new GoTweenConfig().fAlpha(this.eyeShadowOpac, false).setId(this.expressionTweenID));
+		Go.to(this.rightEye, tweenTime, new GoTweenConfig().fPositionX(rightEyeX, false).fPositionY(rightEyeY, false).fScale(rightEyeScale, false).setId(this.expressionTweenID));
+		Go.to(this.rightEyeShadow, tweenTime, new GoTweenConfig().fAlpha(this.eyeShadowOpac, false).setId(this.expressionTweenID));
+		Go.to(this.mouthHolder, tweenTime, new GoTweenConfig().fPositionX(mouthX, false).fPositionY(mouthY, false).fScaleX(mouthScaleX * this.mouthDefaultScale, false).fRotation(mouthRotation, false).setId(this.expressionTweenID));
+		Go.to(this.nose, tweenTime, new GoTweenConfig().fPositionX(noseX, false).fPositionY(noseY, false).setId(this.expressionTweenID));
+		float leftBrowScaleX;
+		float leftBrowScaleY;
+		float rightBrowScaleX;
+		float rightBrowScaleY;
+		float leftBrowX;
+		float rightBrowX;
+		float browRotation;
+		if (!isAlienMoon)
 		{
-			num37 = num2 * 0.7f;
-			num38 = num37;
-			num39 = num3 * 0.7f;
-			num40 = num39;
-			num41 = num7 - 6f;
-			num42 = num6 + 6f;
-			num43 = 25f;
+			leftBrowScaleX = leftEyeScale * 0.7f;
+			leftBrowScaleY = leftBrowScaleX;
+			rightBrowScaleX = rightEyeScale * 0.7f;
+			rightBrowScaleY = rightBrowScaleX;
+			leftBrowX = leftEyeX - 6f;
+			rightBrowX = rightEyeX + 6f;
+			browRotation = 25f;
 			// Non-alien brows fade out over half the step time; the brow holders still move.
-			Go.to(this.leftBrow, d, this.fadeToZero.setId(this.expressionTweenID));
-			Go.to(this.rightBrow, d, this.fadeToZero.setId(this.expressionTweenID));
+			Go.to(this.leftBrow, browFadeTime, this.fadeToZero.setId(this.expressionTweenID));
+			Go.to(this.rightBrow, browFadeTime, this.fadeToZero.setId(this.expressionTweenID));
 		}
 		else
 		{
-			num37 = num2 * 0.4f;
-			num38 = 0f;
-			num39 = num3 * 0.4f;
-			num40 = 0f;
-			num41 = num7;
-			num42 = num6;
-			num43 = 4f;
+			leftBrowScaleX = leftEyeScale * 0.4f;
+			leftBrowScaleY = 0f;
+			rightBrowScaleX = rightEyeScale * 0.4f;
+			rightBrowScaleY = 0f;
+			leftBrowX = leftEyeX;
+			rightBrowX = rightEyeX;
+			browRotation = 4f;
 		}
-		Go.to(this.leftBrowHolder, num, new GoTweenConfig().fPositionX(num41, false).fPositionY(y3, false).fRotation(-num43, false).fScaleX(num37, false).fScaleY(num38, false).setId(this.expressionTweenID));
-		Go.to(this.rightBrowHolder, num, new GoTweenConfig().fPositionX(num42, false).fPositionY(y4, false).fRotation(num43, false).fScaleX(num39, false).fScaleY(num40, false).setId(this.expressionTweenID));
-		Go.to(this.leftLidHolder, num, new GoTweenConfig().fPositionX(num7, false).fPositionY(y5, false).fScaleX(num19, false).fScaleY(num18, false).setId(this.expressionTweenID));
-		Go.to(this.rightLidHolder, num, new GoTweenConfig().fPositionX(num6, false).fPositionY(y6, false).fScaleX(num21, false).fScaleY(num20, false).setId(this.expressionTweenID));
-		Go.to(this.leftLid, num, this.fadeToZero.setId(this.expressionTweenID));
-		Go.to(this.rightLid, num, this.fadeToZero.setId(this.expressionTweenID));
+		Go.to(this.leftBrowHolder, tweenTime, new GoTweenConfig().fPositionX(leftBrowX, false).fPositionY(leftBrowY, false).fRotation(-browRotation, false).fScaleX(leftBrowScaleX, false).fScaleY(leftBrowScaleY, false).setId(this.expressionTweenID));
+		Go.to(this.rightBrowHolder, tweenTime, new GoTweenConfig().fPositionX(rightBrowX, false).fPositionY(rightBrowY, false).fRotation(browRotation, false).fScaleX(rightBrowScaleX, false).fScaleY(rightBrowScaleY, false).setId(this.expressionTweenID));
+		Go.to(this.leftLidHolder, tweenTime, new GoTweenConfig().fPositionX(leftEyeX, false).fPositionY(leftLidY, false).fScaleX(leftLidScaleX, false).fScaleY(leftLidScaleY, false).setId(this.expressionTweenID));
+		Go.to(this.rightLidHolder, tweenTime, new GoTweenConfig().fPositionX(rightEyeX, false).fPositionY(rightLidY, false).fScaleX(rightLidScaleX, false).fScaleY(rightLidScaleY, false).setId(this.expressionTweenID));
+		Go.to(this.leftLid, tweenTime, this.fadeToZero.setId(this.expressionTweenID));
+		Go.to(this.rightLid, tweenTime, this.fadeToZero.setId(this.expressionTweenID));
 		if (this.glassesOn && this.glassesHolder.isVisible)
 		{
-			this.AnimateGlasses(num16, num15, num7, num8, num6, num9, num, true);
+			this.AnimateGlasses(noseX, noseY, leftEyeX, leftEyeY, rightEyeX, rightEyeY, tweenTime, true);
 		}
 		if (this.sproutsOn)
 		{
