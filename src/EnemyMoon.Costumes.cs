@@ -633,12 +633,12 @@ public partial class EnemyMoon : EnemyBase
 			// teardown clears both the array and hatHolder.
 			for (int i = 0; i < this.totalPetals; i++)
 			{
-				FSprite fsprite = new FSprite(fatlasManager.GetElementWithName("petal"));
-				fsprite.shader = FShader.Basic;
-				fsprite.anchorX = 0.05f;
-				fsprite.tag = i;
-				this.petalArray.Add(fsprite);
-				this.hatHolder.AddChild(fsprite);
+				FSprite petal = new FSprite(fatlasManager.GetElementWithName("petal"));
+				petal.shader = FShader.Basic;
+				petal.anchorX = 0.05f;
+				petal.tag = i;
+				this.petalArray.Add(petal);
+				this.hatHolder.AddChild(petal);
 			}
 			break;
 		case GamePlay.costumeTypes.wiggy:
@@ -968,11 +968,11 @@ public partial class EnemyMoon : EnemyBase
 			this.hatHolderChild.AddChild(this.auxSpr3R);
 			// The tinsel strands all hang from one point near the top of the hat. For example, a
 			// 100x80 hat puts them at (-1.5, 38.4).
-			Vector2 v = new Vector2(this.moonHat.textureRect.width * -0.015f, this.moonHat.textureRect.height * 0.48f);
-			this.auxSpr2L.SetPosition(v);
-			this.auxSpr2R.SetPosition(v);
-			this.auxSpr3L.SetPosition(v);
-			this.auxSpr3R.SetPosition(v);
+			Vector2 tinselPos = new Vector2(this.moonHat.textureRect.width * -0.015f, this.moonHat.textureRect.height * 0.48f);
+			this.auxSpr2L.SetPosition(tinselPos);
+			this.auxSpr2R.SetPosition(tinselPos);
+			this.auxSpr3L.SetPosition(tinselPos);
+			this.auxSpr3R.SetPosition(tinselPos);
 			this.moonBaseType = "moon";
 			break;
 		case GamePlay.costumeTypes.cactus:
@@ -1033,22 +1033,14 @@ public partial class EnemyMoon : EnemyBase
 			this.auxSpr1R.sortZ = -1f;
 			this.auxSpr1R.flipX = true;
 			this.auxSpr2R.flipX = true;
-			FSprite fsprite2 = this.auxSpr1L;
-			float num = 0.8f;
-			this.auxSpr1R.anchorX = num;
-			fsprite2.anchorX = num;
-			FSprite fsprite3 = this.auxSpr1L;
-			num = 0.75f;
-			this.auxSpr1R.anchorY = num;
-			fsprite3.anchorY = num;
-			FSprite fsprite4 = this.auxSpr2L;
-			num = 0.75f;
-			this.auxSpr2R.anchorX = num;
-			fsprite4.anchorX = num;
-			FSprite fsprite5 = this.auxSpr2L;
-			num = 0.85f;
-			this.auxSpr2R.anchorY = num;
-			fsprite5.anchorY = num;
+			this.auxSpr1R.anchorX = 0.8f;
+			this.auxSpr1L.anchorX = 0.8f;
+			this.auxSpr1R.anchorY = 0.75f;
+			this.auxSpr1L.anchorY = 0.75f;
+			this.auxSpr2R.anchorX = 0.75f;
+			this.auxSpr2L.anchorX = 0.75f;
+			this.auxSpr2R.anchorY = 0.85f;
+			this.auxSpr2L.anchorY = 0.85f;
 			this.auxSpr3L.anchorX = 0.5f;
 			this.auxSpr3L.anchorY = 0.84f;
 			this.auxSpr1L.x = this.moonHat.textureRect.width * -0.4f;
@@ -1087,7 +1079,6 @@ public partial class EnemyMoon : EnemyBase
 			this.leftEyeball.color = this.eyeballColor;
 			this.rightEyeball.color = this.eyeballColor;
 		}
-		FAtlasManager fatlasManager2 = Futile.atlasManager;
 		// spawnAnim always has 28 frames. Each type maps the frame table into its own named
 		// element set.
 		switch (this.spawnType)
@@ -1096,8 +1087,8 @@ public partial class EnemyMoon : EnemyBase
 		{
 			for (int j = 0; j < 28; j++)
 			{
-				int num2 = EnemyMoon.furSpawnAnimFrames[j];
-				this.spawnAnim[j] = fatlasManager2.GetElementWithName("spawnFur" + num2);
+				int frame = EnemyMoon.furSpawnAnimFrames[j];
+				this.spawnAnim[j] = fatlasManager.GetElementWithName("spawnFur" + frame);
 			}
 			break;
 		}
@@ -1105,12 +1096,12 @@ public partial class EnemyMoon : EnemyBase
 		{
 			// Craterless spawns start and end on fur frame 1. Only indices 2 to 26 use the
 			// craterless set.
-			this.spawnAnim[0] = fatlasManager2.GetElementWithName("spawnFur1");
+			this.spawnAnim[0] = fatlasManager.GetElementWithName("spawnFur1");
 			this.spawnAnim[1] = this.spawnAnim[0];
 			for (int k = 2; k < 27; k++)
 			{
-				int num3 = EnemyMoon.spawnAnimFrames[k];
-				this.spawnAnim[k] = fatlasManager2.GetElementWithName("spawnCraterless" + num3);
+				int frame = EnemyMoon.spawnAnimFrames[k];
+				this.spawnAnim[k] = fatlasManager.GetElementWithName("spawnCraterless" + frame);
 			}
 			this.spawnAnim[27] = this.spawnAnim[0];
 			break;
@@ -1119,16 +1110,16 @@ public partial class EnemyMoon : EnemyBase
 		{
 			for (int l = 0; l < 28; l++)
 			{
-				int num4 = EnemyMoon.furSpawnAnimFrames[l];
-				this.spawnAnim[l] = fatlasManager2.GetElementWithName("spawnHair" + num4);
+				int frame = EnemyMoon.furSpawnAnimFrames[l];
+				this.spawnAnim[l] = fatlasManager.GetElementWithName("spawnHair" + frame);
 			}
 			break;
 		}
 		default:
 			for (int m = 0; m < 28; m++)
 			{
-				int num5 = EnemyMoon.spawnAnimFrames[m];
-				this.spawnAnim[m] = fatlasManager2.GetElementWithName("spawn" + num5);
+				int frame = EnemyMoon.spawnAnimFrames[m];
+				this.spawnAnim[m] = fatlasManager.GetElementWithName("spawn" + frame);
 			}
 			break;
 		}
