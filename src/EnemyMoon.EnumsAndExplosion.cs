@@ -289,7 +289,7 @@ public partial class EnemyMoon : EnemyBase
 		GoTweenChain chainTwo = new GoTweenChain().append(leftToRight1).append(leftToRight2).append(leftToRight3).appendDelay(0.25F);
 		chainTwo.autoRemoveOnComplete = true;
 		// Both shake chains share id 4, so they can be found or stopped together by that id.
-		chainTwo.id = 4;
+		chainTwo.id = (int)tweenAnims.angryShakeAnim;
 		chainTwo.play();
 		GoTween moveMoonLeft = new GoTween(this, tweenTime, new GoTweenConfig().floatProp("x", moveLeft));
 		GoTween moveMoonRight = new GoTween(this, tweenTime, new GoTweenConfig().floatProp("x", moveRight).setIterations(iterCount * 2, GoLoopType.PingPong));
@@ -298,7 +298,7 @@ public partial class EnemyMoon : EnemyBase
 		GoTween moveMoonCenter = new GoTween(this, tweenTime, new GoTweenConfig().floatProp("x", x));
 		GoTweenChain chainOne = new GoTweenChain().append(moveMoonLeft).append(moveMoonRight).append(moveMoonCenter);
 		chainOne.autoRemoveOnComplete = true;
-		chainOne.id = 4;
+		chainOne.id = (int)tweenAnims.angryShakeAnim;
 		chainOne.play();
 		Go.to (this, pausedDelay, new GoTweenConfig ().floatProp ("scaleX", 1.3F).floatProp ("scaleY", 0.7F));
 		Futile.instance.StartDelayedCallback (ExplodeMoonPt1, pausedDelay);
@@ -511,14 +511,14 @@ public partial class EnemyMoon : EnemyBase
 			updateBeeWingsActive = false;
 			// Wing tweens use id 5. Any running wing tweens are destroyed before the folded pose
 			// is tweened, so the two do not conflict.
-			List<AbstractGoTween> leftWingTweens = Go.tweensWithId (5);
+			List<AbstractGoTween> leftWingTweens = Go.tweensWithId ((int)tweenAnims.beeWingTween);
 			if (leftWingTweens != null) {
 				for (int i = 0, tween_count = leftWingTweens.Count; i < tween_count; i++) {
 					leftWingTweens [i].destroy ();
 				}
 			}
-			Go.to (leftMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", -82).floatProp ("scaleX", 0.9F).floatProp ("scaleY", 0.5F).setId (5));
-			Go.to (rightMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", -82).floatProp ("scaleX", 0.9F).floatProp ("scaleY", 0.5F).setId (5));
+			Go.to (leftMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", -82).floatProp ("scaleX", 0.9F).floatProp ("scaleY", 0.5F).setId ((int)tweenAnims.beeWingTween));
+			Go.to (rightMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", -82).floatProp ("scaleX", 0.9F).floatProp ("scaleY", 0.5F).setId ((int)tweenAnims.beeWingTween));
 			leftMo.SetElementByName ("beeWing");
 			rightMo.SetElementByName ("beeWing");
 		}
@@ -536,8 +536,8 @@ public partial class EnemyMoon : EnemyBase
 		}
 		// Both wings get the same random angle so they stay mirrored.
 		float randRot = RXRandom.Float (-60F);
-		Go.to (leftMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", randRot).floatProp ("scaleX", 1).floatProp ("scaleY", 1).setId (5));
-		Go.to (rightMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", randRot).floatProp ("scaleX", 1).floatProp ("scaleY", 1).setId (5));
+		Go.to (leftMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", randRot).floatProp ("scaleX", 1).floatProp ("scaleY", 1).setId ((int)tweenAnims.beeWingTween));
+		Go.to (rightMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", randRot).floatProp ("scaleX", 1).floatProp ("scaleY", 1).setId ((int)tweenAnims.beeWingTween));
 		beeWingAnimState = 2;
 		updateBeeWingsActive = true;
 	}

@@ -32,7 +32,7 @@ public partial class EnemyMoon : EnemyBase
 		faceShakeChain.id = this.expressionTweenID;
 		faceShakeChain.autoRemoveOnComplete = true;
 		// Both spawn chains use id 4 because StopSpawnAnim finds and destroys them by that id.
-		faceShakeChain.id = 4;
+		faceShakeChain.id = (int)EnemyMoon.tweenAnims.angryShakeAnim;
 		faceShakeChain.play();
 		GoTween swayStart = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(swayLeftX, false), null);
 		GoTween sway = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(swayRightX, false).setIterations(16, GoLoopType.PingPong), null);
@@ -40,7 +40,7 @@ public partial class EnemyMoon : EnemyBase
 		GoTween swayEnd = new GoTween(this, stepTime, new GoTweenConfig().fPositionX(this.x, false), null);
 		GoTweenChain swayChain = new GoTweenChain().append(swayStart).append(sway).append(swayEnd);
 		swayChain.autoRemoveOnComplete = true;
-		swayChain.id = 4;
+		swayChain.id = (int)EnemyMoon.tweenAnims.angryShakeAnim;
 		swayChain.play();
 		this.spawnAnimTimer = 0f;
 		this.spawnAnimActive = true;
@@ -101,7 +101,7 @@ public partial class EnemyMoon : EnemyBase
 			this.mouth.element = this.mouthSpriteFrames[7];
 			// Removes both the face shake and the body sway chains so they do not fight the hit
 			// reaction started below.
-			List<AbstractGoTween> list = Go.tweensWithId(4);
+			List<AbstractGoTween> list = Go.tweensWithId((int)EnemyMoon.tweenAnims.angryShakeAnim);
 			if (list != null)
 			{
 				int count = list.Count;
