@@ -473,9 +473,9 @@ public partial class EnemyMoon : EnemyBase {
 					petalSpr = petalArray[i];
 					petalSpr.rotation = tempAngle + RXRandom.Float(5) - 2.5f;
 					petalSpr.scaleY = 1 + RXRandom.Float(0.1f) - 0.05f;
-					// The rotation is negated and turned into radians (0.017453292 is pi/180) so
+					// The rotation is negated and turned into radians so
 					// that each petal's position follows the angle it is drawn at.
-					tempVerticalAngle = 0.017453292f * -petalSpr.rotation;
+					tempVerticalAngle = Mathf.Deg2Rad * -petalSpr.rotation;
 					petalSpr.x = tempRadius*Mathf.Cos(tempVerticalAngle);
 					petalSpr.y = tempRadius*Mathf.Sin(tempVerticalAngle);
 					

@@ -284,9 +284,8 @@ public partial class EnemyMoon : EnemyBase
 		{
 			return;
 		}
-		// Degrees to radians, negated to match the sprite's rotation direction. 0.017453292 is
-		// pi/180.
-		float hatAngle = this.hatHolder.rotation * -0.017453292f;
+		// Degrees to radians, negated to match the sprite's rotation direction.
+		float hatAngle = this.hatHolder.rotation * -Mathf.Deg2Rad;
 		float sinAngle = Mathf.Sin(hatAngle);
 		float cosAngle = Mathf.Cos(hatAngle);
 		// Rotates the offset (0, hatHolderChild.y) by the hat tilt to get the flower centre in the
@@ -385,7 +384,7 @@ public partial class EnemyMoon : EnemyBase
 				this.LoseCactusFlower();
 				return;
 			}
-			float hatAngle = this.hatHolder.rotation * -0.017453292f;
+			float hatAngle = this.hatHolder.rotation * -Mathf.Deg2Rad;
 			float sinAngle = Mathf.Sin(hatAngle);
 			float cosAngle = Mathf.Cos(hatAngle);
 			Vector2 hatPos = new Vector2(-this.hatHolderChild.y * sinAngle + this.x, this.hatHolderChild.y * cosAngle + this.y);

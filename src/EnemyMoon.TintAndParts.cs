@@ -280,9 +280,9 @@ public partial class EnemyMoon : EnemyBase
 		glasses.scaleX = glassesHolder.scaleX * faceHolder.scaleX;
 		glasses.scaleY = glassesHolder.scaleY * faceHolder.scaleY;
 		
-		// -0.017453292 turns degrees into radians, with the sign flipped to match the sprite
+		// -Mathf.Deg2Rad turns degrees into radians, with the sign flipped to match the sprite
 		// rotation.
-		float rotInRad = glassesHolder.rotation * -0.017453292f;
+		float rotInRad = glassesHolder.rotation * -Mathf.Deg2Rad;
 		float cosTheta = Mathf.Cos(rotInRad);
 		float sinTheta = Mathf.Sin(rotInRad);
 		
