@@ -701,7 +701,7 @@ public partial class EnemyMoon : EnemyBase
 
 		// angryWigRot is 20 + 0.4*angerLevel. For angerLevel 10 it is 24, half is 12 and quarter
 		// is 6, so the first randRot1 is 46 ±12.
-		float angryWigRot = (float)angerLevel*0.4f + 20.0f;
+		float angryWigRot = angerLevel*0.4f + 20.0f;
 		float halfAngryWigRot = angryWigRot*0.5f;
 		float quarterAngryWigRot = angryWigRot*0.25f;
 		float randRot1 = (rotRangeHair) + ( RXRandom.Float(angryWigRot) - halfAngryWigRot);

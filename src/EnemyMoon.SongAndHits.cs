@@ -265,7 +265,7 @@ public partial class EnemyMoon : EnemyBase {
 		}
 		if (!this.isGameOver && this.songON) {
 			// Louder sections play at slightly lower music volume: level 10 gives 0.9.
-			this.musicVol = 1f - (float)this.songLevel * 0.01f;
+			this.musicVol = 1f - this.songLevel * 0.01f;
 			FSoundManager.Music1Volume = this.musicVol;
 		}
 	}
@@ -336,7 +336,7 @@ public partial class EnemyMoon : EnemyBase {
 		float currentSongPosSeconds = FSoundManager.Music1PosInSeconds;
 		// The target is pulled back half a frame so a beat fires on the frame nearest it rather
 		// than always a frame late.
-		float beatPos = this.singleBeatTiming * (float)this.beatCount - Time.deltaTime * 0.5f;
+		float beatPos = this.singleBeatTiming * this.beatCount - Time.deltaTime * 0.5f;
 		// Positive once the song has passed the beat's time; the overshoot is subtracted from the
 		// queued animation start so late frames do not push the animation later.
 		float beatOffset = currentSongPosSeconds - this.prevSongPartStart - beatPos;
@@ -553,14 +553,14 @@ public partial class EnemyMoon : EnemyBase {
 		Go.killAllTweensWithTarget (this.faceHolder);
 		// duration is a note length: 3 holds 0.6 s, 1 holds 0.05 s, anything else holds 0.1 s per
 		// unit.
-		float time = 0.1f * (float)duration;
+		float time = 0.1f * duration;
 		if (duration == 3) {
 			time = 0.6f;
 		} else if (duration == 1) {
 			time = 0.05f;
 		}
 		float returnTime = time * 0.25f + 0.0875f;
-		float strength = (float)duration * 0.1f;
+		float strength = duration * 0.1f;
 		// Length 2 gives strength 0.2: the mouth is stretched 1.1 times wide and shifted 6 units,
 		// and the face grows to 1.035.
 		float mouthScaleX = this.whistleMouthOrigScale * (1f + strength * 0.5f);
@@ -575,7 +575,7 @@ public partial class EnemyMoon : EnemyBase {
 		whistleChain.autoRemoveOnComplete = true;
 		// The Y scale is divided by the X stretch so the mouth keeps its area while stretched.
 		mouthChain.append (new GoTween (this.mouthHolderChild, 0.1f, new GoTweenConfig ().fPositionX (mouthX, false).fScaleX (mouthScaleX, false).fScaleY (this.whistleMouthOrigScale / mouthScaleX, false), null)).appendDelay (time).append (new GoTween (this.mouthHolderChild, returnTime, new GoTweenConfig ().fPositionX (this.whistleMouthOrigPos.x, false).fScaleX (this.whistleMouthOrigScale, false).fScaleY (this.whistleMouthOrigScale, false), null));
-		float whistleRotation = 5f * (float)duration;
+		float whistleRotation = 5f * duration;
 		float whistleScaleX = this.whistleOrigScale * (this.whistleMouthOrigScale / mouthScaleX);
 		if (this.partyWhistleGloating) {
 			// When gloating, the whistle swings a random amount, up to the same angle, in either
@@ -726,7 +726,7 @@ public partial class EnemyMoon : EnemyBase {
 				int whistleSound = RXRandom.Int (3) + 1;
 				FSoundManager.PlayVocal ("sfx/hit" + whistleSound + "W", 0.75f, pitch);
 			} else {
-				Futile.instance.StartDelayedCallback (new Action (this.LosePartyWhistle), 0.05f);
+				Futile.instance.StartDelayedCallback (this.LosePartyWhistle, 0.05f);
 				FSoundManager.PlayVocal ("sfx/partyWhistleSpit", 1.2f, 0.85f);
 				FSoundManager.PlayVocal ("sfx/hit7", 1.2f, 1f);
 			}
@@ -745,7 +745,7 @@ public partial class EnemyMoon : EnemyBase {
 					this.LosePetals (1);
 				}
 				this.StopBeeWingAnim ();
-				Futile.instance.StartDelayedCallback (new Action (this.SpawnAngryThing), 0.25f);
+				Futile.instance.StartDelayedCallback (this.SpawnAngryThing, 0.25f);
 				this.HitAnim ();
 			} else {
 				// Each hit speeds the moon by 0.25 plus a part that grows with anger, up to 10 in
@@ -754,7 +754,7 @@ public partial class EnemyMoon : EnemyBase {
 				if (this.totalVelocity > 10f) {
 					this.totalVelocity = 10f;
 				}
-				Futile.instance.StartDelayedCallback (new Action (this.EndHitAnim), 0.25f);
+				Futile.instance.StartDelayedCallback (this.EndHitAnim, 0.25f);
 				this.HitAnim ();
 			}
 			return;
@@ -767,7 +767,7 @@ public partial class EnemyMoon : EnemyBase {
 			this.reachedFinalAngerLevel = 2;
 			this.winTally++;
 			this.FinalHitAnim ();
-			Futile.instance.StartDelayedCallback (new Action (this.EndFinalhitAnim), 0.35f);
+			Futile.instance.StartDelayedCallback (this.EndFinalhitAnim, 0.35f);
 		}
 	}
 
@@ -786,7 +786,7 @@ public partial class EnemyMoon : EnemyBase {
 		this.SpawnAnimOnSide (this.spawnSide);
 		// Anger 12 gives a base of 2, so one of sanger2 to sanger5 plays; louder and higher with
 		// more anger.
-		int angerSound = (int)((double)this.angerLevel * 0.2);
+		int angerSound = (int)(this.angerLevel * 0.2);
 		if (angerSound > 4) {
 			angerSound = 4;
 		}
@@ -794,7 +794,7 @@ public partial class EnemyMoon : EnemyBase {
 			angerSound = 1;
 		}
 		angerSound = RXRandom.Int (4) + angerSound;
-		float angerBoost = (float)this.angerLevel * 0.01f;
+		float angerBoost = this.angerLevel * 0.01f;
 		FSoundManager.PlayVocal ("sfx/sanger" + angerSound, 0.75f + angerBoost, 0.98f + angerBoost);
 		// Reuses a stored red enemy from the end of the graveyard before creating a new one.
 		if (EnemyGraveyard.Count > 0) {
@@ -806,7 +806,7 @@ public partial class EnemyMoon : EnemyBase {
 			this.lastSubEnemy = new EnemyRed ();
 		}
 		this.angerLevel -= 3;
-		this.totalVelocity -= 0.85f + (float)this.angerLevel / 40f;
+		this.totalVelocity -= 0.85f + this.angerLevel / 40f;
 		this.countUpToAngrySpawn = 0;
 		this.currentTempo = (this.nextSongPartStart - this.prevSongPartStart) / 32f;
 		// Clearing the previous level makes sure CalcSongLevel may settle on any level.

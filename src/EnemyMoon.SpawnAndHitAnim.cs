@@ -47,7 +47,7 @@ public partial class EnemyMoon : EnemyBase
 		if (this.hatHolder.isVisible && this.hatOn)
 		{
 			// Only tilts a hat that is both shown and worn, after 0.75 s of shaking.
-			Futile.instance.StartDelayedCallback(new Action(this.TiltHat), 0.75f);
+			Futile.instance.StartDelayedCallback(this.TiltHat, 0.75f);
 		}
 		this.sharedGamePlay.Stop60SecTimer(true, true);
 		if (this.costumeType == GamePlay.costumeTypes.saturn)
@@ -118,7 +118,7 @@ public partial class EnemyMoon : EnemyBase
 			this.TintMoon(Color.white, 0.2f);
 			// The flags stay set for 0.7 s so the hit reaction can play out before a new
 			// expression is allowed.
-			Futile.instance.StartDelayedCallback(new Action(this.EndInterruptedSpawnAnim), 0.7f);
+			Futile.instance.StartDelayedCallback(this.EndInterruptedSpawnAnim, 0.7f);
 			if (this.costumeType == GamePlay.costumeTypes.daisy)
 			{
 				this.LosePetals(3);
@@ -161,8 +161,8 @@ public partial class EnemyMoon : EnemyBase
 		numOfWiggles *= 2;
 		// The bee wing flap starts at a random 0.3 to 0.8 s and lasts 0.25 s.
 		float delayTime = RXRandom.Float(0.5f) + 0.3f;
-		Futile.instance.StartDelayedCallback(new Action(this.StartBeeWingAnim), delayTime);
-		Futile.instance.StartDelayedCallback(new Action(this.StopBeeWingAnim), delayTime + 0.25f);
+		Futile.instance.StartDelayedCallback(this.StartBeeWingAnim, delayTime);
+		Futile.instance.StartDelayedCallback(this.StopBeeWingAnim, delayTime + 0.25f);
 		Go.to(this.auxSpr1L, aSpeed, new GoTweenConfig().fRotation(this.auxSpr1LRot + wiggleDist, false).setIterations(numOfWiggles, GoLoopType.PingPong));
 		// The second segment lags by half a step and the third by a full step, so the wiggle
 		// ripples down each limb.
@@ -207,7 +207,7 @@ public partial class EnemyMoon : EnemyBase
 			}
 			// The gap grows by tempoAdjust on every beat, so the rewind changes pace as it goes.
 			this.currentTempo += this.tempoAdjust;
-			Futile.instance.StartDelayedCallback(new Action(this.RewindSong), this.currentTempo);
+			Futile.instance.StartDelayedCallback(this.RewindSong, this.currentTempo);
 			this.rewindSongCounter++;
 		}
 	}
@@ -227,7 +227,7 @@ public partial class EnemyMoon : EnemyBase
 		if (this.songON)
 		{
 			// Music gets quieter as the song level rises: songLevel 25 gives a volume of 0.75.
-			this.musicVol = 1f - (float)this.songLevel * 0.01f;
+			this.musicVol = 1f - this.songLevel * 0.01f;
 			FSoundManager.Music1Volume = this.musicVol;
 			if (!FSoundManager.IsMusic2Playing)
 			{
@@ -763,7 +763,7 @@ public partial class EnemyMoon : EnemyBase
 			if (!isAlienMoon)
 			{
 				// Eye shadow darkens with anger: angerLevel 50 adds about 0.1.
-				this.eyeShadowOpac = this.baseEyeShadowOpac + (float)this.angerLevel * 0.00196f;
+				this.eyeShadowOpac = this.baseEyeShadowOpac + this.angerLevel * 0.00196f;
 			}
 			else
 			{
@@ -938,7 +938,7 @@ public partial class EnemyMoon : EnemyBase
 		this.eyesActive = true;
 		// Restarting at 1 eases the pupils toward the new point again.
 		this.pupilShiftCounter = 1;
-		Futile.instance.StartDelayedCallback(new Action(this.FinishLookingAtPoint), glanceDuration);
+		Futile.instance.StartDelayedCallback(this.FinishLookingAtPoint, glanceDuration);
 	}
 
 	private void FinishLookingAtPoint()
