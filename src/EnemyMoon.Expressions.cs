@@ -28,7 +28,7 @@ public partial class EnemyMoon : EnemyBase {
         float squeezeEyeMax;
 
         int expressionCombo = 0;
-        bool haveLidhutes = false;
+        bool haveLids = false;
         browsOn = false;
 
         int z;
@@ -45,18 +45,18 @@ public partial class EnemyMoon : EnemyBase {
             z = angerLevel/3 + 3;
             switch (gloatMouth){
                 case gloatMouths.trollGrinMouth:
-                    haveLidhutes = RXRandom.Bool();
+                    haveLids = RXRandom.Bool();
                 break;
                 case gloatMouths.lipBiteMouth:
-                    haveLidhutes = true;
+                    haveLids = true;
                     LookAtPoint(0f, sHeight*1.5f, 0.6f);
                 break;
                 case gloatMouths.hahaMouth:
-                    haveLidhutes = RXRandom.Bool();
-                    browsOn = !haveLidhutes;
+                    haveLids = RXRandom.Bool();
+                    browsOn = !haveLids;
                 break;
                 case gloatMouths.oohMouth:
-                    haveLidhutes = RXRandom.Bool();
+                    haveLids = RXRandom.Bool();
                     browsOn = RXRandom.Bool();
                     if (browsOn){
                         if (RXRandom.Bool()){
@@ -69,8 +69,8 @@ public partial class EnemyMoon : EnemyBase {
                     }
                 break;
                 case gloatMouths.toungeOutMouth:
-                    haveLidhutes = RXRandom.Bool();
-                    if (haveLidhutes){
+                    haveLids = RXRandom.Bool();
+                    if (haveLids){
                         browsOn = RXRandom.Bool();
                     }else{
                         browsOn = true;
@@ -87,12 +87,12 @@ public partial class EnemyMoon : EnemyBase {
             // and lids, and 3 means brows only. This is not the mapping used in the non-gloating
             // branch below.
             if (browsOn){
-                if (haveLidhutes){
+                if (haveLids){
                     expressionCombo = 2;
                 }else{
                     expressionCombo = 3;
                 }
-            }else if (haveLidhutes){
+            }else if (haveLids){
                 expressionCombo = 1;
             }else{
                 expressionCombo = 0;
@@ -120,11 +120,11 @@ public partial class EnemyMoon : EnemyBase {
                 browsOn = true;
             }
             if (expressionCombo == 2 || expressionCombo == 3){
-                haveLidhutes = true;
+                haveLids = true;
             }
         }
 
-        bottomLidsOn = haveLidhutes;
+        bottomLidsOn = haveLids;
 
         // The intensity offset is capped at 0.18, and z reaches that cap at 24. Above that, eye
         // squeeze stops widening.
@@ -171,8 +171,8 @@ public partial class EnemyMoon : EnemyBase {
         
         // When the visible glasses are shown, both eyes are placed at the same height so the
         // glasses frame stays level.
-        bool hasSaddGlasses = glassesOn && glassesHolder.isVisible;
-        if (!isSpawning && !hasSaddGlasses){
+        bool hasVisibleGlasses = glassesOn && glassesHolder.isVisible;
+        if (!isSpawning && !hasVisibleGlasses){
             rightEyeY = RXRandom.Range(squeezeEyeMin, squeezeEyeMax);
             if (browsOn){
                 // Here lBlushHeightMul records how far the higher eye rises above 1 with brows, or
@@ -186,7 +186,7 @@ public partial class EnemyMoon : EnemyBase {
                     }
                 }
             }
-            if (haveLidhutes){
+            if (haveLids){
                 if (leftEyeY < 1f || rightEyeY < 1f){
                     if (leftEyeY < rightEyeY){
                         lBlushHeightMul = 1f - leftEyeY;
@@ -209,7 +209,7 @@ public partial class EnemyMoon : EnemyBase {
         }else{
             squeezeEyeMax = 0.18f - calculator*0.5f + eyeHeightsAvg;
             squeezeEyeMin = 0.72f + calculator - eyeHeightsAvg - lBlushHeightMul*0.3f;
-            if (expressionCombo == 0 && !hasSaddGlasses){
+            if (expressionCombo == 0 && !hasVisibleGlasses){
                 squeezeEyeMin += 0.15f;
                 squeezeEyeMax -= 0.05f;
             }
@@ -290,7 +290,7 @@ public partial class EnemyMoon : EnemyBase {
         // The nose is centered between the eyes, each shifted inward by its brow-down amount, so
         // that uneven eye sizes shift the nose.
         float noseX = (leftEyeX + leftBrowDown + rightEyeX - rightBrowDown)*0.5f;
-        float eyebrowAlpha = 0f;
+        float lidAlpha = 0f;
         float leftLidY, rightLidY;
         float leftLidX = leftEyeX;
         float rightLidX = rightEyeX;
@@ -300,7 +300,7 @@ public partial class EnemyMoon : EnemyBase {
         float rightLidMulY = rightEyeHeight*0.25f;
         float eyeShadowHeight = leftEyeShadow.textureRect.height;
 
-        if (haveLidhutes){
+        if (haveLids){
             if (costumeType == GamePlay.costumeTypes.noCostume || costumeType == GamePlay.costumeTypes.bat ||
                 costumeType == GamePlay.costumeTypes.onion){
                 // The ratio of spread to height picks one of three lid frames per eye. The offsets
@@ -344,7 +344,7 @@ public partial class EnemyMoon : EnemyBase {
             if (!isAlienMoon){
                 eyeShadowOpac = 0.012f;
             }
-            eyebrowAlpha = 1f;
+            lidAlpha = 1f;
             calculator = z*0.003f;
             float heightMul;
             if (isSpawning){
@@ -409,7 +409,7 @@ public partial class EnemyMoon : EnemyBase {
         float currentBrowLeftA = -6f;
         float currentBrowRightA = 6f;
                 
-        float leftEyeWideness = 0f;
+        float browAlpha = 0f;
 
         float currentBrowLeftScaleXA = 0.7f;
         float currentBrowRightScaleXA = 0.7f;
@@ -419,7 +419,7 @@ public partial class EnemyMoon : EnemyBase {
         // Alien moons always take the brow path, even when browsOn is false. They use a faint stub
         // brow shape in that case.
         if (browsOn || isAlienMoon){
-            leftEyeWideness = 1f;
+            browAlpha = 1f;
             calculator = z*0.004f;
             float browHeight;
             if (isSpawning){
@@ -530,16 +530,16 @@ public partial class EnemyMoon : EnemyBase {
                 mouth.element = mouthSpriteFrames[14];
             }
         }
-        // Despite their names, these are the lowest mouth heights allowed under each eye. The
+        // These are the lowest mouth heights allowed under each eye. The
         // mouth must clear the lower of the eyes or the nose bound.
-        float mouthX = leftEyeY - leftBrowDown - noseSize.y*0.5f;
-        float mouthY = rightEyeY - rightBrowDown - noseSize.y*0.5f;
+        float leftEyeMouthLimit = leftEyeY - leftBrowDown - noseSize.y*0.5f;
+        float rightEyeMouthLimit = rightEyeY - rightBrowDown - noseSize.y*0.5f;
         float noseBound = noseHigher - noseSize.y*1.2f;
-        if (mouthX < noseBound || mouthY < noseBound){
-            if (mouthX < mouthY){
-                squeezeEyeMax = mouthX;
+        if (leftEyeMouthLimit < noseBound || rightEyeMouthLimit < noseBound){
+            if (leftEyeMouthLimit < rightEyeMouthLimit){
+                squeezeEyeMax = leftEyeMouthLimit;
             }else{
-                squeezeEyeMax = mouthY;
+                squeezeEyeMax = rightEyeMouthLimit;
             }
         }else{
             squeezeEyeMax = noseBound;
@@ -631,7 +631,7 @@ public partial class EnemyMoon : EnemyBase {
             float rightBlushX;
 
             float blushHeight;
-            if (haveLidhutes){
+            if (haveLids){
                 blushHeight = 14f;
             }else{
                 blushHeight = 18f;
@@ -715,10 +715,10 @@ public partial class EnemyMoon : EnemyBase {
             fPositionX(noseX).fPositionY(noseHigher).
             setId(expressionTweenID));
 
-        GoTweenConfig noBrowGoConfig = new GoTweenConfig().fAlpha(leftEyeWideness);
+        GoTweenConfig noBrowGoConfig = new GoTweenConfig().fAlpha(browAlpha);
         // Brows that are appearing fade in only after the delay. Brows that are disappearing fade
         // out at once over half the tween.
-        if (leftEyeWideness == 1f){
+        if (browAlpha == 1f){
             GoTweenChain leftBrowAlphaGo = new GoTweenChain().appendDelay(focusDelay).append(new GoTween(leftBrow, focusDelay, noBrowGoConfig));
             leftBrowAlphaGo.autoRemoveOnComplete = true;
             leftBrowAlphaGo.id = expressionTweenID;
@@ -746,8 +746,8 @@ public partial class EnemyMoon : EnemyBase {
             fPositionX(rightLidX).fPositionY(rightLidY).fScaleX(rightLidMulX).fScaleY(rightLidMulY).fRotation(rightLidA).
             setId(expressionTweenID));
         
-        Go.to(leftLid, focusDelay, new GoTweenConfig().fAlpha(eyebrowAlpha).setId(expressionTweenID));
-        Go.to(rightLid, focusDelay, new GoTweenConfig().fAlpha(eyebrowAlpha).setId(expressionTweenID));
+        Go.to(leftLid, focusDelay, new GoTweenConfig().fAlpha(lidAlpha).setId(expressionTweenID));
+        Go.to(rightLid, focusDelay, new GoTweenConfig().fAlpha(lidAlpha).setId(expressionTweenID));
 
         Go.to(mouthHolder, tweenTimes, new GoTweenConfig().fPositionX(mouthPosX).fPositionY(mouthPosY).fScaleX(mouthScaleX*mouthDefaultScale).fScaleY(mouthScaleY*mouthDefaultScale).fRotation(mouthRotation).
             setId(expressionTweenID));
@@ -818,11 +818,11 @@ public partial class EnemyMoon : EnemyBase {
         mouthHolderY = mouthHolderY*myRadius - myRadius;
 
         // The nose follows the mouth's displacement at half strength vertically and a quarter
-        // horizontally. Note that the names hold the swapped axis.
-        float noseX = -(nose.y - mouthHolderY - noseDstMouthY)*0.5f;
-        float noseY = -(nose.x - mouthHolderX - noseDstMouthX)*0.25f;
-        float newNoseX = nose.x + noseY;
-        float newNoseY = nose.y + noseX;
+        // horizontally.
+        float noseShiftY = -(nose.y - mouthHolderY - noseDstMouthY)*0.5f;
+        float noseShiftX = -(nose.x - mouthHolderX - noseDstMouthX)*0.25f;
+        float newNoseX = nose.x + noseShiftX;
+        float newNoseY = nose.y + noseShiftY;
 
         calculator = angerLevel*0.25f;
         float mouthHolderRotation = RXRandom.Range(-6f-calculator, 6f+calculator);
