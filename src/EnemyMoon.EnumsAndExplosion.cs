@@ -80,15 +80,15 @@ public partial class EnemyMoon : EnemyBase
 		float faceTime = 0.1F;
 		float eyesTime = 0.05F;
 		float mouthX, mouthY, mouthScaleXVal, mouthScaleYVal, mouthRotVal, leftEyeX, leftEyeY, rightEyeX, rightEyeY, leftEyeScale, rightEyeScale, noseX, noseY;
-		float blushSX, blushSY, blushSScaleVal, blushBY, blushBYVal, blushBScaleVal;
+		float leftBlushX, leftBlushY, leftBlushScaleY, rightBlushX, rightBlushY, rightBlushScaleY;
 		float leftEyePupilPos_x, leftEyePupilPos_y, leftEyePupilScale, rightEyePupilPos_x, rightEyePupilPos_y, rightEyePupilScale;
-		// The blushR/blushB and preBlush values are only used as the glasses holder's x, y,
+		// The glasses values are the glasses holder's x, y,
 		// rotation and scale. They start at the double-glasses defaults, and the glasses branches
 		// overwrite them.
-		float blushRX = myRadius * -0.1F;
-		float blushBX = myRadius * 1.1F;
-		float preBlushRot = -10F;
-		float preBlushScaleVal = 1F;
+		float glassesX = myRadius * -0.1F;
+		float glassesY = myRadius * 1.1F;
+		float glassesRot = -10F;
+		float glassesScale = 1F;
 		// The higher hair layer is hidden so it does not cover the shifted face features.
 		if ((hairOn) && (hairHigherZ.alpha > 0)) {
 			hairHigherZ.alpha = 0;
@@ -107,12 +107,12 @@ public partial class EnemyMoon : EnemyBase
 			mouthScaleYVal = 1F;
 			noseX = myRadius * -0.1F;
 			noseY = myRadius * 0.35F;
-			blushSX = myRadius * -0.5F;
-			blushSY = myRadius * -0.35F;
-			blushSScaleVal = 1.4F;
-			blushBY = myRadius * 0.55F;
-			blushBYVal = myRadius * -0.1F;
-			blushBScaleVal = 1.45F;
+			leftBlushX = myRadius * -0.5F;
+			leftBlushY = myRadius * -0.35F;
+			leftBlushScaleY = 1.4F;
+			rightBlushX = myRadius * 0.55F;
+			rightBlushY = myRadius * -0.1F;
+			rightBlushScaleY = 1.45F;
 			leftEyePupilPos_x = eyeRadius * -0.65F;
 			leftEyePupilPos_y = eyeRadius * 0.4F;
 			leftEyePupilScale = 0.8F;
@@ -121,19 +121,19 @@ public partial class EnemyMoon : EnemyBase
 			rightEyePupilScale = 0.7F;
 			if (glassesOn) {
 				if (glassesAreSingle) {
-					blushRX = rightEyeX + 6F;
+					glassesX = rightEyeX + 6F;
 					// Here y is taken from rightEyeY rather than a radius multiple, so the single
 					// lens follows the right eye on both axes.
-					blushBX = rightEyeY + 10F;
-					preBlushScaleVal = 1.1F;
+					glassesY = rightEyeY + 10F;
+					glassesScale = 1.1F;
 					leftEyeX = myRadius * -0.9F;
 					leftEyeY = myRadius * 0.12F;//don't ask
 				}
 				else {
-					blushRX = myRadius * -0.1F;
-					blushBX = myRadius * 1.1F;
-					preBlushRot = -10F;
-					preBlushScaleVal = 1F;
+					glassesX = myRadius * -0.1F;
+					glassesY = myRadius * 1.1F;
+					glassesRot = -10F;
+					glassesScale = 1F;
 				}
 			}
 			FSoundManager.PlayVocal("sfx/hit7", 1F, 1.2F);
@@ -163,12 +163,12 @@ public partial class EnemyMoon : EnemyBase
 			mouthScaleYVal = 0.85F * mouthDefaultScale;
 			noseX = myRadius * 0.1F;
 			noseY = myRadius * 0.1F;
-			blushSX = myRadius * -0.6F;
-			blushSY = myRadius * -0.15F;
-			blushSScaleVal = 1.2F;
-			blushBY = myRadius * 0.42F;
-			blushBYVal = myRadius * -0.5F;
-			blushBScaleVal = 1F;
+			leftBlushX = myRadius * -0.6F;
+			leftBlushY = myRadius * -0.15F;
+			leftBlushScaleY = 1.2F;
+			rightBlushX = myRadius * 0.42F;
+			rightBlushY = myRadius * -0.5F;
+			rightBlushScaleY = 1F;
 			leftEyePupilPos_x = eyeRadius * -0.55F;
 			leftEyePupilPos_y = eyeRadius * 0.3F;
 			leftEyePupilScale = 0.5F;
@@ -177,28 +177,28 @@ public partial class EnemyMoon : EnemyBase
 			rightEyePupilScale = 0.7F;
 			if (glassesOn) {
 				if (glassesAreSingle) {
-					blushRX = rightEyeX + 6F;
-					blushBX = rightEyeY + 10F;
-					preBlushScaleVal = 1.1F;
+					glassesX = rightEyeX + 6F;
+					glassesY = rightEyeY + 10F;
+					glassesScale = 1.1F;
 					leftEyeX = myRadius * -0.9F;
 					leftEyeY = myRadius * 0.02F;
 					leftEyeScale = 1.1F;
-					blushSX = myRadius * -0.5F;
-					blushSY = myRadius * -0.35F;
-					blushSScaleVal = 1.1F;
+					leftBlushX = myRadius * -0.5F;
+					leftBlushY = myRadius * -0.35F;
+					leftBlushScaleY = 1.1F;
 				}
 				else {
-					blushRX = myRadius * 0.2F;
-					blushBX = myRadius * 0.65F;
-					preBlushRot = 20F;
-					preBlushScaleVal = 1F;
+					glassesX = myRadius * 0.2F;
+					glassesY = myRadius * 0.65F;
+					glassesRot = 20F;
+					glassesScale = 1F;
 				}
 			}
             // The alien face holder is offset vertically, so blush and mouth are shifted against
             // part of that offset to stay on the face.
             if (costumeType == GamePlay.costumeTypes.alien) {
-                blushSY -= faceHolderYOffset * 0.3F;
-                blushBYVal -= faceHolderYOffset * 0.3F;
+                leftBlushY -= faceHolderYOffset * 0.3F;
+                rightBlushY -= faceHolderYOffset * 0.3F;
                 mouthY -= faceHolderYOffset * 0.25F;
             }
 			if(hatHolder.isVisible){
@@ -228,8 +228,8 @@ public partial class EnemyMoon : EnemyBase
 		blushLevel *= blushStrength;
 		// The blush tweens have no expressionTweenID, so stopping expression tweens by that id
 		// leaves them running.
-		Go.to (leftBlush, faceTime, new GoTweenConfig().floatProp("x", blushSX).floatProp("y", blushSY).floatProp("scaleY", blushSScaleVal).floatProp("alpha", blushLevel));
-		Go.to (rightBlush, faceTime, new GoTweenConfig().floatProp("x", blushBY).floatProp("y", blushBYVal).floatProp("scaleY", blushBScaleVal).floatProp("alpha", blushLevel));
+		Go.to (leftBlush, faceTime, new GoTweenConfig().floatProp("x", leftBlushX).floatProp("y", leftBlushY).floatProp("scaleY", leftBlushScaleY).floatProp("alpha", blushLevel));
+		Go.to (rightBlush, faceTime, new GoTweenConfig().floatProp("x", rightBlushX).floatProp("y", rightBlushY).floatProp("scaleY", rightBlushScaleY).floatProp("alpha", blushLevel));
 		Go.to (leftLidHolder, faceTime, new GoTweenConfig().floatProp("x", leftEyeX).floatProp("y", 0).floatProp("scaleX", 0.3F).floatProp("scaleY", 0.15F).setId(expressionTweenID));
 		Go.to (rightLidHolder, faceTime, new GoTweenConfig().floatProp("x", rightEyeX).floatProp("y", myRadius * -0.5F).floatProp("scaleX", 0.44F).floatProp("scaleY", 0.22F).setId(expressionTweenID));
 		Go.to (leftLid, faceTime, fadeToZero.setId(expressionTweenID));
@@ -239,7 +239,7 @@ public partial class EnemyMoon : EnemyBase
 			AnimateMoustache (noseX, noseY, mouthX, mouthY, mouthRotVal, faceTime, true);
 		}
 		if (glassesOn && glassesHolder.isVisible) {
-			Go.to (glassesHolder, faceTime, new GoTweenConfig().floatProp("x", blushRX).floatProp("y", blushBX).floatProp("rotation", preBlushRot).floatProp("scaleX", preBlushScaleVal).floatProp("scaleY", preBlushScaleVal * 0.85F));
+			Go.to (glassesHolder, faceTime, new GoTweenConfig().floatProp("x", glassesX).floatProp("y", glassesY).floatProp("rotation", glassesRot).floatProp("scaleX", glassesScale).floatProp("scaleY", glassesScale * 0.85F));
 		}
 		Go.to (leftPupil, faceTime, new GoTweenConfig().floatProp("x", leftEyePupilPos_x).floatProp("y", leftEyePupilPos_y).floatProp("scale", leftEyePupilScale));
 		Go.to (rightPupil, faceTime, new GoTweenConfig().floatProp("x", rightEyePupilPos_x).floatProp("y", rightEyePupilPos_y).floatProp("scale", rightEyePupilScale));
