@@ -11,7 +11,7 @@ public override void NearMissWithXDist(float missDist)
 {		
 	if(costumeType == GamePlay.costumeTypes.wiggy)
 	{		
-		float tiltAmount, totalTilt, totalTile2;
+		float tiltAmount, totalTilt, totalTilt2;
 		// Upward motion gets a slower swing out (0.2s instead of 0.1s); the swing back always
 		// takes 0.25s.
 		float hatWiggleOutTime = 0.1f;
@@ -28,10 +28,10 @@ public override void NearMissWithXDist(float missDist)
 		if(missDist < 0)
 		{					
 			totalTilt = auxSpr1L.rotation;
-			totalTile2 = 50 + auxSpr1L.rotation;		
+			totalTilt2 = 50 + auxSpr1L.rotation;		
 			// The swing grows as missDist nears zero and shrinks with upward speed. Example:
 			// rotation 0, missDist -30, enemyVel.y 200 gives 40 - 30 + 50 - 7 = 53 degrees.
-			tiltAmount = 40 + missDist + totalTile2 - enemyVel.y * 0.035f;
+			tiltAmount = 40 + missDist + totalTilt2 - enemyVel.y * 0.035f;
 			// A non-positive result means the miss was too far or the moon too fast for a left
 			// swing, so no tween chains are played.
 			if(tiltAmount <= 0){
@@ -49,10 +49,10 @@ public override void NearMissWithXDist(float missDist)
 		else{
 		
 			totalTilt = auxSpr1R.rotation;
-			totalTile2 = -50 + auxSpr1R.rotation;		
+			totalTilt2 = -50 + auxSpr1R.rotation;		
 			// Mirror of the left case: the tilt must stay negative, so a non-negative result
 			// returns without playing anything.
-			tiltAmount = -40 + missDist + totalTile2 + enemyVel.y * 0.035f;
+			tiltAmount = -40 + missDist + totalTilt2 + enemyVel.y * 0.035f;
 			if(tiltAmount >= 0){
 				return;
 			}
@@ -120,14 +120,14 @@ private void HulaHoop()
 	
 	
 		
-	float scaleMulI = planetRingFront.textureRect.width;
+	float ringWidth = planetRingFront.textureRect.width;
 	
-	float ringScaleY1 = Mathf.Sin(Mathf.Deg2Rad * ((ringHolder.rotation + ringRot) * 0.5f)) * scaleMulI;
-	float ringScaleY2 = Mathf.Sin(Mathf.Deg2Rad * ((ringRot + ringRot * hulaHoopAngleReduction) * 0.5f)) * scaleMulI;
+	float ringScaleY1 = Mathf.Sin(Mathf.Deg2Rad * ((ringHolder.rotation + ringRot) * 0.5f)) * ringWidth;
+	float ringScaleY2 = Mathf.Sin(Mathf.Deg2Rad * ((ringRot + ringRot * hulaHoopAngleReduction) * 0.5f)) * ringWidth;
 	// Multiplying and then dividing by the texture width cancels out, leaving the sine times
 	// 3.86585. A zero-width texture would produce NaN here.
-	ringScaleY1 = (ringScaleY1 / scaleMulI) * 3.86585f;
-	ringScaleY2 = (ringScaleY2 / scaleMulI) * 3.86585f;
+	ringScaleY1 = (ringScaleY1 / ringWidth) * 3.86585f;
+	ringScaleY2 = (ringScaleY2 / ringWidth) * 3.86585f;
 	
 	GoTweenChain chainHulaHoopL = new GoTweenChain();
 	chainHulaHoopL.autoRemoveOnComplete = true;
@@ -937,17 +937,17 @@ void CalmingDown()
 	
 	if(calmDownTimeCount < 100)
 	{
-		bool calmedYet = false;
+		bool stillCalming = false;
 		if(Mathf.Abs(enemyVel.x) > gameOverVelX)
 		{
 			enemyVel.x *= 0.985f;
-			// Despite its name, calmedYet is true while something is still changing.
-			calmedYet = true;
+			// stillCalming is true while something is still changing.
+			stillCalming = true;
 		}
 		if(Mathf.Abs(enemyVel.y) > gameOverVelY)
 		{
 			enemyVel.y *= 0.985f;
-			calmedYet = true;
+			stillCalming = true;
 		}
 		
 		if(blushLevel != 0)
@@ -955,7 +955,7 @@ void CalmingDown()
 			blushLevel -= 0.00098f;
 			if(blushLevel > 0)
 			{
-				calmedYet = true;
+				stillCalming = true;
 			}
 			else
 			{
@@ -965,7 +965,7 @@ void CalmingDown()
 			rightBlush.alpha = blushLevel;
 		}
 		
-		if(calmedYet == false && calmDownTimeCount > 8 + RXRandom.Int(6))
+		if(stillCalming == false && calmDownTimeCount > 8 + RXRandom.Int(6))
 		{
 			angerLevel = 1;
 			NewExpression(12, true, false);
