@@ -370,12 +370,12 @@ public partial class EnemyMoon : EnemyBase
 				
 				// The tilt step is 10 to 10 + 2*angerLevel degrees with a random sign. It is
 				// flipped when it would carry the ring past ±55.
-				float randScaleY = RXRandom.Float(angerLevel*2.0f) + 10.0f;
-				if (RXRandom.Int(2) == 1) { randScaleY = -randScaleY; }
+				float ringTilt = RXRandom.Float(angerLevel*2.0f) + 10.0f;
+				if (RXRandom.Int(2) == 1) { ringTilt = -ringTilt; }
 
 				// if rotation would go past 55 or -55 turn the other way
-				if ( ringHolder.rotation + randScaleY > 55.0f) 	{ randScaleY = -randScaleY; }
-				else if ( ringHolder.rotation + randScaleY < -55.0f)	{ randScaleY = -randScaleY; }
+				if ( ringHolder.rotation + ringTilt > 55.0f) 	{ ringTilt = -ringTilt; }
+				else if ( ringHolder.rotation + ringTilt < -55.0f)	{ ringTilt = -ringTilt; }
 
 				int ringHopHeight;
 				// The default hop is 20 to 29 plus angerLevel/2, using integer division. For
@@ -385,8 +385,8 @@ public partial class EnemyMoon : EnemyBase
 
 				// The magnitude ranges from 0.25 to 1.65 with a random sign. It is applied to
 				// scaleY, so a negative value flips the ring.
-				float xScale = RXRandom.Float(1.4f) + 0.25f;
-				if (RXRandom.Int(2) == 1) { xScale = -xScale; }
+				float ringScaleY = RXRandom.Float(1.4f) + 0.25f;
+				if (RXRandom.Int(2) == 1) { ringScaleY = -ringScaleY; }
 
 				GoTweenChain ringChain = new GoTweenChain();
 				ringChain.autoRemoveOnComplete = true;
@@ -395,7 +395,7 @@ public partial class EnemyMoon : EnemyBase
 				
 				// This rotation tween runs apart from the chain: 2x animSpeed against the chain's
 				// 4.5x.
-				Go.to(ringHolder, animSpeed * 2.0f, new GoTweenConfig().fRotation(ringHolder.rotation + randScaleY, false).fScaleY(xScale, false) );
+				Go.to(ringHolder, animSpeed * 2.0f, new GoTweenConfig().fRotation(ringHolder.rotation + ringTilt, false).fScaleY(ringScaleY, false) );
 				ringChain.play();
 
 			}
@@ -644,10 +644,10 @@ public partial class EnemyMoon : EnemyBase
 		// The resting angles fall in these ranges: left -115 to -75, right 80 to 120, left2 -80 to
 		// -40, right2 20 to 60. Every chain ends on its resting angle, which becomes the base for
 		// the next call's relative "in" step.
-		float topSpeedLeft = -115.0f + RXRandom.Float(40.0f);
-		float topSpeedRight = 80.0f + RXRandom.Float(40.0f);
-		float topSpeedLeft2 = -80.0f + RXRandom.Float(40.0f);
-		float topSpeedRight2 = 20.0f + RXRandom.Float(40.0f);
+		float restRotLeft = -115.0f + RXRandom.Float(40.0f);
+		float restRotRight = 80.0f + RXRandom.Float(40.0f);
+		float restRotLeft2 = -80.0f + RXRandom.Float(40.0f);
+		float restRotRight2 = 20.0f + RXRandom.Float(40.0f);
 		
 		GoTweenChain rotL= new GoTweenChain(); rotL.autoRemoveOnComplete=true;
 		GoTweenChain rotL2= new GoTweenChain(); rotL2.autoRemoveOnComplete=true;
@@ -655,20 +655,20 @@ public partial class EnemyMoon : EnemyBase
 		GoTweenChain rotR2= new GoTweenChain(); rotR2.autoRemoveOnComplete=true;
 		
 		rotL.append(new GoTween(auxSpr2L, speed, new GoTweenConfig().fRotation(auxSpr2L.rotation - combo1, false) )); // in
-		rotL.append(new GoTween(auxSpr2L, speed, new GoTweenConfig().fRotation(topSpeedLeft + (combo1 * 3.0f), false) )); // over
-		rotL.append(new GoTween(auxSpr2L, speed, new GoTweenConfig().fRotation(topSpeedLeft, false) )); // back
+		rotL.append(new GoTween(auxSpr2L, speed, new GoTweenConfig().fRotation(restRotLeft + (combo1 * 3.0f), false) )); // over
+		rotL.append(new GoTween(auxSpr2L, speed, new GoTweenConfig().fRotation(restRotLeft, false) )); // back
 		
 		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(auxSpr3L.rotation - combo2, false) )); // in
-		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(topSpeedLeft2 + (combo2 * 3.0f), false) )); // over
-		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(topSpeedLeft2, false) )); // back
+		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(restRotLeft2 + (combo2 * 3.0f), false) )); // over
+		rotL2.append(new GoTween(auxSpr3L, speed, new GoTweenConfig().fRotation(restRotLeft2, false) )); // back
 		
 		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(auxSpr2R.rotation + combo3, false) )); // in
-		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(topSpeedRight - (combo3 * 3.0f), false) )); // over
-		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(topSpeedRight, false) )); // back
+		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(restRotRight - (combo3 * 3.0f), false) )); // over
+		rotR.append(new GoTween(auxSpr2R, speed, new GoTweenConfig().fRotation(restRotRight, false) )); // back
 		
 		rotR2.append(new GoTween(auxSpr3R, speed, new GoTweenConfig().fRotation(auxSpr3R.rotation + combo4, false) )); // in
-		rotR2.append(new GoTween(auxSpr3R, speed, new GoTweenConfig().fRotation(topSpeedRight2 - (combo4 * 3.0f), false) )); // over
-		rotR2.append(new GoTween(auxSpr3R, speed, new GoTweenConfig().fRotation(topSpeedRight2, false) )); // back
+		rotR2.append(new GoTween(auxSpr3R, speed, new GoTweenConfig().fRotation(restRotRight2 - (combo4 * 3.0f), false) )); // over
+		rotR2.append(new GoTween(auxSpr3R, speed, new GoTweenConfig().fRotation(restRotRight2, false) )); // back
 		
 		rotL.play();
 		rotL2.play();
