@@ -80,13 +80,13 @@ public partial class EnemyMoon:EnemyBase {
 		
 		// The lowest band line is where the moon's centre sits when its edge rests on lowerLimit.
 		float bottomLine= lowerLimit+myRadius;
-		float scale= 0.5f;
+		float bandWidth= 0.5f;
 		scoringLines[0]= 0f;
 		// Each band is half a unit wider than the one below it. With scoreCalcFactor 10, the lines
 		// sit at 0, 10, 25, 45 and so on, up to 270 for line 9, before the bottom offset is added.
 		for(int i=1; i<10; i++){
-			scale+=0.5f;
-			scoringLines[i]= scoreCalcFactor*scale + scoringLines[i-1];
+			bandWidth+=0.5f;
+			scoringLines[i]= scoreCalcFactor*bandWidth + scoringLines[i-1];
 		}
 		// The offset is added after the loop so that the running sums above start from zero rather
 		// than from bottomLine.

@@ -636,11 +636,11 @@ public partial class EnemyMoon : EnemyBase {
         delay = true;
         updateMovementActive = false;
         int scoreLine;
-        float mule = y;
+        float moonY = y;
         int i = 9;
         // Finds the highest scoring line at or below the moon's y; lines 1 to 10 map onto indices
         // 0 to 9.
-        while (scoringLines[i] > mule && i > 0) {
+        while (scoringLines[i] > moonY && i > 0) {
             i--;
         }
         scoreLine = i + 1;

@@ -355,7 +355,7 @@ public partial class EnemyMoon : EnemyBase
 		float	rotAngle = 57.29578f * Mathf.Atan((lEyePosY - rEyePosY) / (lEyePosX - rEyePosX));
 		// Lenses tilt half the eye-line angle, in the opposite sense.
 		float	rot = rotAngle * -0.5f;
-		float	moveY, maxGlassesY;
+		float	moveY, moveX;
 		float	scaleX = 1.0f;
 
 		float	glassesFinalHeight = myRadius * 1.9f;
@@ -389,12 +389,12 @@ public partial class EnemyMoon : EnemyBase
 			if(isHitAnim)
 			{
 				moveY = rEyePosY * 1.3f;
-				maxGlassesY = rEyePosX * 1.1f;
+				moveX = rEyePosX * 1.1f;
 			}
 			else
 			{
 				moveY = rEyePosY + 3.0f;
-				maxGlassesY = rEyePosX;
+				moveX = rEyePosX;
 			}
 		}
 		else
@@ -424,13 +424,13 @@ public partial class EnemyMoon : EnemyBase
 				moveY = nosePosY;
 			
 			// Unlike the single lens, the pair is centred over the nose in x.
-			maxGlassesY = nosePosX;
+			moveX = nosePosX;
 		}
 		
 		moveY -= myRadius;
-		maxGlassesY -= myRadius;
+		moveX -= myRadius;
 		
-		config = new GoTweenConfig().fPositionX(maxGlassesY, false).fPositionY(moveY, false).fScaleX(scaleX, false).fScaleY(scaleYAmount, false).fRotation(rot, false).setId(expressionTweenID);
+		config = new GoTweenConfig().fPositionX(moveX, false).fPositionY(moveY, false).fScaleX(scaleX, false).fScaleY(scaleYAmount, false).fRotation(rot, false).setId(expressionTweenID);
         Go.to(glassesHolder, animSpeed, config);
     }
 	
