@@ -525,9 +525,9 @@ public partial class EnemyMoon : EnemyBase {
                 faceHolder.shouldSortByZ = true;
             }
             if (angerLevel > 9){
-                mouth.element = mouthSpriteFrames[15];
+                mouth.element = mouthSpriteFrames[(int)mouthFrameLabels.gritTeethMouth2];
             }else{
-                mouth.element = mouthSpriteFrames[14];
+                mouth.element = mouthSpriteFrames[(int)mouthFrameLabels.gritTeethMouth];
             }
         }
         // These are the lowest mouth heights allowed under each eye. The

@@ -16,7 +16,7 @@ public partial class EnemyMoon : EnemyBase {
         gloatMouth = EnemyMoon.gloatMouths.satisfiedMouth;
         if (!partyWhistleActive) {
 			// Picks one of frames 16 to 18 at random.
-			this.mouth.element = this.mouthSpriteFrames [16 + RXRandom.Int (3)];
+			this.mouth.element = this.mouthSpriteFrames [(int)EnemyMoon.mouthFrameLabels.victoryMouth1 + RXRandom.Int (3)];
         }
 		if (RXRandom.Int (2) == 1) {
 			FSoundManager.PlayVocal ("sfx/hmph1", 0.7f, 1.2f);

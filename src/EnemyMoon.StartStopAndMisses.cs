@@ -821,7 +821,7 @@ public void PlayerMissReaction(bool gameOver)
 			mouthHolder.scaleX = 0.5f;
 			mouthHolder.scaleY = 0.3f;
 			// Picks frame 23 or 24 at random.
-			toMouthFrame = (mouthFrameLabels)(RXRandom.Int(2) + 23);			
+			toMouthFrame = mouthFrameLabels.biteLipMouth2 + RXRandom.Int(2);			
 			FSoundManager.PlayVocal("sfx/pffft1", 0.7f, 1.1f);
 			break;
 		case gloatMouths.hahaMouth:
