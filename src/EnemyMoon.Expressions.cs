@@ -166,8 +166,8 @@ public partial class EnemyMoon : EnemyBase {
         }
         float leftEyeY = RXRandom.Range(squeezeEyeMin, squeezeEyeMax);
         float rightEyeY;
-        float lBlushHeightMul = 0f;
-        float rBlushHeightMul = 0f;
+        float leftEyeOffset = 0f;
+        float rightEyeOffset = 0f;
         
         // When the visible glasses are shown, both eyes are placed at the same height so the
         // glasses frame stays level.
@@ -175,28 +175,28 @@ public partial class EnemyMoon : EnemyBase {
         if (!isSpawning && !hasVisibleGlasses){
             rightEyeY = RXRandom.Range(squeezeEyeMin, squeezeEyeMax);
             if (browsOn){
-                // Here lBlushHeightMul records how far the higher eye rises above 1 with brows, or
+                // Here leftEyeOffset records how far the higher eye rises above 1 with brows, or
                 // how far the lower eye drops below 1 with lids. Only the larger of the two
                 // left/right values is kept, and it pulls the eyes closer together below.
                 if (leftEyeY > 1f || rightEyeY > 1f){ //lift highest eye height
                     if (leftEyeY > rightEyeY){
-                        lBlushHeightMul = leftEyeY - 1f;
+                        leftEyeOffset = leftEyeY - 1f;
                     }else{
-                        rBlushHeightMul = rightEyeY - 1f;
+                        rightEyeOffset = rightEyeY - 1f;
                     }
                 }
             }
             if (haveLids){
                 if (leftEyeY < 1f || rightEyeY < 1f){
                     if (leftEyeY < rightEyeY){
-                        lBlushHeightMul = 1f - leftEyeY;
+                        leftEyeOffset = 1f - leftEyeY;
                     }else{
-                        rBlushHeightMul = 1f - rightEyeY;
+                        rightEyeOffset = 1f - rightEyeY;
                     }
                 }
             }
-            if (lBlushHeightMul < rBlushHeightMul){
-                lBlushHeightMul = rBlushHeightMul;
+            if (leftEyeOffset < rightEyeOffset){
+                leftEyeOffset = rightEyeOffset;
             }
         }else{
             rightEyeY = leftEyeY;
@@ -208,7 +208,7 @@ public partial class EnemyMoon : EnemyBase {
             squeezeEyeMin = 0.4f - calculator*0.5f;
         }else{
             squeezeEyeMax = 0.18f - calculator*0.5f + eyeHeightsAvg;
-            squeezeEyeMin = 0.72f + calculator - eyeHeightsAvg - lBlushHeightMul*0.3f;
+            squeezeEyeMin = 0.72f + calculator - eyeHeightsAvg - leftEyeOffset*0.3f;
             if (expressionCombo == 0 && !hasVisibleGlasses){
                 squeezeEyeMin += 0.15f;
                 squeezeEyeMax -= 0.05f;
@@ -840,7 +840,7 @@ public partial class EnemyMoon : EnemyBase {
         }
 
         if (blushLevel > 0f){
-            float blushHol = 16f;
+            float blushHeight = 16f;
             float blushYMult;
             bool isAlienMoon = false;
             if (costumeType == GamePlay.costumeTypes.alien){
@@ -849,13 +849,13 @@ public partial class EnemyMoon : EnemyBase {
             }else{
                 blushYMult = 0.65f;
             }
-            float leftBlushY = (leftEye.y - blushHol - lBlushOrigPos.y)*blushYMult + lBlushOrigPos.y;
-            float rightBlushY = (rightEye.y - blushHol - rBlushOrigPos.y)*blushYMult + rBlushOrigPos.y;
+            float leftBlushY = (leftEye.y - blushHeight - lBlushOrigPos.y)*blushYMult + lBlushOrigPos.y;
+            float rightBlushY = (rightEye.y - blushHeight - rBlushOrigPos.y)*blushYMult + rBlushOrigPos.y;
             float leftBlushScaleY = (leftEye.y + myRadius)/myRadius;
             float rightBlushScaleY = (rightEye.y + myRadius)/myRadius;
             leftBlushY += myRadius;
             rightBlushY += myRadius;
-            float xHolderMax = 0.95f;
+            float blushXMul = 0.95f;
             float leftBlushXBound;
             float rightBlushXBound;
             if (isAlienMoon){
@@ -871,14 +871,14 @@ public partial class EnemyMoon : EnemyBase {
             // mouthHolderX is a centred offset, so myRadius is added to it here as in the blush
             // branch of NewExpression.
             if (mouthHolderX > 0f){
-                rightBlushX = rightBlushY*xHolderMax + mouthHolderX + myRadius;
-                leftBlushX = myRadius - leftBlushY*xHolderMax;
+                rightBlushX = rightBlushY*blushXMul + mouthHolderX + myRadius;
+                leftBlushX = myRadius - leftBlushY*blushXMul;
                 if (rightBlushX > rightBlushXBound){
                     rightBlushX = rightBlushXBound;
                 }
             }else{
-                leftBlushX = mouthHolderX + myRadius - leftBlushY*xHolderMax;
-                rightBlushX = myRadius + rightBlushY*xHolderMax;
+                leftBlushX = mouthHolderX + myRadius - leftBlushY*blushXMul;
+                rightBlushX = myRadius + rightBlushY*blushXMul;
                 if (leftBlushX < leftBlushXBound){
                     leftBlushX = leftBlushXBound;
                 }

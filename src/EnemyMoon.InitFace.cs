@@ -463,7 +463,7 @@ public partial class EnemyMoon : EnemyBase {
 				
 				FSprite petalSpr;
 				float tempAngle = 0;
-				float tempVerticalAngle;
+				float petalAngleRad;
 				float tempRadius = myRadius * 0.82f;
 				float colorReductionScale;
 				// Petals are spread evenly round the circle; with 12 petals each one sits 30
@@ -475,9 +475,9 @@ public partial class EnemyMoon : EnemyBase {
 					petalSpr.scaleY = 1 + RXRandom.Float(0.1f) - 0.05f;
 					// The rotation is negated and turned into radians so
 					// that each petal's position follows the angle it is drawn at.
-					tempVerticalAngle = Mathf.Deg2Rad * -petalSpr.rotation;
-					petalSpr.x = tempRadius*Mathf.Cos(tempVerticalAngle);
-					petalSpr.y = tempRadius*Mathf.Sin(tempVerticalAngle);
+					petalAngleRad = Mathf.Deg2Rad * -petalSpr.rotation;
+					petalSpr.x = tempRadius*Mathf.Cos(petalAngleRad);
+					petalSpr.y = tempRadius*Mathf.Sin(petalAngleRad);
 					
 					// Petals lower on the face come out less red and green, so bluer. With
 					// myRadius 100 the radius is 82; a petal at y = -82 gives (82 + 82) * 0.0049 =

@@ -584,27 +584,27 @@ public partial class EnemyMoon : EnemyBase
 		
 		if(isHitAnim)
 		{
-			float	hitScaleThingy;
+			float	hitScaleRange;
 			
 			switch(costumeType)
 			{
 				case GamePlay.costumeTypes.bat:
 					// A bat moustache no longer wobbles once the final anger level is reached.
 					if(reachedFinalAngerLevel != 0)
-						hitScaleThingy = 0.0f;
+						hitScaleRange = 0.0f;
 					else
-						hitScaleThingy = 0.3f;
+						hitScaleRange = 0.3f;
 					break;
 				case GamePlay.costumeTypes.hilda:
-					hitScaleThingy = 0.6f;
+					hitScaleRange = 0.6f;
 					break;
 				default:
-					hitScaleThingy = 0.5f;
+					hitScaleRange = 0.5f;
 					break;
 			}
 			
-			leftScaleAmount += RXRandom.Float() * hitScaleThingy;
-			rightScaleAmount += RXRandom.Float() * hitScaleThingy;
+			leftScaleAmount += RXRandom.Float() * hitScaleRange;
+			rightScaleAmount += RXRandom.Float() * hitScaleRange;
 		}
 		
 		// Hilda's moustache keeps its place and only turns and scales.
