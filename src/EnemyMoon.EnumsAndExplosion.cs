@@ -643,23 +643,23 @@ public partial class EnemyMoon : EnemyBase
 		mouth.isVisible = true;
 		mouthDefaultScale = 1F;
 		Vector2 explodeStrength = new Vector2 (7, 3);
-		float pausedDelay = 20F;
+		float whistleSpin = 20F;
 		// The whistle's on-screen scale is the product of its own scale and its parents' scales,
 		// so the dropped prop matches its current size.
 		float whistleScale = (auxSpr1L.scaleX * mouthHolderChild.scaleX) * mouthHolder.scaleX;
 			// During the win sequence the whistle is thrown harder sideways and slightly upward,
-			// with a shorter delay.
+			// with a slower spin.
 			if (sharedGamePlay.playerWinStarted) {
 				whistleScale *= 2F;
 				mouthHolder.scale = 0.4F;
 				explodeStrength.x = 6;
 				explodeStrength.y = -0.5F;
-				pausedDelay = 8F;
+				whistleSpin = 8F;
 			}
 			// The launch point is the whistle's position mapped through the mouth holder's scale
 			// into moon-relative coordinates.
-			Vector2 commandPos = new Vector2 (x + mouthHolder.x + (auxSpr1L.x * mouthHolder.scaleX * mouthHolderChild.scaleX), y + mouthHolder.y + (auxSpr1L.y * mouthHolder.scaleY *mouthHolderChild.scaleY));
-			sharedGamePlay.LoseHat (commandPos, explodeStrength.x, explodeStrength.y, auxSpr1L.rotation, new Vector2 (0.17F, 0.62F), whistleScale, whistleScale, "pWhistle1", pausedDelay, 0.6f, 0, false, -90F, Futile.white, false, false);
+			Vector2 whistlePos = new Vector2 (x + mouthHolder.x + (auxSpr1L.x * mouthHolder.scaleX * mouthHolderChild.scaleX), y + mouthHolder.y + (auxSpr1L.y * mouthHolder.scaleY *mouthHolderChild.scaleY));
+			sharedGamePlay.LoseHat (whistlePos, explodeStrength.x, explodeStrength.y, auxSpr1L.rotation, new Vector2 (0.17F, 0.62F), whistleScale, whistleScale, "pWhistle1", whistleSpin, 0.6f, 0, false, -90F, Futile.white, false, false);
 		if (!sharedGamePlay.playerWinStarted) {
 			Futile.instance.StartDelayedCallback (LookAtWhistle, 0.35F);
 			FSoundManager.StopMusic2 ();

@@ -78,9 +78,9 @@ public partial class EnemyMoon : EnemyBase {
 		rightEyeChain.play ();
 		Go.to (this.leftEye, time, new GoTweenConfig ().fPositionX (this.leftEyeOrigPos.x, false).fPositionY (this.leftEyeOrigPos.y, false).setId (this.expressionTweenID));
 		Go.to (this.rightEye, time, new GoTweenConfig ().fPositionX (this.rightEyeOrigPos.x, false).fPositionY (this.rightEyeOrigPos.y, false).setId (this.expressionTweenID));
-		GoTweenConfig tweenConfig = new GoTweenConfig ().fAlpha (eyeShadowAlpha, false);
-		Go.to (this.leftEyeShadow, time, tweenConfig);
-		Go.to (this.rightEyeShadow, time, tweenConfig);
+		GoTweenConfig shadowFade = new GoTweenConfig ().fAlpha (eyeShadowAlpha, false);
+		Go.to (this.leftEyeShadow, time, shadowFade);
+		Go.to (this.rightEyeShadow, time, shadowFade);
 		float noseY = this.myRadius * -0.133f;
 		if (this.noseDivider.isVisible) {
 			this.AnimateNoseDivider (0f, noseY, 0f, mouthY, time);
@@ -584,8 +584,8 @@ public partial class EnemyMoon : EnemyBase {
 			whistleScaleX *= 1.1f;
 		}
 		whistleChain.append (new GoTween (this.auxSpr1L, 0.1f, new GoTweenConfig ().fRotation (whistleRotation, false).fScaleX (whistleScaleX, false), null)).appendDelay (time).append (new GoTween (this.auxSpr1L, returnTime, new GoTweenConfig ().fRotation (-2f, false).fScaleX (this.whistleOrigScale, false), null));
-		float scale = this.faceHolder.scale;
-		faceChain.append (new GoTween (this.faceHolder, 0.1f, new GoTweenConfig ().fScale (faceScale, false), null)).appendDelay (time).append (new GoTween (this.faceHolder, returnTime, new GoTweenConfig ().fScale (scale, false), null));
+		float faceOrigScale = this.faceHolder.scale;
+		faceChain.append (new GoTween (this.faceHolder, 0.1f, new GoTweenConfig ().fScale (faceScale, false), null)).appendDelay (time).append (new GoTween (this.faceHolder, returnTime, new GoTweenConfig ().fScale (faceOrigScale, false), null));
 		mouthChain.play ();
 		whistleChain.play ();
 		faceChain.play ();

@@ -101,13 +101,13 @@ public partial class EnemyMoon : EnemyBase
 			this.mouth.element = this.mouthSpriteFrames[7];
 			// Removes both the face shake and the body sway chains so they do not fight the hit
 			// reaction started below.
-			List<AbstractGoTween> list = Go.tweensWithId((int)EnemyMoon.tweenAnims.angryShakeAnim);
-			if (list != null)
+			List<AbstractGoTween> shakeTweens = Go.tweensWithId((int)EnemyMoon.tweenAnims.angryShakeAnim);
+			if (shakeTweens != null)
 			{
-				int count = list.Count;
+				int count = shakeTweens.Count;
 				for (int i = 0; i < count; i++)
 				{
-					list[i].destroy();
+					shakeTweens[i].destroy();
 				}
 			}
 			// Recentres the face, since the destroyed shake may have stopped off-centre.
@@ -266,14 +266,14 @@ public partial class EnemyMoon : EnemyBase
 	public void StopFacialAnimation()
 	{
 		this.changingExpression = false;
-		List<AbstractGoTween> list = Go.tweensWithId(this.expressionTweenID);
-		if (list != null)
+		List<AbstractGoTween> expressionTweens = Go.tweensWithId(this.expressionTweenID);
+		if (expressionTweens != null)
 		{
-			int count = list.Count - 1;
+			int count = expressionTweens.Count - 1;
 			// Walks the list from the end while destroying tweens.
 			for (int i = count; i >= 0; i--)
 			{
-				list[i].destroy();
+				expressionTweens[i].destroy();
 			}
 		}
 	}
