@@ -511,10 +511,10 @@ public partial class EnemyMoon : EnemyBase
 			updateBeeWingsActive = false;
 			// Wing tweens use id 5. Any running wing tweens are destroyed before the folded pose
 			// is tweened, so the two do not conflict.
-			List<AbstractGoTween> leftWingTweens = Go.tweensWithId ((int)tweenAnims.beeWingTween);
-			if (leftWingTweens != null) {
-				for (int i = 0, tween_count = leftWingTweens.Count; i < tween_count; i++) {
-					leftWingTweens [i].destroy ();
+			List<AbstractGoTween> wingTweens = Go.tweensWithId ((int)tweenAnims.beeWingTween);
+			if (wingTweens != null) {
+				for (int i = 0, tween_count = wingTweens.Count; i < tween_count; i++) {
+					wingTweens [i].destroy ();
 				}
 			}
 			Go.to (leftMo, 0.1F, new GoTweenConfig ().floatProp ("rotation", -82).floatProp ("scaleX", 0.9F).floatProp ("scaleY", 0.5F).setId ((int)tweenAnims.beeWingTween));

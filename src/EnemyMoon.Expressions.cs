@@ -715,21 +715,21 @@ public partial class EnemyMoon : EnemyBase {
             fPositionX(noseX).fPositionY(noseHigher).
             setId(expressionTweenID));
 
-        GoTweenConfig noBrowGoConfig = new GoTweenConfig().fAlpha(browAlpha);
+        GoTweenConfig browAlphaConfig = new GoTweenConfig().fAlpha(browAlpha);
         // Brows that are appearing fade in only after the delay. Brows that are disappearing fade
         // out at once over half the tween.
         if (browAlpha == 1f){
-            GoTweenChain leftBrowAlphaGo = new GoTweenChain().appendDelay(focusDelay).append(new GoTween(leftBrow, focusDelay, noBrowGoConfig));
+            GoTweenChain leftBrowAlphaGo = new GoTweenChain().appendDelay(focusDelay).append(new GoTween(leftBrow, focusDelay, browAlphaConfig));
             leftBrowAlphaGo.autoRemoveOnComplete = true;
             leftBrowAlphaGo.id = expressionTweenID;
-            GoTweenChain rightBrowAlphaGo = new GoTweenChain().appendDelay(focusDelay).append(new GoTween(rightBrow, focusDelay, noBrowGoConfig));
+            GoTweenChain rightBrowAlphaGo = new GoTweenChain().appendDelay(focusDelay).append(new GoTween(rightBrow, focusDelay, browAlphaConfig));
             rightBrowAlphaGo.autoRemoveOnComplete = true;
             rightBrowAlphaGo.id = expressionTweenID;
             leftBrowAlphaGo.play();
             rightBrowAlphaGo.play();
         }else{
-            Go.to(leftBrow, focusDelay, noBrowGoConfig.setId(expressionTweenID));
-            Go.to(rightBrow, focusDelay, noBrowGoConfig.setId(expressionTweenID));
+            Go.to(leftBrow, focusDelay, browAlphaConfig.setId(expressionTweenID));
+            Go.to(rightBrow, focusDelay, browAlphaConfig.setId(expressionTweenID));
         }
 
         Go.to(leftBrowHolder, tweenTimes, new GoTweenConfig().

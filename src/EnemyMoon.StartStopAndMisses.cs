@@ -20,10 +20,10 @@ public override void NearMissWithXDist(float missDist)
 			hatWiggleOutTime = 0.2f;
 		}
 				
-		GoTweenChain chainSwing1L = new GoTweenChain();
-		chainSwing1L.autoRemoveOnComplete = true;
-		GoTweenChain chainSwing2L = new GoTweenChain();
-		chainSwing2L.autoRemoveOnComplete = true;		
+		GoTweenChain chainSwing1 = new GoTweenChain();
+		chainSwing1.autoRemoveOnComplete = true;
+		GoTweenChain chainSwing2 = new GoTweenChain();
+		chainSwing2.autoRemoveOnComplete = true;		
 		
 		if(missDist < 0)
 		{					
@@ -39,12 +39,12 @@ public override void NearMissWithXDist(float missDist)
 			}		
 
 			float originalRot = auxSpr1L.rotation;
-			chainSwing1L.append(new GoTween(auxSpr1L, hatWiggleOutTime, new GoTweenConfig().fRotation(originalRot + tiltAmount, false))).append(new GoTween(auxSpr1L, 0.25f, new GoTweenConfig().fRotation(originalRot, false)));
+			chainSwing1.append(new GoTween(auxSpr1L, hatWiggleOutTime, new GoTweenConfig().fRotation(originalRot + tiltAmount, false))).append(new GoTween(auxSpr1L, 0.25f, new GoTweenConfig().fRotation(originalRot, false)));
 				
 			float originalRotb = auxSpr2L.rotation;
 			// The second piece follows at a quarter of the first piece's tilt and returns to its
 			// own starting rotation.
-			chainSwing2L.append( new GoTween(auxSpr2L, hatWiggleOutTime, new GoTweenConfig().fRotation( originalRotb + tiltAmount * 0.25f, false ) ) ).append( new GoTween( auxSpr2L, 0.25f, new GoTweenConfig().fRotation( originalRotb, false ) ) );	
+			chainSwing2.append( new GoTween(auxSpr2L, hatWiggleOutTime, new GoTweenConfig().fRotation( originalRotb + tiltAmount * 0.25f, false ) ) ).append( new GoTween( auxSpr2L, 0.25f, new GoTweenConfig().fRotation( originalRotb, false ) ) );	
 		}
 		else{
 		
@@ -58,14 +58,14 @@ public override void NearMissWithXDist(float missDist)
 			}
 		
 			float originalRot = auxSpr1R.rotation;
-			chainSwing1L.append(new GoTween(auxSpr1R, hatWiggleOutTime, new GoTweenConfig().fRotation(originalRot + tiltAmount, false))).append(new GoTween(auxSpr1R, 0.25f, new GoTweenConfig().fRotation(originalRot, false)));
+			chainSwing1.append(new GoTween(auxSpr1R, hatWiggleOutTime, new GoTweenConfig().fRotation(originalRot + tiltAmount, false))).append(new GoTween(auxSpr1R, 0.25f, new GoTweenConfig().fRotation(originalRot, false)));
 				
 			float originalRotb = auxSpr2R.rotation;
-			chainSwing2L.append( new GoTween(auxSpr2R, hatWiggleOutTime, new GoTweenConfig().fRotation( originalRotb + tiltAmount * 0.25f, false ) ) ).append( new GoTween( auxSpr2R, 0.25f, new GoTweenConfig().fRotation( originalRotb, false ) ) );	
+			chainSwing2.append( new GoTween(auxSpr2R, hatWiggleOutTime, new GoTweenConfig().fRotation( originalRotb + tiltAmount * 0.25f, false ) ) ).append( new GoTween( auxSpr2R, 0.25f, new GoTweenConfig().fRotation( originalRotb, false ) ) );	
 		}
 				
-		chainSwing1L.play();
-		chainSwing2L.play();
+		chainSwing1.play();
+		chainSwing2.play();
 		
 		// Set only when a swing was actually played; both early returns leave it unchanged.
 		justDidHairFlip = true;
