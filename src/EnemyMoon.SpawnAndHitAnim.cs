@@ -562,7 +562,7 @@ public partial class EnemyMoon : EnemyBase
 				eyeSpread -= leftEyeY - 1.2f;
 			}
 		}
-		// Keeps the two eye scales within eyeSpread of each other by averaging; for 1.6 and 0.8 with
+		// Keeps the two eye heights within eyeSpread of each other by averaging; for 1.6 and 0.8 with
 		// eyeSpread 0.5, rightEyeY becomes 1.2.
 		if (leftEyeY - rightEyeY > eyeSpread)
 		{
