@@ -392,7 +392,7 @@ public partial class EnemyMoon : EnemyBase {
         // plus and minus the spread, so the divisor is nonzero whenever myRadius and eyeRadiusMul
         // are nonzero.
         float leftLidA = Mathf.Atan((leftLidY - rightLidY)/(leftLidX - rightLidX));
-        leftLidA*=-57.29578f;
+        leftLidA*=-Mathf.Rad2Deg;
         float rightLidA = leftLidA;
         leftLidA -= calculator;
         rightLidA += calculator;
@@ -479,7 +479,7 @@ public partial class EnemyMoon : EnemyBase {
             // This is the same tilt computation as for the lids. Brow X values sit on either side
             // of the center, so the divisor is normally nonzero.
             currentBrowLeftA = Mathf.Atan((leftBrowY - rightBrowY)/(currentBrowLeftX - currentBrowRightX));
-            currentBrowLeftA*=-57.29578f;
+            currentBrowLeftA*=-Mathf.Rad2Deg;
             currentBrowRightA = currentBrowLeftA;
             currentBrowLeftA += calculator;
             currentBrowRightA -= calculator;
@@ -506,7 +506,7 @@ public partial class EnemyMoon : EnemyBase {
 
                 calculator = z*1.25f-15f;
                 currentBrowLeftA = Mathf.Atan((leftBrowY - rightBrowY)/(currentBrowLeftX - currentBrowRightX));
-                currentBrowLeftA*=-57.29578f;
+                currentBrowLeftA*=-Mathf.Rad2Deg;
                 currentBrowRightA = currentBrowLeftA;
                 currentBrowLeftA += calculator;
                 currentBrowRightA -= calculator;

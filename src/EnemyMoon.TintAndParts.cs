@@ -239,7 +239,7 @@ public partial class EnemyMoon : EnemyBase
 				lTheta = 90.0f;
 		}
 		else
-			lTheta = 57.29578f * -Mathf.Atan(lDiff.y / lDiff.x);
+			lTheta = Mathf.Rad2Deg * -Mathf.Atan(lDiff.y / lDiff.x);
 		// Atan only covers half the circle, so a target on the other side is turned through 180.
 		// The right arm uses the opposite test because it mirrors the left.
 		if(lDiff.x < 0.0f)
@@ -261,7 +261,7 @@ public partial class EnemyMoon : EnemyBase
 				rTheta = 90.0f;
 		}
 		else
-			rTheta = 57.29578f * -Mathf.Atan(rDiff.y / rDiff.x);
+			rTheta = Mathf.Rad2Deg * -Mathf.Atan(rDiff.y / rDiff.x);
 		if(rDiff.x > 0.0f)
 			rTheta -= 180.0f;
 		glassesRArm.scaleX = Mathf.Sqrt(rDiff.x * rDiff.x + rDiff.y * rDiff.y) / lArmMTexSize;
@@ -304,7 +304,7 @@ public partial class EnemyMoon : EnemyBase
 				lArmTheta = 90.0f;
 		}
 		else
-			lArmTheta = Mathf.Atan(lArmDiff.y / lArmDiff.x) * -57.29578f;
+			lArmTheta = Mathf.Atan(lArmDiff.y / lArmDiff.x) * -Mathf.Rad2Deg;
 		if(lArmDiff.x < 0.0f)
 			lArmTheta -= 180.0f;
 		glassesLArm.rotation = lArmTheta;
@@ -329,7 +329,7 @@ public partial class EnemyMoon : EnemyBase
 				rArmTheta = 90.0f;
 		}
 		else
-			rArmTheta = Mathf.Atan(rArmDiff.y / rArmDiff.x) * -57.29578f;
+			rArmTheta = Mathf.Atan(rArmDiff.y / rArmDiff.x) * -Mathf.Rad2Deg;
 		if(rArmDiff.x > 0.0f)
 			rArmTheta -= 180.0f;
 		glassesRArm.rotation = rArmTheta;
@@ -352,7 +352,7 @@ public partial class EnemyMoon : EnemyBase
 		GoTweenConfig	config;
 		
 		// If both eyes share an x this divides by zero; Atan then gives plus or minus 90.
-		float	rotAngle = 57.29578f * Mathf.Atan((lEyePosY - rEyePosY) / (lEyePosX - rEyePosX));
+		float	rotAngle = Mathf.Rad2Deg * Mathf.Atan((lEyePosY - rEyePosY) / (lEyePosX - rEyePosX));
 		// Lenses tilt half the eye-line angle, in the opposite sense.
 		float	rot = rotAngle * -0.5f;
 		float	moveY, moveX;
