@@ -129,9 +129,9 @@ public class EnemyRed : EnemyBase
 		Go.killAllTweensWithTarget(this);
 		RemoveListenForUpdate();
 		if (exp) {
-			// The velocity angle is converted from radians to degrees (57.29578 per radian) and
+			// The velocity angle is converted from radians to degrees and
 			// negated for the explosion rotation.
-			float trueVelAngle = 57.29578F * Mathf.Atan2 (enemyVel.y, enemyVel.x);
+			float trueVelAngle = Mathf.Rad2Deg * Mathf.Atan2 (enemyVel.y, enemyVel.x);
 			GamePlay.sharedGamePlay.PlayExplosion (x, y, -trueVelAngle);
 			isVisible = false;
 		}
